@@ -1,0 +1,11 @@
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace ShredderUIWpf.Common.Controls
+{
+	/// <summary>
+	/// Callback that receives the list view, the column key to sort by and the sort direction.
+	/// </summary>
+	public delegate void SortDelegater(SortableListView view, string sortBy, ListSortDirection direction);
+}

@@ -1,0 +1,11 @@
+using Microsoft.Practices.Prism.Events;
+
+namespace ShredderUIWpf.Common.Events
+{
+    /// <summary>
+    /// The bool payload is passed through as is.
+    /// </summary>
+    public class AnyDisksToScanSelectedChangedEvent : CompositePresentationEvent<bool>
+    {
+    }
+}

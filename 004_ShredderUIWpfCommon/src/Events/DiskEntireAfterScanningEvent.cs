@@ -1,0 +1,13 @@
+using Microsoft.Practices.Prism.Events;
+using ShredderUIWpf.Common.Model;
+using System.Collections.Generic;
+
+namespace ShredderUIWpf.Common.Events
+{
+    /// <summary>
+    /// Disks for entire-space wiping once scanning has finished.
+    /// </summary>
+    public class DiskEntireAfterScanningEvent : CompositePresentationEvent<IEnumerable<DiskInfo>>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Microsoft.Practices.Prism.Events;
+using ShredderUIWpf.Common.Model;
+using System.Collections.Generic;
+
+namespace ShredderUIWpf.Common.Events
+{
+    /// <summary>
+    /// Published with the full free-space disk collection.
+    /// </summary>
+    public class DiskFreeSpaceCollectionInitializedEvent : CompositePresentationEvent<IEnumerable<DiskInfo>>
+    {
+    }
+}

@@ -1,0 +1,263 @@
+namespace ShredderUIWpf.Common.Services
+{
+	using log4net;
+	using Microsoft.Practices.Prism.Events;
+	using Microsoft.Win32;
+	using ShredderUIWpf.Common.Events;
+	using ShredderUIWpf.Common.Helpers;
+	using ShredderUIWpf.Common.Model;
+	using System;
+	using System.Collections.Generic;
+	using System.Diagnostics;
+	using System.IO;
+	using System.Linq;
+	
+	/// <summary>
+	/// Builds and caches the folder tree shown to the user, with Desktop, My Documents and the disk
+	/// list at its root, and keeps the disk list current as devices come and go.
+	/// </summary>
+	public class FileSystemCacheService : IFileSystemCacheService
+	{
+		public FileSystemCacheService(IFolderInfoService IFolderInfoService, IEventAggregator IEventAggregator, ICacheSelectionService cacheSelectionService)
+		{
+			Stopwatch stopwatch = Stopwatch.StartNew();
+			this._eventAggregator = IEventAggregator;
+			this._folderInfoService = IFolderInfoService;
+			this._cacheSelectionService = cacheSelectionService;
+			this._eventAggregator.GetEvent<PluggableDeviceStateChangedEvent>().Subscribe(new Action<PluggableDeviceStateChangedEventArg>(this.OnPluggableDeviceStateChangedEventExceuted));
+			stopwatch.Stop();
+			DebugHelper.LogStopwatchMessage(FileSystemCacheService._log, stopwatch, "FileSystemCacheService constructor");
+		}
+		
+		private void RefreshRoot()
+		{
+			// Builds the disk node into _root before anything else; the Desktop and Documents
+			// nodes are then added into it only when GetDesktop or GetMyDocuments run.
+			this.GetMyComputer();
+			this._rootColl = new ObservableList<FolderInfo>();
+			if (this._desktop != null) {
+				this._rootColl.Add(this._desktop);
+			}
+			if (this._documents != null) {
+				this._rootColl.Add(this._documents);
+			}
+			if (this._root != null) {
+				this._rootColl.Add(this._root);
+			}
+		}
+		
+		private void GetMyComputer()
+		{
+			FolderInfo result = new FolderInfo {
+				Caption = "Add Disk",
+				FolderType = FolderTypeEnum.Root,
+				SubFolders = new ObservableList<FolderInfo>(from u in this._folderInfoService.GetLocalDisks()
+				select this._folderInfoService.GetFolderInfoByPath(u))
+			};
+			foreach (FolderInfo folderInfo in result.SubFolders) {
+				folderInfo.Parent = result;
+				folderInfo.FolderType = FolderTypeEnum.Disk;
+				// Only disks whose subfolders are still null are loaded here; ones already loaded
+				// are left as they are.
+				if (folderInfo.SubFolders == null) {
+					this._folderInfoService.RefreshFolderRecursiveWithRest(folderInfo, false, false);
+				}
+			}
+			this._root = result;
+		}
+		
+		private void GetMyDocuments()
+		{
+			try {
+				this._documents = this.GetLinkFolderInfo("Personal");
+				this._documents.Caption = "My Documents";
+			} catch (Exception) {
+				this._documents = null;
+			}
+		}
+		
+		private void GetDesktop()
+		{
+			try {
+				this._desktop = this.GetLinkFolderInfo("Desktop");
+				this._desktop.Caption = "Desktop";
+			} catch (Exception) {
+				this._desktop = null;
+			}
+		}
+		
+		private FolderInfo GetLinkFolderInfo(string userShellKey)
+		{
+			// The registry value may hold unexpanded variables such as %USERPROFILE%, which are
+			// used as read.
+			string text = FileSystemCacheService.ReadUserShellFolders(userShellKey);
+			if (text == null) {
+				return null;
+			}
+			// The chain runs from the drive root down to the folder, e.g. "C:\", "C:\Users",
+			// "C:\Users\Me".
+			List<FolderInfo> list = (from u in FileSystemCacheService.GetDirectoryChain(text)
+			select this._folderInfoService.GetFolderInfoByPath(u)).ToList<FolderInfo>();
+			if (list.Any<FolderInfo>()) {
+				this._folderInfoService.RefreshFolderRecursiveWithRest(list.Last<FolderInfo>(), false, false);
+			}
+			FolderInfo folderInfo = this._root;
+			int num = 0;
+			// Walks the existing tree as deep as the chain already matches; num ends at the index
+			// of the deepest match.
+			for (int i = 0; i < list.Count<FolderInfo>(); i++) {
+				if (folderInfo.SubFolders == null) {
+					num = i;
+					break;
+				}
+				FolderInfo folderInfo2 = folderInfo.SubFolders.FirstOrDefault((FolderInfo u) => u.Path == list[i].Path);
+				if (folderInfo2 != null) {
+					folderInfo = folderInfo2;
+					num = i;
+				}
+			}
+			FolderInfo folderInfo3 = folderInfo;
+			// Grafts the unmatched rest of the chain under the deepest matched node, so the shell
+			// folder shares nodes already in the disk tree.
+			foreach (FolderInfo item in list.Skip(num + 1)) {
+				if (folderInfo3.SubFolders == null) {
+					folderInfo3.SubFolders = new ObservableList<FolderInfo>();
+				}
+				folderInfo3.AddSubFolder(item);
+				folderInfo3 = item;
+			}
+			// An empty chain makes Last throw; the callers catch this and leave the node null.
+			return list.Last<FolderInfo>();
+		}
+		
+		private static List<string> GetDirectoryChain(string value)
+		{
+			List<string> list = new List<string>();
+			for (string item = value; !string.IsNullOrEmpty(item); item = Path.GetDirectoryName(item)) {
+				list.Add(item);
+			}
+			list.Reverse();
+			return list;
+		}
+		
+		private static string ReadUserShellFolders(string key)
+		{
+			RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\User Shell Folders");
+			string result;
+			if (registryKey != null) {
+				result = (string)registryKey.GetValue(key);
+			} else {
+				result = null;
+			}
+			return result;
+		}
+		
+		public void Invert(FolderInfo folderInfo)
+		{
+			this._cacheSelectionService.InvertFolderInfoEntirely(new List<FolderInfo> {
+				folderInfo
+			}, true);
+		}
+		
+		public void InvertAll()
+		{
+			// Acts on the children of every root entry, so a root whose SubFolders is null makes
+			// SelectMany throw.
+			this._cacheSelectionService.InvertFolderInfoEntirely(this.Root.SelectMany((FolderInfo u) => u.SubFolders).ToList<FolderInfo>(), true);
+		}
+		
+		public void SelectAll()
+		{
+			this._cacheSelectionService.SelectFolderInfoEntirely(this.Root.SelectMany((FolderInfo u) => u.SubFolders).ToList<FolderInfo>(), true);
+		}
+		
+		public void DeselectAll()
+		{
+			this._cacheSelectionService.DeselectFolderInfoEntirely(this.Root.SelectMany((FolderInfo u) => u.SubFolders).ToList<FolderInfo>(), true);
+		}
+		
+		public void ProcessItem(FolderInfo item)
+		{
+			this._cacheSelectionService.ProcessFolderInfoChanges(item, true, false, false);
+		}
+		
+		public void ProcessSingleItem(FolderInfo item, bool deselect)
+		{
+			this._cacheSelectionService.ProcessFolderInfoChanges(item, true, true, deselect);
+		}
+		
+		public void ProcessAllFiles(FolderInfo item, bool deselect)
+		{
+			this._cacheSelectionService.ProcessFolderInfoAllFilesSelected(item, deselect);
+		}
+		
+		private void OnPluggableDeviceStateChangedEventExceuted(PluggableDeviceStateChangedEventArg arg)
+		{
+			FolderInfo folderInfo = null;
+			if (arg.State == PluggableDeviceState.Detached) {
+				// When no node has the device name, null is passed on to RemoveSubFolder.
+				folderInfo = this._root.SubFolders.FirstOrDefault((FolderInfo f) => f.Path == arg.DeviceName);
+				// Locks the shared subfolder list, since this runs on the event's thread while the
+				// UI may read it.
+				lock (this._root.SubFolders.SyncRoot) {
+					this._root.RemoveSubFolder(folderInfo);
+				}
+			} else if (arg.State == PluggableDeviceState.Attached) {
+				folderInfo = this._folderInfoService.GetFolderInfoByPath(arg.DeviceName);
+				// The new disk's contents load before it is added, so it appears fully formed.
+				this._folderInfoService.RefreshFolderRecursiveWithRest(folderInfo, false, false);
+				lock (this._root.SubFolders.SyncRoot) {
+					this._root.AddSubFolder(folderInfo);
+				}
+			}
+			// Published after both attach and detach, and for any other state too.
+			this._eventAggregator.GetEvent<PluggableDeviceListUpdatedEvent>().Publish(true);
+		}
+		
+		public ObservableList<FolderInfo> Root {
+			get {
+				if (this._root == null) {
+					// Double-checked so only one thread builds the tree; later reads skip the
+					// lock.
+					lock (this._refreshLock) {
+						if (this._root == null) {
+							this.RefreshRoot();
+						}
+					}
+				}
+				return this._rootColl;
+			}
+		}
+		
+		public FolderInfo MyComputer {
+			get {
+				if (this._root == null) {
+					lock (this._refreshLock) {
+						if (this._root == null) {
+							this.RefreshRoot();
+						}
+					}
+				}
+				return this._root;
+			}
+		}
+		
+		private static readonly ILog _log = LogManager.GetLogger(typeof(FileSystemCacheService));
+		
+		private IFolderInfoService _folderInfoService;
+		
+		private ICacheSelectionService _cacheSelectionService;
+		
+		private IEventAggregator _eventAggregator;
+		
+		private object _refreshLock = new object();
+		
+		private ObservableList<FolderInfo> _rootColl;
+		
+		private FolderInfo _root;
+		
+		private FolderInfo _documents;
+		
+		private FolderInfo _desktop;
+	}
+}
