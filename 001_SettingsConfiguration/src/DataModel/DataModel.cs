@@ -1190,5 +1190,1142 @@ public class FileType : INotifyPropertyChanging, INotifyPropertyChanged
 		entity.FileType = null;
 	}
 }
+
+/// <summary>
+/// One wipe pass of a method: random, or a fixed byte pattern. NextNode links the passes in order.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class Nodes : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private Nullable<int> _NextNodeID;
+	
+	private bool _IsRandom;
+	
+	private Binary _Pattern;
+	
+	private EntityRef<Nodes> _NextNode;
+	
+	private EntitySet<Methods> _Methods;
+
+	public Nodes()
+	{
+		this._NextNode = default(EntityRef<Nodes>);
+		this._Methods = new EntitySet<Methods>(new Action<Methods>(this.attach_Methods), new Action<Methods>(this.detach_Methods));
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_NextNodeID", DbType="Int")]
+	public Nullable<int> NextNodeID
+	{
+		get
+		{
+			return this._NextNodeID;
+		}
+		set
+		{
+			if ((this._NextNodeID != value))
+			{
+				if (this._NextNode.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._NextNodeID = value;
+				this.SendPropertyChanged("NextNodeID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_IsRandom", DbType="Bit NOT NULL")]
+	public bool IsRandom
+	{
+		get
+		{
+			return this._IsRandom;
+		}
+		set
+		{
+			if ((this._IsRandom != value))
+			{
+				this.SendPropertyChanging();
+				this._IsRandom = value;
+				this.SendPropertyChanged("IsRandom");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Pattern", UpdateCheck=UpdateCheck.Never, DbType="VarBinary(4096)")]
+	public Binary Pattern
+	{
+		get
+		{
+			return this._Pattern;
+		}
+		set
+		{
+			if ((this._Pattern != value))
+			{
+				this.SendPropertyChanging();
+				this._Pattern = value;
+				this.SendPropertyChanged("Pattern");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Nodes_Nodes", Storage="_NextNode", ThisKey="NextNodeID", OtherKey="ID", IsForeignKey=true)]
+	public Nodes NextNode
+	{
+		get
+		{
+			return this._NextNode.Entity;
+		}
+		set
+		{
+			Nodes previousValue = this._NextNode.Entity;
+			if (((previousValue != value) 
+						|| (this._NextNode.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._NextNode.Entity = null;
+				}
+				this._NextNode.Entity = value;
+				if ((value != null))
+				{
+					this._NextNodeID = value.ID;
+				}
+				else
+				{
+					this._NextNodeID = default(Nullable<int>);
+				}
+				this.SendPropertyChanged("NextNode");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Nodes_Methods", Storage="_Methods", ThisKey="ID", OtherKey="NodeID")]
+	public EntitySet<Methods> Methods
+	{
+		get
+		{
+			return this._Methods;
+		}
+		set
+		{
+			this._Methods.Assign(value);
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+
+	private void attach_Methods(Methods entity)
+	{
+		this.SendPropertyChanging();
+		entity.Nodes = this;
+	}
+	
+	private void detach_Methods(Methods entity)
+	{
+		this.SendPropertyChanging();
+		entity.Nodes = null;
+	}
+}
+
+/// <summary>
+/// A named set of folders to wipe with one method.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class Presets : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private string _Name;
+	
+	private string _Folders;
+	
+	private Nullable<int> _MethodID;
+	
+	private EntityRef<Methods> _Methods;
+	
+	private EntitySet<SchedulePresets> _SchedulePresets;
+
+	public Presets()
+	{
+		this._Methods = default(EntityRef<Methods>);
+		this._SchedulePresets = new EntitySet<SchedulePresets>(new Action<SchedulePresets>(this.attach_SchedulePresets), new Action<SchedulePresets>(this.detach_SchedulePresets));
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Name", CanBeNull=false, DbType="NVarChar(100) NOT NULL")]
+	public string Name
+	{
+		get
+		{
+			return this._Name;
+		}
+		set
+		{
+			if ((this._Name != value))
+			{
+				this.SendPropertyChanging();
+				this._Name = value;
+				this.SendPropertyChanged("Name");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Folders", DbType="NVarChar(4000)")]
+	public string Folders
+	{
+		get
+		{
+			return this._Folders;
+		}
+		set
+		{
+			if ((this._Folders != value))
+			{
+				this.SendPropertyChanging();
+				this._Folders = value;
+				this.SendPropertyChanged("Folders");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_MethodID", DbType="Int")]
+	public Nullable<int> MethodID
+	{
+		get
+		{
+			return this._MethodID;
+		}
+		set
+		{
+			if ((this._MethodID != value))
+			{
+				if (this._Methods.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._MethodID = value;
+				this.SendPropertyChanged("MethodID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Methods_Presets", Storage="_Methods", ThisKey="MethodID", OtherKey="ID", IsForeignKey=true)]
+	public Methods Methods
+	{
+		get
+		{
+			return this._Methods.Entity;
+		}
+		set
+		{
+			Methods previousValue = this._Methods.Entity;
+			if (((previousValue != value) 
+						|| (this._Methods.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._Methods.Entity = null;
+					previousValue.Presets.Remove(this);
+				}
+				this._Methods.Entity = value;
+				if ((value != null))
+				{
+					value.Presets.Add(this);
+					this._MethodID = value.ID;
+				}
+				else
+				{
+					this._MethodID = default(Nullable<int>);
+				}
+				this.SendPropertyChanged("Methods");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Presets_SchedulePresets", Storage="_SchedulePresets", ThisKey="ID", OtherKey="PresetID")]
+	public EntitySet<SchedulePresets> SchedulePresets
+	{
+		get
+		{
+			return this._SchedulePresets;
+		}
+		set
+		{
+			this._SchedulePresets.Assign(value);
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+
+	private void attach_SchedulePresets(SchedulePresets entity)
+	{
+		this.SendPropertyChanging();
+		entity.Presets = this;
+	}
+	
+	private void detach_SchedulePresets(SchedulePresets entity)
+	{
+		this.SendPropertyChanging();
+		entity.Presets = null;
+	}
+}
+
+/// <summary>
+/// A named start time for presets. The interval is kept as the gap between TimeSpan1 and TimeSpan2.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class Schedule : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private string _Name;
+	
+	private DateTime _NextStart;
+	
+	private DateTime _TimeSpan1;
+	
+	private DateTime _TimeSpan2;
+	
+	private EntitySet<SchedulePresets> _SchedulePresets;
+
+	public Schedule()
+	{
+		this._SchedulePresets = new EntitySet<SchedulePresets>(new Action<SchedulePresets>(this.attach_SchedulePresets), new Action<SchedulePresets>(this.detach_SchedulePresets));
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Name", CanBeNull=false, DbType="NVarChar(100) NOT NULL")]
+	public string Name
+	{
+		get
+		{
+			return this._Name;
+		}
+		set
+		{
+			if ((this._Name != value))
+			{
+				this.SendPropertyChanging();
+				this._Name = value;
+				this.SendPropertyChanged("Name");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_NextStart", DbType="DateTime NOT NULL")]
+	public DateTime NextStart
+	{
+		get
+		{
+			return this._NextStart;
+		}
+		set
+		{
+			if ((this._NextStart != value))
+			{
+				this.SendPropertyChanging();
+				this._NextStart = value;
+				this.SendPropertyChanged("NextStart");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_TimeSpan1", DbType="DateTime NOT NULL")]
+	public DateTime TimeSpan1
+	{
+		get
+		{
+			return this._TimeSpan1;
+		}
+		set
+		{
+			if ((this._TimeSpan1 != value))
+			{
+				this.SendPropertyChanging();
+				this._TimeSpan1 = value;
+				this.SendPropertyChanged("TimeSpan1");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_TimeSpan2", DbType="DateTime NOT NULL")]
+	public DateTime TimeSpan2
+	{
+		get
+		{
+			return this._TimeSpan2;
+		}
+		set
+		{
+			if ((this._TimeSpan2 != value))
+			{
+				this.SendPropertyChanging();
+				this._TimeSpan2 = value;
+				this.SendPropertyChanged("TimeSpan2");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Schedule_SchedulePresets", Storage="_SchedulePresets", ThisKey="ID", OtherKey="ScheduleID")]
+	public EntitySet<SchedulePresets> SchedulePresets
+	{
+		get
+		{
+			return this._SchedulePresets;
+		}
+		set
+		{
+			this._SchedulePresets.Assign(value);
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+
+	private void attach_SchedulePresets(SchedulePresets entity)
+	{
+		this.SendPropertyChanging();
+		entity.Schedule = this;
+	}
+	
+	private void detach_SchedulePresets(SchedulePresets entity)
+	{
+		this.SendPropertyChanging();
+		entity.Schedule = null;
+	}
+
+	public TimeSpan Interval { get { return this.TimeSpan2 - this.TimeSpan1; } }
+}
+
+/// <summary>
+/// Links one schedule to one preset.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class SchedulePresets : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private int _ScheduleID;
+	
+	private int _PresetID;
+	
+	private EntityRef<Schedule> _Schedule;
+	
+	private EntityRef<Presets> _Presets;
+
+	public SchedulePresets()
+	{
+		this._Schedule = default(EntityRef<Schedule>);
+		this._Presets = default(EntityRef<Presets>);
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ScheduleID", DbType="Int NOT NULL")]
+	public int ScheduleID
+	{
+		get
+		{
+			return this._ScheduleID;
+		}
+		set
+		{
+			if ((this._ScheduleID != value))
+			{
+				if (this._Schedule.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._ScheduleID = value;
+				this.SendPropertyChanged("ScheduleID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_PresetID", DbType="Int NOT NULL")]
+	public int PresetID
+	{
+		get
+		{
+			return this._PresetID;
+		}
+		set
+		{
+			if ((this._PresetID != value))
+			{
+				if (this._Presets.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._PresetID = value;
+				this.SendPropertyChanged("PresetID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Schedule_SchedulePresets", Storage="_Schedule", ThisKey="ScheduleID", OtherKey="ID", IsForeignKey=true)]
+	public Schedule Schedule
+	{
+		get
+		{
+			return this._Schedule.Entity;
+		}
+		set
+		{
+			Schedule previousValue = this._Schedule.Entity;
+			if (((previousValue != value) 
+						|| (this._Schedule.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._Schedule.Entity = null;
+					previousValue.SchedulePresets.Remove(this);
+				}
+				this._Schedule.Entity = value;
+				if ((value != null))
+				{
+					value.SchedulePresets.Add(this);
+					this._ScheduleID = value.ID;
+				}
+				else
+				{
+					this._ScheduleID = default(int);
+				}
+				this.SendPropertyChanged("Schedule");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Presets_SchedulePresets", Storage="_Presets", ThisKey="PresetID", OtherKey="ID", IsForeignKey=true)]
+	public Presets Presets
+	{
+		get
+		{
+			return this._Presets.Entity;
+		}
+		set
+		{
+			Presets previousValue = this._Presets.Entity;
+			if (((previousValue != value) 
+						|| (this._Presets.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._Presets.Entity = null;
+					previousValue.SchedulePresets.Remove(this);
+				}
+				this._Presets.Entity = value;
+				if ((value != null))
+				{
+					value.SchedulePresets.Add(this);
+					this._PresetID = value.ID;
+				}
+				else
+				{
+					this._PresetID = default(int);
+				}
+				this.SendPropertyChanged("Presets");
+			}
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+}
+
+/// <summary>
+/// A named group of settings.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class SettingsGroups : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private string _Name;
+	
+	private EntitySet<NameValuePairs> _NameValuePairs;
+
+	public SettingsGroups()
+	{
+		this._NameValuePairs = new EntitySet<NameValuePairs>(new Action<NameValuePairs>(this.attach_NameValuePairs), new Action<NameValuePairs>(this.detach_NameValuePairs));
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Name", CanBeNull=false, DbType="NVarChar(100) NOT NULL")]
+	public string Name
+	{
+		get
+		{
+			return this._Name;
+		}
+		set
+		{
+			if ((this._Name != value))
+			{
+				this.SendPropertyChanging();
+				this._Name = value;
+				this.SendPropertyChanged("Name");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="SettingsGroups_NameValuePairs", Storage="_NameValuePairs", ThisKey="ID", OtherKey="SettingsGroupID")]
+	public EntitySet<NameValuePairs> NameValuePairs
+	{
+		get
+		{
+			return this._NameValuePairs;
+		}
+		set
+		{
+			this._NameValuePairs.Assign(value);
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+
+	private void attach_NameValuePairs(NameValuePairs entity)
+	{
+		this.SendPropertyChanging();
+		entity.SettingsGroups = this;
+	}
+	
+	private void detach_NameValuePairs(NameValuePairs entity)
+	{
+		this.SendPropertyChanging();
+		entity.SettingsGroups = null;
+	}
+}
+
+/// <summary>
+/// One setting: a name and its value in a group.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class NameValuePairs : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private int _SettingsGroupID;
+	
+	private string _Name;
+	
+	private string _Value;
+	
+	private EntityRef<SettingsGroups> _SettingsGroups;
+
+	public NameValuePairs()
+	{
+		this._SettingsGroups = default(EntityRef<SettingsGroups>);
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SettingsGroupID", DbType="Int NOT NULL")]
+	public int SettingsGroupID
+	{
+		get
+		{
+			return this._SettingsGroupID;
+		}
+		set
+		{
+			if ((this._SettingsGroupID != value))
+			{
+				if (this._SettingsGroups.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._SettingsGroupID = value;
+				this.SendPropertyChanged("SettingsGroupID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Name", CanBeNull=false, DbType="NVarChar(100) NOT NULL")]
+	public string Name
+	{
+		get
+		{
+			return this._Name;
+		}
+		set
+		{
+			if ((this._Name != value))
+			{
+				this.SendPropertyChanging();
+				this._Name = value;
+				this.SendPropertyChanged("Name");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Value", DbType="NVarChar(4000)")]
+	public string Value
+	{
+		get
+		{
+			return this._Value;
+		}
+		set
+		{
+			if ((this._Value != value))
+			{
+				this.SendPropertyChanging();
+				this._Value = value;
+				this.SendPropertyChanged("Value");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="SettingsGroups_NameValuePairs", Storage="_SettingsGroups", ThisKey="SettingsGroupID", OtherKey="ID", IsForeignKey=true)]
+	public SettingsGroups SettingsGroups
+	{
+		get
+		{
+			return this._SettingsGroups.Entity;
+		}
+		set
+		{
+			SettingsGroups previousValue = this._SettingsGroups.Entity;
+			if (((previousValue != value) 
+						|| (this._SettingsGroups.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._SettingsGroups.Entity = null;
+					previousValue.NameValuePairs.Remove(this);
+				}
+				this._SettingsGroups.Entity = value;
+				if ((value != null))
+				{
+					value.NameValuePairs.Add(this);
+					this._SettingsGroupID = value.ID;
+				}
+				else
+				{
+					this._SettingsGroupID = default(int);
+				}
+				this.SendPropertyChanged("SettingsGroups");
+			}
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+}
+
+/// <summary>
+/// Links one file type to the action to take for it.
+/// </summary>
+[global::System.Data.Linq.Mapping.TableAttribute()]
+public class FileTypesBehavior : INotifyPropertyChanging, INotifyPropertyChanged
+{
+	
+	private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+	
+	private int _ID;
+	
+	private int _FileTypeID;
+	
+	private int _BehaviorID;
+	
+	private EntityRef<Behavior> _Behavior;
+	
+	private EntityRef<FileType> _FileType;
+
+	public FileTypesBehavior()
+	{
+		this._Behavior = default(EntityRef<Behavior>);
+		this._FileType = default(EntityRef<FileType>);
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ID", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+	public int ID
+	{
+		get
+		{
+			return this._ID;
+		}
+		set
+		{
+			if ((this._ID != value))
+			{
+				this.SendPropertyChanging();
+				this._ID = value;
+				this.SendPropertyChanged("ID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_FileTypeID", DbType="Int NOT NULL")]
+	public int FileTypeID
+	{
+		get
+		{
+			return this._FileTypeID;
+		}
+		set
+		{
+			if ((this._FileTypeID != value))
+			{
+				if (this._FileType.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._FileTypeID = value;
+				this.SendPropertyChanged("FileTypeID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_BehaviorID", DbType="Int NOT NULL")]
+	public int BehaviorID
+	{
+		get
+		{
+			return this._BehaviorID;
+		}
+		set
+		{
+			if ((this._BehaviorID != value))
+			{
+				if (this._Behavior.HasLoadedOrAssignedValue)
+				{
+					throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+				}
+				this.SendPropertyChanging();
+				this._BehaviorID = value;
+				this.SendPropertyChanged("BehaviorID");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Behavior_FileTypesBehavior", Storage="_Behavior", ThisKey="BehaviorID", OtherKey="ID", IsForeignKey=true, DeleteOnNull=true)]
+	public Behavior Behavior
+	{
+		get
+		{
+			return this._Behavior.Entity;
+		}
+		set
+		{
+			Behavior previousValue = this._Behavior.Entity;
+			if (((previousValue != value) 
+						|| (this._Behavior.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._Behavior.Entity = null;
+					previousValue.FileTypesBehavior.Remove(this);
+				}
+				this._Behavior.Entity = value;
+				if ((value != null))
+				{
+					value.FileTypesBehavior.Add(this);
+					this._BehaviorID = value.ID;
+				}
+				else
+				{
+					this._BehaviorID = default(int);
+				}
+				this.SendPropertyChanged("Behavior");
+			}
+		}
+	}
+
+	[global::System.Data.Linq.Mapping.AssociationAttribute(Name="FileType_FileTypesBehavior", Storage="_FileType", ThisKey="FileTypeID", OtherKey="ID", IsForeignKey=true, DeleteOnNull=true)]
+	public FileType FileType
+	{
+		get
+		{
+			return this._FileType.Entity;
+		}
+		set
+		{
+			FileType previousValue = this._FileType.Entity;
+			if (((previousValue != value) 
+						|| (this._FileType.HasLoadedOrAssignedValue == false)))
+			{
+				this.SendPropertyChanging();
+				if ((previousValue != null))
+				{
+					this._FileType.Entity = null;
+					previousValue.FileTypesBehavior.Remove(this);
+				}
+				this._FileType.Entity = value;
+				if ((value != null))
+				{
+					value.FileTypesBehavior.Add(this);
+					this._FileTypeID = value.ID;
+				}
+				else
+				{
+					this._FileTypeID = default(int);
+				}
+				this.SendPropertyChanged("FileType");
+			}
+		}
+	}
+
+	public event PropertyChangingEventHandler PropertyChanging;
+	
+	public event PropertyChangedEventHandler PropertyChanged;
+	
+	protected virtual void SendPropertyChanging()
+	{
+		if ((this.PropertyChanging != null))
+		{
+			this.PropertyChanging(this, emptyChangingEventArgs);
+		}
+	}
+	
+	protected virtual void SendPropertyChanged(String propertyName)
+	{
+		if ((this.PropertyChanged != null))
+		{
+			this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+}
 }
 #pragma warning restore 1591
