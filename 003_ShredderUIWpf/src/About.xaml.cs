@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Windows;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using ShredderUIWpf.TrialModule.ViewModels;
 
 namespace ShredderUIWpf {

@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -14,6 +14,7 @@ using ShredderUIWpf.Common.Helpers;
 using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.Interproc;
 using ShredderUIWpf.Properties;
+using MessageBox = ShredderUIWpf.Common.Model.MessageBox;
 
 namespace ShredderUIWpf
 {
@@ -207,24 +208,19 @@ namespace ShredderUIWpf
 				return;
 			};
 			Application.Current.DispatcherUnhandledException += handler;
+			base.OnStartup(e);
 		}
 
 		protected override void OnExit(ExitEventArgs e) {
-			if (Application.Current == null)
-				return;
+			_log.Info("Application exiting.");
 
-			Application.Current.Dispatcher.BeginInvoke(new Action(() => {
-				_log.Info("Application exiting.");
-
+			// Only the instance that installed the command service owns the mutex.
+			if (service != null) {
 				sturtupMutex.ReleaseMutex();
-				if (service != null) {
-					service.UnInstall();
-				}
-				base.OnExit(e);
-				_log.Info("Application exit.");
-				return;
-			}));
-			
+				service.UnInstall();
+			}
+			base.OnExit(e);
+			_log.Info("Application exit.");
 		}
 	}
 

@@ -2,11 +2,9 @@ using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.Common.Services;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using SettingsConfiguration;
 using SettingsConfiguration.DataModel;
-using SettingsConfiguration.Model;
-using SettingsConfiguration.Services;
 using System;
 using System.Data.Linq;
 using System.IO;
@@ -17,6 +15,7 @@ using ShredderUIWpf.ControlPanelModule.Services;
 using ShredderUIWpf.FilesShreddingProgressModule.Services;
 using ShredderUIWpf.Properties;
 using log4net;
+using MessageBox = ShredderUIWpf.Common.Model.MessageBox;
 
 namespace ShredderUIWpf 
 {	class Bootstrapper : UnityBootstrapper{

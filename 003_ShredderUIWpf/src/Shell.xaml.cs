@@ -14,11 +14,12 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
+using H.NotifyIcon.Core;
 using log4net;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using ShredderComInterop.Undeleter;
 using ShredderUIWpf.Common.Args;
 using ShredderUIWpf.Common.Events;
@@ -414,7 +415,7 @@ namespace ShredderUIWpf
 
         private void OnAttentionNotifyPopupShredResultsEventExecuted(bool obj)
         {
-            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeSpace);
+            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
             _eventAggregator.GetEvent<DisksAddedEvent>().Publish(_disks);
             _eventAggregator.GetEvent<PutOnTopEvent>().Publish(true);
         }
@@ -471,7 +472,7 @@ namespace ShredderUIWpf
 
         private void btnHome_Click(object sender, RoutedEventArgs e)
         {
-            ChangedCurrentMainWindowViewEventCompleted(MainWindowViews.HomePage);
+            ChangedCurrentMainWindowViewEventCompleted(MainWindowViews.Home);
         }
 
 
@@ -479,7 +480,7 @@ namespace ShredderUIWpf
         {
             // The label shift applies only in the FreeSpace view. It uses 450 px with the list
             // shown and 200 px without.
-            if (_currentView != MainWindowViews.FreeSpace)
+            if (_currentView != MainWindowViews.FreeDiskSpace)
                 return;
 
 
@@ -505,7 +506,7 @@ namespace ShredderUIWpf
         {
             // The two clamps pin the border to the column width in both directions, so after each
             // drag it always equals colBEColumn.Width.
-            BorderExplorerColumn.Width += e.VerticalChange;
+            BorderExplorerColumn.Width += e.HorizontalChange;
 
             if (BorderExplorerColumn.Width > colBEColumn.Width.Value)
                 BorderExplorerColumn.Width = colBEColumn.Width.Value;
@@ -520,8 +521,9 @@ namespace ShredderUIWpf
             _currentView = view;
             ShowStatus();
             ChangeTitleAccordingView(view);
-            homeView.Visibility = view == MainWindowViews.HomePage ? Visibility.Visible : Visibility.Collapsed;
-            InnerBottomLayer.Visibility = view != MainWindowViews.HomePage ? Visibility.Visible : Visibility.Collapsed;
+            homeView.Visibility = view == MainWindowViews.Home ? Visibility.Visible : Visibility.Collapsed;
+            InnerBottomLayer.Visibility = view != MainWindowViews.Home ? Visibility.Visible : Visibility.Collapsed;
+            HomeBottomLayer.Visibility = view == MainWindowViews.Home ? Visibility.Visible : Visibility.Collapsed;
             if (_currentView == MainWindowViews.Undeleter)
             {
                 gridFolderlbl.Text = string.Empty;
@@ -551,19 +553,19 @@ namespace ShredderUIWpf
             {
                 grs.Visibility = Visibility.Hidden;
 
-                if (_currentView == MainWindowViews.Folders)
+                if (_currentView == MainWindowViews.Folder)
                 {
                     gridFolderlbl.Text = "Shred Your Files & Folders";
                     gridFolderlbl.Margin = new System.Windows.Thickness(410, 0, 0, 0);
                 }
 
-                if (_currentView == MainWindowViews.FreeSpace)
+                if (_currentView == MainWindowViews.FreeDiskSpace)
                 {
                     gridFolderlbl.Text = "Shred Your Already Deleted Files";
                     gridFolderlbl.Margin = new System.Windows.Thickness(200, 0, 0, 0);
                 }
 
-                if (_currentView == MainWindowViews.EntireSpace)
+                if (_currentView == MainWindowViews.EntireDiskSpace)
                 {
                     gridFolderlbl.Text = "Select The Disk You Wish To Wipe";
                     gridFolderlbl.Margin = new System.Windows.Thickness(200, 0, 0, 0);
@@ -642,24 +644,18 @@ namespace ShredderUIWpf
         {
             switch (view)
             {
-                case MainWindowViews.HomePage:
+                case MainWindowViews.Home:
                     return "- Home Page";
-                case MainWindowViews.Folders:
+                case MainWindowViews.Folder:
                     return "- Folders and files shredding";
 
-                case MainWindowViews.FreeSpace:
+                case MainWindowViews.FreeDiskSpace:
                     return "- Shred Deleted Files";
-                case MainWindowViews.EntireSpace:
+                case MainWindowViews.EntireDiskSpace:
                     return "- Disk Wiping";
 
                 case MainWindowViews.Undeleter:
                     return "- Scan for Deleted Files";
-                case MainWindowViews.Default:
-                    return "";
-                case MainWindowViews.WitchCraft:
-                    return "";
-                case MainWindowViews.WitchCraftMenuOption:
-                    return "";
 
                 // Every MainWindowViews member must be listed here. A new value without a case
                 // throws.
@@ -677,17 +673,17 @@ namespace ShredderUIWpf
         {
             switch (view)
             {
-                case MainWindowViews.HomePage:
+                case MainWindowViews.Home:
                     return Properties.Resources.Home_StatusBarMessage;
-                case MainWindowViews.Folders:
+                case MainWindowViews.Folder:
                     return _isAnyFilesToShreddingSelected
                                ? Properties.Resources.Folder_StatusBarMessage2
                                : Properties.Resources.Folder_StatusBarMessage;
-                case MainWindowViews.FreeSpace:
+                case MainWindowViews.FreeDiskSpace:
                     return _isAnyDisksToShreddingSelected
                                ? Properties.Resources.FreeSpace_StatusBarMessage2
                                : Properties.Resources.FreeSpace_StatusBarMessage;
-                case MainWindowViews.EntireSpace:
+                case MainWindowViews.EntireDiskSpace:
                     return _isAnyDisksToShreddingSelected
                                ? Properties.Resources.EntireSpace_StatusBarMessage2
                                : Properties.Resources.EntireSpace_StatusBarMessage;
@@ -695,12 +691,6 @@ namespace ShredderUIWpf
                     return _isAnyDiskToScanSelected
                                ? Properties.Resources.Undeleter_StatusBarMessage2
                                : Properties.Resources.Undeleter_StatusBarMessage;
-                case MainWindowViews.Default:
-                    return "";
-                case MainWindowViews.WitchCraft:
-                    return "";
-                case MainWindowViews.WitchCraftMenuOption:
-                    return "";
                 default:
                     throw new ArgumentOutOfRangeException("view");
             }
@@ -714,7 +704,7 @@ namespace ShredderUIWpf
 
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {            
-            if (arg.State == ShreddingState.Starting)
+            if (arg.State == ShreddingState.Began)
             {
                 // A new run hides any pending balloon notification, such as the background-scan
                 // warning.
@@ -723,7 +713,7 @@ namespace ShredderUIWpf
                 {
                     ShowHighPriorityStatus(Properties.Resources.Shredding_Files_StatusBarMessage);
                 }
-                else if (arg.Source == ShreddingSource.Disk)
+                else if ((arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace))
                 {
                     ShowHighPriorityStatus(Properties.Resources.Shredding_Disks_StatusBarMessage);
                 }
@@ -731,19 +721,19 @@ namespace ShredderUIWpf
 
             // On Stop, the matching "anything selected" flag is cleared and the high-priority
             // shredding status is popped, so the view's normal status message returns.
-            if (arg.State == ShreddingState.Stopped)
+            if (arg.State == ShreddingState.Ended)
             {
                 if (arg.Source == ShreddingSource.FilesAndFolders)
                 {
                     _isAnyFilesToShreddingSelected = false;
                 }
 
-                if (arg.Source == ShreddingSource.Disk)
+                if ((arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace))
                 {
                     _isAnyDisksToShreddingSelected = false;
                 }
 
-                if (arg.Source == ShreddingSource.FilesAndFolders || arg.Source == ShreddingSource.Disk)
+                if (arg.Source == ShreddingSource.FilesAndFolders || arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace)
                 {
                     HideHighPriorityStatus();
                 }
@@ -754,27 +744,25 @@ namespace ShredderUIWpf
             // The tray Exit item is disabled between Starting and Stopped, so the app cannot be
             // left from the tray mid-shred. Closing the window itself still goes through the
             // confirmation in ShellClosing.
-            if (arg.State == ShreddingState.Starting || arg.State == ShreddingState.Stopped)
+            if (arg.State == ShreddingState.Began || arg.State == ShreddingState.Ended)
             {
-                if (arg.State == ShreddingState.Starting)
+                if (arg.State == ShreddingState.Began)
                 {
                     _isShreddingInProgress = true;
-                    // Pause and Cancel become visible only for a real source; a NonSpecific start
-                    // leaves them hidden.
-                    SetVisibilityToMenuItems(_visibleOnlyWhileShredding, arg.State == ShreddingState.Starting && arg.Source != ShreddingSource.NonSpecific);
+                    SetVisibilityToMenuItems(_visibleOnlyWhileShredding, true);
                 }
 
-                Dispatcher.BeginInvoke(new Action(delegate { _exitShredder.IsEnabled = arg.State == ShreddingState.Stopped; }));
+                Dispatcher.BeginInvoke(new Action(delegate { _exitShredder.IsEnabled = arg.State == ShreddingState.Ended; }));
 
-                if (arg.State == ShreddingState.Stopped)
+                if (arg.State == ShreddingState.Ended)
                 {
                     _isShreddingInProgress = false;
                     SetVisibilityToMenuItems(_visibleOnlyWhileShredding, false);
                 }
             }
-            else if (arg.State == ShreddingState.Running || arg.State == ShreddingState.Paused)
+            else if (arg.State == ShreddingState.Resumed || arg.State == ShreddingState.Suspended)
             {
-                ((_visibleOnlyWhileShredding[0] as MenuItem)).Header = arg.State == ShreddingState.Running ? "Resume Shredding" : "Pause Shredding";
+                ((_visibleOnlyWhileShredding[0] as MenuItem)).Header = arg.State == ShreddingState.Resumed ? "Pause Shredding" : "Resume Shredding";
 
             }
         }
@@ -942,7 +930,7 @@ namespace ShredderUIWpf
                 // Only files not marked NonRecoverable add their drive letter to _disks and count
                 // toward the total shown in the completion warning. All files are still added to
                 // the result list.
-                if (file.RecoverStatus != RecoverStatus.NonRecoverable)
+                if (file.RecoverStatus != RecoverStatus.Unrecoverable)
                 {
                     // The drive is keyed by the first character of the path, so it is collected at
                     // most once.
@@ -1007,10 +995,10 @@ namespace ShredderUIWpf
 
         private void ShowNotify()
         {
-            var iconStream = Application.GetResourceStream(new Uri("pack://application:,,,/ShredderUIWpf.NotificationIcon;component/Images/notifyIcon.ico")).Stream;
-            if (iconStream != null)
+            var iconResource = Application.GetResourceStream(new Uri("pack://application:,,,/ShredderUIWpf.NotificationIcon;component/Images/notifyIcon.ico"));
+            if (iconResource != null)
             {
-                _notifyIcon.Icon = new System.Drawing.Icon(iconStream);
+                _notifyIcon.Icon = new System.Drawing.Icon(iconResource.Stream);
             }
             _notifyIcon.ToolTipText = "Easy File Shredder";
 
@@ -1066,11 +1054,13 @@ namespace ShredderUIWpf
             _notifyIcon.TrayMouseMove += NotifyIconMouseMove;
             _notifyIcon.Visibility = Visibility.Visible;
 
-            // The menu opens on double-click, while a single left click toggles the mini progress
-            // panel, so the two gestures do not collide.
-            _notifyIcon.MenuActivation = PopupActivationMode.DoubleClick;
+            // The menu opens on right-click, a double-click restores the window and a single left
+            // click toggles the mini progress panel, so the gestures do not collide.
+            _notifyIcon.MenuActivation = PopupActivationMode.RightClick;
             _notifyIcon.DoubleClickCommand = new DelegateCommand(ShowhiddenShell);
             _notifyIcon.LeftClickCommand = new DelegateCommand(NotifyIconMouseClick);
+            // The icon is built in code, so it is created here rather than when it is loaded.
+            _notifyIcon.ForceCreate(false);
 
 
             // A WinForms timer ticks on the UI thread. It polls the cursor every 100 ms because
@@ -1094,7 +1084,7 @@ namespace ShredderUIWpf
 
         private void OnCancelShredderClick(object sender, RoutedEventArgs args)
         {
-            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Cancel);
+            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Stop);
 
         }
 
@@ -1106,13 +1096,13 @@ namespace ShredderUIWpf
         private void OnOpenFreeDiskSpaceShredderClicked(object sender, RoutedEventArgs args)
         {
             ShowhiddenShell();
-            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeSpace);
+            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
         }
 
         private void OnOpenEntireDiskSpaceShredderClicked(object sender, RoutedEventArgs args)
         {
             ShowhiddenShell();
-            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.EntireSpace);
+            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.EntireDiskSpace);
         }
 
         private void OnPutOnTopEventExecuted(bool a)
@@ -1245,7 +1235,7 @@ namespace ShredderUIWpf
 
         public void OnGridExplorerVisibilityModeChangedEventExecuted(GridExplorerVisibilityMode gridExplorerVisibilityMode)
         {
-            if (gridExplorerVisibilityMode == GridExplorerVisibilityMode.ShowFilesShredding)
+            if (gridExplorerVisibilityMode == GridExplorerVisibilityMode.GridOnly)
             {
                 explorerColumnDefinition.Width = new GridLength(0);
                 splitterColumnDefinition.Width = new GridLength(0);
@@ -1257,7 +1247,7 @@ namespace ShredderUIWpf
                 filesShreddingProgressRegion.Visibility = Visibility.Visible;
                 directoryExplorerRegion.Visibility = Visibility.Collapsed;
             }
-            else if (gridExplorerVisibilityMode == GridExplorerVisibilityMode.ShowDirectoryExplorer)
+            else if (gridExplorerVisibilityMode == GridExplorerVisibilityMode.ExplorerOnly)
             {
                 explorerColumnDefinition.Width = _settings.ExplorerColumnDefinitionMaxWidth;
                 splitterColumnDefinition.Width = new GridLength(0);
@@ -1269,7 +1259,7 @@ namespace ShredderUIWpf
                 filesShreddingProgressRegion.Visibility = Visibility.Collapsed;
                 directoryExplorerRegion.Visibility = Visibility.Visible;
             }
-            else if (gridExplorerVisibilityMode == GridExplorerVisibilityMode.ShowBoth)
+            else if (gridExplorerVisibilityMode == GridExplorerVisibilityMode.Both)
             {
                 filesShreddingColumnDefinition.MinWidth = _settings.FilesShreddingColumnDefinitionMinWidth;
                 explorerColumnDefinition.MinWidth = _settings.ExplorerColumnDefinitionMinWidth;
