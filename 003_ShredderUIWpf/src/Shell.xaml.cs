@@ -194,6 +194,17 @@ namespace ShredderUIWpf
 
         private List<string> _disks = new List<string>();
 
+        /// <summary>
+        /// The modules (workspaces) whose views make up each chapter.
+        /// </summary>
+        private static readonly Dictionary<MainWindowViews, string[]> _chapterWorkspaces = new Dictionary<MainWindowViews, string[]>
+        {
+            { MainWindowViews.Folder, new[] { "FoldersModule", "FilesShreddingProgressModule" } },
+            { MainWindowViews.FreeDiskSpace, new[] { "FreeDiskSpaceModule" } },
+            { MainWindowViews.EntireDiskSpace, new[] { "EntireDiskShreddingModule" } },
+            { MainWindowViews.Undeleter, new[] { "UndeleterModule" } }
+        };
+
         public Shell(IEventAggregator eventAggregator,
                      IUnityContainer container,
                      IExtensionAnalizerService extensionAnalizerService,
@@ -472,7 +483,7 @@ namespace ShredderUIWpf
 
         private void btnHome_Click(object sender, RoutedEventArgs e)
         {
-            ChangedCurrentMainWindowViewEventCompleted(MainWindowViews.Home);
+            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.Home);
         }
 
 
@@ -519,6 +530,11 @@ namespace ShredderUIWpf
         {
             // set the new current mode (and show it to user)
             _currentView = view;
+            string[] workspaces;
+            if (_chapterWorkspaces.TryGetValue(view, out workspaces))
+            {
+                ViewManagerService.Instance.ShowWorkspace(workspaces, _eventAggregator);
+            }
             ShowStatus();
             ChangeTitleAccordingView(view);
             homeView.Visibility = view == MainWindowViews.Home ? Visibility.Visible : Visibility.Collapsed;
