@@ -3,7 +3,6 @@ using SettingsConfiguration.MethodConfigure;
 using ShredderCOM.net;
 using ShredderComInterop.Misc;
 using SettingsConfiguration.DataModel;
-using SettingsConfiguration.WorkingConfiguration;
 
 namespace ShredderComInterop.Wiper
 {

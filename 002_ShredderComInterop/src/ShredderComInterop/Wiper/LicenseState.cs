@@ -1,0 +1,8 @@
+namespace ShredderComInterop.Wiper
+{
+    public enum LicenseState
+    {
+        Trial,
+        Accepted
+    }
+}
