@@ -163,9 +163,10 @@ namespace SettingsConfiguration.DataModel
 			// wipeSteps was empty, next is still null here.
 			this.Nodes = next;
 			dataContext.SubmitChanges();
-			// Drops the cached collection, so the next WipeSteps read reflects the chain just
-			// saved.
+			// Drops the cached collection and the change flag, so the next WipeSteps read reflects
+			// the chain just saved.
 			_wipeSteps = null;
+			_haveChanges = false;
 		}
 
 		/// <summary>
@@ -196,12 +197,13 @@ namespace SettingsConfiguration.DataModel
 		private static WipeStep WipeFromNode(Nodes node)
 		{
 			// A random node maps to a random step whatever Pattern holds. A null stored pattern
-			// stays null rather than becoming an empty array.
+			// stays null rather than becoming an empty array. A step just read is unchanged.
 			if (node.IsRandom)
 				return new RandomSequenceWipeStep();
 			return new PatternWipeStep()
 			{
-				Pattern = node.Pattern == null ? null : node.Pattern.ToArray()
+				Pattern = node.Pattern == null ? null : node.Pattern.ToArray(),
+				HaveChanges = false
 			};
 		}
 

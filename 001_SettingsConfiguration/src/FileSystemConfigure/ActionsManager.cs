@@ -294,12 +294,12 @@ namespace SettingsConfiguration.FileSystemConfigure
 
 		public Behaviors GetBehaviorIDByFileType(FileType fileType)
 		{
-			return _behaviorRepository.GetBehaviorByID(_fileTypesRepository.GetBehaviorIDByFileType(fileType)).Behaviors;
+			return _behaviorRepository.GetBehaviorByID(_fileTypesRepository.GetBehaviorIDByFileType(fileType))?.Behaviors ?? _defaultFileBehaviors;
 		}
 
 		public Behaviors GetBehaviorByFileType(string fileType)
 		{
-			return _behaviorRepository.GetBehaviorByID(_fileTypesRepository.GetBehaviorIDByFileType(fileType)).Behaviors;
+			return _behaviorRepository.GetBehaviorByID(_fileTypesRepository.GetBehaviorIDByFileType(fileType))?.Behaviors ?? _defaultFileBehaviors;
 		}
 
 		public FileType FindFileType(string fileType)

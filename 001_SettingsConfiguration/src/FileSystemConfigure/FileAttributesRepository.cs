@@ -61,7 +61,8 @@ namespace SettingsConfiguration.FileSystemConfigure
 
 			if (curBeh != null)
 			{
-				curBeh.BehaviorID = behaviorID;
+				// Its Behavior is set, as its loaded reference locks BehaviorID.
+				curBeh.Behavior = _dataContext.Behavior.Single(u => u.ID == behaviorID);
 			}
 			else
 			{

@@ -51,10 +51,10 @@ namespace SettingsConfiguration.FileSystemConfigure
         public void SetBehaviorByFileType(FileType fileType, int behaviorID)
         {
             // An existing link is updated in place, so a type keeps at most the one row this
-            // method reads back.
+            // method reads back. Its Behavior is set, as its loaded reference locks BehaviorID.
             FileTypesBehavior fileTypesBehaviorEntity = fileType.FileTypesBehavior.FirstOrDefault();
             if (fileTypesBehaviorEntity != null)
-                fileTypesBehaviorEntity.BehaviorID = behaviorID;
+                fileTypesBehaviorEntity.Behavior = _dataContext.Behavior.Single(u => u.ID == behaviorID);
             else
             {
                 fileTypesBehaviorEntity = new FileTypesBehavior();

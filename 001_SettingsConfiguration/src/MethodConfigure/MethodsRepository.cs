@@ -95,8 +95,10 @@ namespace SettingsConfiguration.MethodConfigure
         /// </summary>
         public void CommitChanges()
         {
-            // The first submit stores inserts and deletions, so the loop below reads the table
-            // with the new methods already in it.
+            // The passes of deleted methods go first. The next submit stores inserts and deletions,
+            // so the loop below reads the table with the new methods already in it.
+            foreach (var method in _deletedMethods)
+                AssignWipeStepsToCustomMethod(method, new ObservableCollection<WipeStep>());
             _dataContext.Methods.InsertAllOnSubmit(_newMethods);
             _dataContext.Methods.DeleteAllOnSubmit(_deletedMethods);
             _dataContext.SubmitChanges();
@@ -160,13 +162,13 @@ namespace SettingsConfiguration.MethodConfigure
         {
             // Pending new methods are searched along with the database rows, and methods queued
             // for deletion are left out.
-            return _dataContext.Methods.Union(_newMethods).Except(_deletedMethods).
+            return _dataContext.Methods.AsEnumerable().Union(_newMethods).Except(_deletedMethods).
                 FirstOrDefault(u => u.ID == id);
         }
 
         public Methods GetMethodByName(string name)
         {
-            return _dataContext.Methods.Union(_newMethods).Except(_deletedMethods).
+            return _dataContext.Methods.AsEnumerable().Union(_newMethods).Except(_deletedMethods).
                 FirstOrDefault(u => u.Name.ToLower() == name.ToLower());
         }
         /// <summary>

@@ -36,7 +36,8 @@ namespace SettingsConfiguration.PresetsConfigure
         {
             var p = new Presets();
             p.Name = name;
-            p.Methods = method;
+            // The method is taken from this manager's context; one from another would be inserted again.
+            p.Methods = method == null ? null : _dataContext.Methods.Single(u => u.ID == method.ID);
             p.Folders = folders;
             _dataContext.Presets.InsertOnSubmit(p);
             _dataContext.SubmitChanges();
@@ -51,7 +52,7 @@ namespace SettingsConfiguration.PresetsConfigure
         public void EditPreset(Presets preset, string name, string folders, Methods method)
         {
             preset.Name = name;
-            preset.Methods = method;
+            preset.Methods = method == null ? null : _dataContext.Methods.Single(u => u.ID == method.ID);
             preset.Folders = folders;
             _dataContext.SubmitChanges();
         }

@@ -13,10 +13,9 @@ namespace SettingsConfiguration.ScheduleConfigure
     public class Scheduler : IDisposable
     {
         /// <summary>
-        /// One static data context is shared by all Scheduler instances, and disposing any instance
-        /// disposes it.
+        /// Each Scheduler has its own data context, disposed with it.
         /// </summary>
-        private static readonly SettingsDB _dataContext;
+        private readonly SettingsDB _dataContext = new SettingsDB(StringsStorage.SettingsDBConnectionString);
         private static readonly TimeSpan _defTimersTimeSpan = new TimeSpan(0, 0, 1);
         private static int _millisecondsInSecond = 1000;
         private static readonly DateTime _minDateTime = new DateTime(2000, 1, 1);
@@ -30,7 +29,6 @@ namespace SettingsConfiguration.ScheduleConfigure
         static Scheduler()
         {
             ProgramStart = DateTime.Now;
-            _dataContext = new SettingsDB(StringsStorage.SettingsDBConnectionString);
         }
 
         public Scheduler()
@@ -81,13 +79,18 @@ namespace SettingsConfiguration.ScheduleConfigure
             var schedule = _schedules.FirstOrDefault(u => u.ID == ID);
             if (schedule != null)
             {
-                _dataContext.Schedule.DeleteOnSubmit(schedule);
+                DeleteSchedule(schedule);
             }
         }
 
         public void DeleteSchedule(Schedule schedule)
         {
+            // Its preset links go with it, and its timer stops.
+            _dataContext.SchedulePresets.DeleteAllOnSubmit(schedule.SchedulePresets);
             _dataContext.Schedule.DeleteOnSubmit(schedule);
+            _dataContext.SubmitChanges();
+            _schedules.Remove(schedule);
+            _scheduleToTimerMapping[schedule].Stop();
         }
 
         public Schedule EditSchedule(Schedule schedule, DateTime nextStart, TimeSpan interval, string name, List<Presets> presets)
@@ -100,7 +103,8 @@ namespace SettingsConfiguration.ScheduleConfigure
             schedule.Name = name;
 
             var pr = presets.Select(u => new SchedulePresets { PresetID = u.ID, Schedule = schedule });
-            // Presets are added to the existing links, not replacing them.
+            // The presets replace the existing links, which are deleted.
+            _dataContext.SchedulePresets.DeleteAllOnSubmit(schedule.SchedulePresets);
             schedule.SchedulePresets.AddRange(pr);
 
             _dataContext.SubmitChanges();

@@ -84,8 +84,8 @@ namespace SettingsCore
 
         private SettingsGroups GetGroupByNameOrCreate(string groupName)
         {
-            // Pending groups match the exact name. Database groups match ignoring case.
-            var group = _newSettingsGroups.Find(g => g.Name == groupName);
+            // Pending groups and database groups both match ignoring case.
+            var group = _newSettingsGroups.Find(g => g.Name.ToLower() == groupName.ToLower());
             if (group == null)
             {
                 group = _dataContext.SettingsGroups
