@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using SettingsConfiguration;
 using SettingsConfiguration.DataModel;
 using SettingsConfiguration.MethodConfigure;
 using ShredderCOM.net;
@@ -40,9 +41,17 @@ namespace ShredderUIWpf.Tests
             var a = NewFile("a", "a.txt", "first secret");
             var b = NewFile("b", "b.txt", "the second secret");
             var pattern = new byte[] { 0xAB, 0xCD, 0xEF };
-            var custom = new CustomWipeMethod { DataModelMethod = new Methods { Name = "Mine", Desciption = "" } };
-            custom.DataModelMethod.AddWipeStep(new RandomSequenceWipeStep());
-            custom.DataModelMethod.AddWipeStep(new PatternWipeStep { Pattern = pattern });
+            using (var db = new SettingsDB(StringsStorage.SettingsDBConnectionString))
+                db.CreateDatabase();
+            using (var methods = new MethodsRepository())
+            {
+                var method = methods.CreateNewCustomMethod("Mine");
+                method.AddWipeStep(new RandomSequenceWipeStep());
+                method.AddWipeStep(new PatternWipeStep { Pattern = pattern });
+                methods.CommitChanges();
+            }
+            // The custom method is loaded from the database, as the control panel loads it.
+            var custom = new CustomWipeMethod { DataModelMethod = new MethodsRepository().GetAllMethods().Single() };
 
             var first = Finish(Start(new FileWipeOperation(_zero, Options(delete: false), new[] { a })));
             var second = Finish(Start(new FileWipeOperation(custom, Options(delete: false, repeat: 2), new[] { b })));
