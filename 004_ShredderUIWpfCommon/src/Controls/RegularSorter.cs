@@ -58,7 +58,7 @@ namespace ShredderUIWpf.Common.Controls
             TE xVal = (TE)piX.GetValue(x, null);   // call getter
             TE yVal = (TE)piY.GetValue(y, null);   // call getter
 
-            if (tupX.Item1 == typeof(string))
+            if (typeof(TE) == typeof(string))
             {
                 if (_direction == ListSortDirection.Descending)
                     return StringLogicalComparer.Compare((string)(object)yVal, (string)(object)xVal);

@@ -36,6 +36,23 @@ namespace ShredderUIWpf.Common.Helpers
                 uiElement.Dispatcher.BeginInvoke(DispatcherPriority.Normal, operation);
             }
         }
+
+        /// <summary>
+        /// A byte count in the largest unit that keeps it at 1 or more, e.g. 536870912000 gives
+        /// "500 GB" and 1536 gives "1.5 KB".
+        /// </summary>
+        public static string SizeToUserFriendlyString(this long size)
+        {
+            string[] suffix = { "B", "KB", "MB", "GB", "TB", "PB", "EB" };
+            double value = size;
+            int i = 0;
+            while (value >= 1024 && i < suffix.Length - 1)
+            {
+                value /= 1024;
+                i++;
+            }
+            return string.Format("{0:0.##} {1}", value, suffix[i]);
+        }
     }
 
 

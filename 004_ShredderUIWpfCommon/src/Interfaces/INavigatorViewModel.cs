@@ -6,6 +6,6 @@ namespace ShredderUIWpf.Common.Interfaces
 	public interface INavigatorViewModel
 	{
 		string ActiveWorkspace { get; set; }
-		Microsoft.Practices.Unity.IUnityContainer Container { get; set; }
+		Unity.IUnityContainer Container { get; set; }
 	}
 }

@@ -19,7 +19,7 @@ namespace ShredderUIWpf.Common.Model
         public static MessageBoxResult ShowModal(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl = null)
         {
             MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, null, null, null);
+            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, null, null, helpUrl);
                 messageBox.ShowDialog();
             return messageBox.Result;
         }

@@ -118,9 +118,9 @@ namespace ShredderUIWpf.Common.Services
 		{
 			IEnumerable<string> disksInternal;
 			try {
-				// The query is lazy and runs only when enumerated, so a WMI failure here reaches
-				// the catch only if it happens before enumeration.
-				disksInternal = DiskService.GetDisksInternal();
+				// The lazy query is run here, so a WMI failure reaches the catch and the last
+				// good result is a list, not the query.
+				disksInternal = DiskService.GetDisksInternal().ToList();
 				this._lastSuccesDiskScanResult = disksInternal;
 			} catch (Exception ex) {
 				DiskService._log.Error(ex);

@@ -106,12 +106,12 @@ namespace ShredderUIWpf.Common.Services
                     // build the replacement event.
                     if (DeletedDirectoryEvent != null && renamedEventArgs.OldFullPath != null && Path.GetDirectoryName(renamedEventArgs.OldFullPath) != null)
                     {
-                        DeletedDirectoryEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Deleted, Path.GetDirectoryName(renamedEventArgs.OldFullPath), renamedEventArgs.OldName));
+                        DeletedDirectoryEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Deleted, Path.GetDirectoryName(renamedEventArgs.OldFullPath), Path.GetFileName(renamedEventArgs.OldFullPath)));
                     }
                 }
-                else if (CreatedDirectoryEvent != null && renamedEventArgs.FullPath != null && Path.GetDirectoryName(renamedEventArgs.FullPath) != null)
+                else if (IsSuitable(renamedEventArgs.FullPath) && CreatedDirectoryEvent != null && renamedEventArgs.FullPath != null && Path.GetDirectoryName(renamedEventArgs.FullPath) != null)
                 {
-                    CreatedDirectoryEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Created, Path.GetDirectoryName(renamedEventArgs.FullPath), renamedEventArgs.Name));
+                    CreatedDirectoryEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Created, Path.GetDirectoryName(renamedEventArgs.FullPath), Path.GetFileName(renamedEventArgs.FullPath)));
                 }
             }
             catch (Exception e)
@@ -161,12 +161,12 @@ namespace ShredderUIWpf.Common.Services
                 {
                     if (DeletedFileEvent != null && renamedEventArgs.OldFullPath != null && Path.GetDirectoryName(renamedEventArgs.OldFullPath) != null && renamedEventArgs.OldName != null)
                     {
-                        DeletedFileEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Deleted, Path.GetDirectoryName(renamedEventArgs.OldFullPath), renamedEventArgs.OldName));
+                        DeletedFileEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Deleted, Path.GetDirectoryName(renamedEventArgs.OldFullPath), Path.GetFileName(renamedEventArgs.OldFullPath)));
                     }
                 }
-                else if (CreatedFileEvent != null && renamedEventArgs.FullPath != null && Path.GetDirectoryName(renamedEventArgs.FullPath) != null && renamedEventArgs.Name != null)
+                else if (IsSuitable(renamedEventArgs.FullPath) && CreatedFileEvent != null && renamedEventArgs.FullPath != null && Path.GetDirectoryName(renamedEventArgs.FullPath) != null && renamedEventArgs.Name != null)
                 {
-                    CreatedFileEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Created, Path.GetDirectoryName(renamedEventArgs.FullPath), renamedEventArgs.Name));
+                    CreatedFileEvent(this, new FileSystemEventArgs(WatcherChangeTypes.Created, Path.GetDirectoryName(renamedEventArgs.FullPath), Path.GetFileName(renamedEventArgs.FullPath)));
                 }
             }
             catch (Exception e)

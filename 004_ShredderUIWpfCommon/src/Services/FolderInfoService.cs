@@ -26,7 +26,9 @@ namespace ShredderUIWpf.Common.Services
 
 	    /// <summary>
 	    /// Placeholder child put into a folder that has subfolders but has not been loaded yet, so
-	    /// the tree can show an expander. It is removed again on refresh.
+	    /// the tree can show an expander. It is removed again on refresh. Each folder gets its own
+	    /// placeholder, so one folder's selection never reaches another; having no path, each one
+	    /// equals this instance, which finds it for removal.
 	    /// </summary>
 	    readonly FolderInfo _fakeFolderInfo = new FolderInfo();
 
@@ -157,8 +159,8 @@ namespace ShredderUIWpf.Common.Services
 	    }
 
 	    /// <summary>
-	    /// Item1 and Item2 hold the two lists built by RefreshFolderInternal, in the order that
-	    /// method fills them.
+	    /// Item1 holds the items new on disk and Item2 the ones gone from it, as
+	    /// RefreshFolderInternal fills them.
 	    /// </summary>
 	    public Tuple<IEnumerable<DiskPiece>, IEnumerable<DiskPiece>> RefreshFolderRecursiveWithRest(FolderInfo parent, bool isRecursive, bool isLazy)
 	    {
@@ -192,18 +194,17 @@ namespace ShredderUIWpf.Common.Services
 	        // that disappeared from disk.
 	        parent.SubFolders.Remove(_fakeFolderInfo);
 
-            // Except relies on the equality that FolderInfo and FileInfo define. Folders found on
-            // disk go into the second list and vanished ones into the first, so callers must read
-            // the tuple in that order.
+            // Except relies on the equality that FolderInfo and FileInfo define. Items found on
+            // disk go into the first list and vanished ones into the second.
             List<FolderInfo> newFolderInfos = folderInfosByPath.Except(parent.SubFolders).ToList();
-            removedDiskPieces.AddRange(newFolderInfos);
+            newDiskPieces.AddRange(newFolderInfos);
             List<FolderInfo> removedFolders = parent.SubFolders.Except(folderInfosByPath).ToList();
-            newDiskPieces.AddRange(removedFolders);
+            removedDiskPieces.AddRange(removedFolders);
             
             List<FileInfo> newFileInfos = fileInfosByPath.Except(parent.SubFiles).ToList();
-	        removedDiskPieces.AddRange(newFileInfos);
+	        newDiskPieces.AddRange(newFileInfos);
             List<FileInfo> removedFiles = parent.SubFiles.Except(fileInfosByPath).ToList();
-	        newDiskPieces.AddRange(removedFiles);
+	        removedDiskPieces.AddRange(removedFiles);
 
             // Items that appear during a refresh always start unselected, even under a fully
             // checked parent.
@@ -268,7 +269,7 @@ namespace ShredderUIWpf.Common.Services
 	                parentSubFolder => DoesExistSubFolder(parentSubFolder.Path)).Where(
 	                    parentSubFolder => parentSubFolder.SubFolders == null))
 	            {
-	                parentSubFolder.SubFolders = new ObservableList<FolderInfo> { _fakeFolderInfo };
+	                parentSubFolder.SubFolders = new ObservableList<FolderInfo> { new FolderInfo() };
 	            }
 	        }
 

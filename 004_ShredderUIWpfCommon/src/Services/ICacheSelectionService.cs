@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ShredderUIWpf.Common.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ShredderUIWpf.Common.Services
 {
