@@ -1,8 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Threading;
+using System.Windows.Data;
 using System.Windows.Threading;
 
 namespace ShredderUIWpf.Common.Model
@@ -11,9 +12,9 @@ namespace ShredderUIWpf.Common.Model
     /// A list that background code changes under lock(SyncRoot), with ObservableCollection as the
     /// copy the views bind to. The copy follows every change on the UI thread: the dispatcher of
     /// the first list made on a thread that has one. Enumeration walks a snapshot, so a loop
-    /// survives changes from other threads.
+    /// survives changes from other threads. Bound as it is, the list shows its copy.
     /// </summary>
-    public class ObservableList<T> : IEnumerable<T>, INotifyCollectionChanged
+    public class ObservableList<T> : IEnumerable<T>, ICollectionViewFactory
     {
         private static Dispatcher _uiDispatcher;
 
@@ -45,12 +46,6 @@ namespace ShredderUIWpf.Common.Model
         public SortableObservableCollection<T> ObservableCollection
         {
             get { return _observableCollection; }
-        }
-
-        public event NotifyCollectionChangedEventHandler CollectionChanged
-        {
-            add { _observableCollection.CollectionChanged += value; }
-            remove { _observableCollection.CollectionChanged -= value; }
         }
 
         public int Count
@@ -124,6 +119,11 @@ namespace ShredderUIWpf.Common.Model
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
+        }
+
+        public ICollectionView CreateView()
+        {
+            return new ListCollectionView(_observableCollection);
         }
 
         /// <summary>
