@@ -3,7 +3,7 @@ using ShredderUIWpf.ControlPanelModule.Services;
 using ShredderUIWpf.ControlPanelModule.Views;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ShredderUIWpf.ControlPanelModule
 {
@@ -27,11 +27,9 @@ namespace ShredderUIWpf.ControlPanelModule
 		/// </summary>
 		public void Initialize()
 		{
-			// Register the services first, because resolving ControlPanelViewModel below may need
-			// them.
-			_container.RegisterType<IPresetRepository, PresetRepository>();
-			_container.RegisterType<ICustomMethodsService, CustomMethodsService>();
-			
+			// IPresetRepository and ICustomMethodsService are the Bootstrapper's single instances,
+			// so the view model below shares the method list and its pending edits with the Shell.
+
 			// Register the view as an instance so that the Resolve below, and any later one,
 			// returns this same view instead of building a new one.
 			_container.RegisterInstance(new ControlPanelView(_container.Resolve<ViewModels.ControlPanelViewModel>()));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using SettingsConfiguration.DataModel;
 using SettingsConfiguration.MethodConfigure;
 using System.Transactions;
@@ -26,9 +27,13 @@ namespace ShredderUIWpf.ControlPanelModule.Services
         #region properties
 
         #endregion
+        /// <summary>
+        /// Only the custom methods: the editor and the method list must not offer stored
+        /// non-custom rows as editable custom methods.
+        /// </summary>
         public IEnumerable<Methods> GetAllMethods()
         {
-            return _methodsRepository.GetAllMethods();
+            return _methodsRepository.GetAllMethods().Where(u => u.IsCustom);
         }
         public void DeleteMethod(Methods method)
         {

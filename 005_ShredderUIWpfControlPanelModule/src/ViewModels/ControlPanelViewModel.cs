@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 using SettingsConfiguration;
 using SettingsConfiguration.DataModel;
 using SettingsConfiguration.MethodConfigure;
@@ -110,7 +110,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
 
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            if (arg.State == ShreddingState.Start)
+            if (arg.State == ShreddingState.Began)
             {
                 IsShreddingInProgress = true;
             }
@@ -218,8 +218,10 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 _method = value; 
                 // The selection is remembered per main-window view, so switching views restores
                 // each view's own method. Before the first view change, _currentView holds the
-                // enum default, and selections are stored under that key.
-                _viewMethodCache[_currentView] = _method;
+                // enum default, and selections are stored under that key. The "Configure..."
+                // surrogate is not remembered, so the cache keeps the method chosen before it.
+                if (!ReferenceEquals(_method, _surrogateConfigMethod))
+                    _viewMethodCache[_currentView] = _method;
                 RaisePropertyChanged(() => Method);
             }
         }
@@ -516,8 +518,8 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             {
                 _gridExplorerVisibilityModeIndex = value;
                 // The index is cast straight to the enum and persisted, so index order must match
-                // GridExplorerVisibilityMode values. The switch in RaisePropertyChanged assumes 0
-                // is Explorer, 1 is Grid and 2 is Both.
+                // GridExplorerVisibilityMode values: 0 is Both, 1 is Explorer and 2 is Grid, as in
+                // the switch in RaisePropertyChanged and the view's list.
                 _settings.ExplorerMode = (GridExplorerVisibilityMode) _gridExplorerVisibilityModeIndex;
                 RaisePropertyChanged(() => GridExplorerVisibilityModeIndex);
                 _syncCommand = null;
@@ -539,18 +541,19 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
 
             if ("GridExplorerVisibilityModeIndex" == propertyName)
             {
-                // Index 0 maps to Explorer, 1 to Grid and 2 to Both. Any other index publishes
-                // nothing, even though the setter has already cast it into _settings.ExplorerMode.
+                // Index 0 maps to Both, 1 to Explorer and 2 to Grid, the enum's order. Any other
+                // index publishes nothing, even though the setter has already cast it into
+                // _settings.ExplorerMode.
                 switch (GridExplorerVisibilityModeIndex)
                 {
                     case 0:
-                        _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.Explorer);
+                        _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.Both);
                         break;
                     case 1:
-                        _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.Grid);
+                        _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.ExplorerOnly);
                         break;
                     case 2:
-                        _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.Both);
+                        _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.GridOnly);
                         break;
                 }
             }
@@ -567,8 +570,12 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                     // rebuilt so that methods added in the editor appear.
                     new CustomMethodsView(new CustomMethodsViewModel(_eventAggregator,_customMethodsService)).InitDialog();
                     RefreshMethods();
-                    // The early return skips the publish. Method still refers to the old
-                    // surrogate, which is no longer in the rebuilt list.
+                    // The early return skips the publish here. The method chosen before the
+                    // surrogate is then selected again from the rebuilt list (by name, since the
+                    // list holds new objects), which publishes it.
+                    WipeMethod previous;
+                    _viewMethodCache.TryGetValue(_currentView, out previous);
+                    Method = Methods.FirstOrDefault(u => previous != null && u.Name == previous.Name) ?? Methods.First();
                     return;
                 }
                 _eventAggregator.GetEvent<CurrentMethodChangedEvent>().Publish(Method);
@@ -731,8 +738,8 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             get
             {
                 // The sync button is enabled only in views that allow layout switching, and not in
-                // the grid-only layout (index 1).
-                return IsGridExplorerVisibilityModeEnabled && GridExplorerVisibilityModeIndex != 1;
+                // the grid-only layout (index 2).
+                return IsGridExplorerVisibilityModeEnabled && GridExplorerVisibilityModeIndex != 2;
             }
             set
             {
@@ -751,7 +758,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         /// </summary>
         public void OnMenuCommandExecuted(DiskInfo disk)
         {
-            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.ShreddingView);
+            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
             _eventAggregator.GetEvent<MarkFreeDiskSpaceOnDiskTreePanelEvent>().Publish(new MarkDiskArg() { Disk = disk, IsSelected = true });
             IsSplitbuttonDropDownMenuOpen = false;
         }
@@ -783,13 +790,13 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         private void InitMethods()
         {
             Methods = null;
-            // The grid view defaults to the first method in name order. The shredding and
-            // resource-message views default to the method named "Zero", or null if no method has
+            // The folder view defaults to the first method in name order. The free-space and
+            // entire-disk views default to the method named "Zero", or null if no method has
             // that name. Other views have no entry, so RefreshMethod leaves Method unchanged when
             // they are shown.
-            _viewMethodCache[MainWindowViews.GridView] = Methods.FirstOrDefault();
-            _viewMethodCache[MainWindowViews.ShreddingView] = Methods.FirstOrDefault(u => u.Name == "Zero");
-            _viewMethodCache[MainWindowViews.RecourceMessage] = Methods.FirstOrDefault(u => u.Name == "Zero");
+            _viewMethodCache[MainWindowViews.Folder] = Methods.FirstOrDefault();
+            _viewMethodCache[MainWindowViews.FreeDiskSpace] = Methods.FirstOrDefault(u => u.Name == "Zero");
+            _viewMethodCache[MainWindowViews.EntireDiskSpace] = Methods.FirstOrDefault(u => u.Name == "Zero");
         }
 
 
@@ -807,19 +814,19 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         private MainWindowViews _currentView;
 
         /// <summary>
-        /// Layout switching is enabled for the repository and grid views. Method selection is
-        /// enabled for grid, shredding and resource-message. Chapters are enabled only for the
-        /// chapters view. _currentView must be updated before RefreshMethod so the correct cached
+        /// Layout switching is enabled for the undeleter and folder views. Method selection is
+        /// enabled for folder, free-space and entire-disk. Chapters are enabled only for the
+        /// undeleter view. _currentView must be updated before RefreshMethod so the correct cached
         /// method is restored.
         /// </summary>
         public void ChangedCurrentMainWindowViewEventCompleted(MainWindowViews view)
         {
-            IsGridExplorerVisibilityModeEnabled = view == MainWindowViews.RepositoryView ||
-                                                  view == MainWindowViews.GridView;
-            IsMethodsEnabled = view == MainWindowViews.GridView ||
-                               view == MainWindowViews.ShreddingView ||
-                               view == MainWindowViews.RecourceMessage;
-            IsChaptersEnabled = view == MainWindowViews.ChaptersView;
+            IsGridExplorerVisibilityModeEnabled = view == MainWindowViews.Undeleter ||
+                                                  view == MainWindowViews.Folder;
+            IsMethodsEnabled = view == MainWindowViews.Folder ||
+                               view == MainWindowViews.FreeDiskSpace ||
+                               view == MainWindowViews.EntireDiskSpace;
+            IsChaptersEnabled = view == MainWindowViews.Undeleter;
             _currentView = view;
             RefreshMethod();
         }

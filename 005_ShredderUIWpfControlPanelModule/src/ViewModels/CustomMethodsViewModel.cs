@@ -201,12 +201,13 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             }
         }
         /// <summary>
-        /// Moves a step one place later. The last step is left unchanged.
+        /// Moves a step one place later. The last step, or a step not in the list (index -1), is
+        /// left unchanged.
         /// </summary>
         private void OnWipeStepDownCommandExecuted(WipeStep wipestep)
         {
             var moveFrom = CurrentMethod.WipeSteps.IndexOf(wipestep);
-            if (moveFrom < CurrentMethod.WipeSteps.Count - 1)
+            if (moveFrom >= 0 && moveFrom < CurrentMethod.WipeSteps.Count - 1)
             {
                 CurrentMethod.WipeSteps.Move(moveFrom, moveFrom + 1);
                 IsApplyable = true;
@@ -308,7 +309,8 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         /// <summary>
         /// Replaces every existing step with a freshly generated sequence of
         /// GenerateRandomStepCount steps. The dialog only becomes applyable here if steps were
-        /// removed; each added step also sets it.
+        /// removed; each added step also sets it. AddWipeStep puts each step before the one added
+        /// last, so the sequence is added from its end to keep its order.
         /// </summary>
         private void OnGenerateRandomStepCommandExecuted()
         {
@@ -317,7 +319,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 if (CurrentMethod.WipeSteps.Count > 0) IsApplyable = true;
                 CurrentMethod.WipeSteps.Clear();
                 var generated = RandomSequenceGenerator.GenerateRandomSequence(GenerateRandomStepCount);
-                foreach (var item in generated)
+                foreach (var item in generated.Reverse())
                 {
                     AddWipeStep(item);
                 }
@@ -369,6 +371,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 var resultingBytes = new byte[currentPattern.PatternAsCollection.Count / 8];
                 RandomSequenceGenerator.GenerateBytes(resultingBytes);
                 currentPattern.Pattern = resultingBytes;
+                BitCount = currentPattern.PatternAsCollection.Count;
             }
         }
 
@@ -416,6 +419,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                     resultingBytes[i] = 255;
                 }
                 currentPattern.Pattern = resultingBytes;
+                BitCount = currentPattern.PatternAsCollection.Count;
             }
         }
 
@@ -442,6 +446,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                     resultingBytes[i] = 0;
                 }
                 currentPattern.Pattern = resultingBytes;
+                BitCount = currentPattern.PatternAsCollection.Count;
             }
         }
 
@@ -582,9 +587,13 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 return (_deactivatedWindowCommand);
             }
         }
+        /// <summary>
+        /// The window is closed, by any means: what was not applied is dropped, so it cannot be
+        /// committed later through the shared service.
+        /// </summary>
         private void OnDeactivatedWindowCommandExecuted()
         {
-
+            _customMethodsService.RollbackChanges();
         }
         #endregion
 
@@ -627,11 +636,13 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             {
                 if (CurrentWipeStep is PatternWipeStep)
                 {
+                    ((CurrentWipeStep as PatternWipeStep).PatternAsCollection).CollectionChanged -= PatternAsCollection_CollectionChanged;
                     ((CurrentWipeStep as PatternWipeStep).PatternAsCollection).CollectionChanged += PatternAsCollection_CollectionChanged;
                 }
-                // Setting BitCount also sets IsApplyable, so selecting a step by itself marks the
-                // dialog as changed.
-                BitCount = CurrentWipeStep is PatternWipeStep ? (CurrentWipeStep as PatternWipeStep).PatternAsCollection.Count : 0;
+                // The field is set, not BitCount, so selecting a step does not mark the dialog as
+                // changed.
+                _bitCount = CurrentWipeStep is PatternWipeStep ? (CurrentWipeStep as PatternWipeStep).PatternAsCollection.Count : 0;
+                RaisePropertyChanged(() => BitCount);
                 return;
             }
             if (propertyName == "CurrentMethod")
@@ -665,9 +676,9 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         #region validation
         public bool ValidateCurrentMethodName()
         {
-            // Treats a name as duplicate only when another method with a different ID has that
-            // name.
-            var sameNameMethod = Methods.FirstOrDefault(u => u.ID != CurrentMethod.ID && u.Name == CurrentMethod.Name);
+            // Treats a name as duplicate only when another method has that name. Methods are told
+            // apart by reference, since every unsaved method has ID 0.
+            var sameNameMethod = Methods.FirstOrDefault(u => u != CurrentMethod && u.Name == CurrentMethod.Name);
             if (sameNameMethod != null)
                 MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.OK, Resources.Method_window_title,
                      string.Format(Resources.Please_rename_method, sameNameMethod.Name), null);
@@ -696,7 +707,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                     MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.OK, Resources.Method_window_title,
                      string.Format(Resources.Method_shouldnt_contain_empty_pattern_steps, item.Name), null);
                 }
-                if (Methods.Any(u => u.Name == item.Name && u.ID != item.ID))
+                if (Methods.Any(u => u.Name == item.Name && u != item))
                 {
                     res = false;
                     MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.OK, Resources.Method_window_title,

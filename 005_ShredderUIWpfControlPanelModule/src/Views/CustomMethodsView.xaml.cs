@@ -3,6 +3,8 @@ using System.Windows.Controls;
 using SettingsConfiguration;
 using ShredderUIWpf.ControlPanelModule.ViewModels;
 using Image = System.Windows.Controls.Image;
+using MethodConfigure = SettingsConfiguration.MethodConfigure;
+using CustomMethodConfigure = SettingsConfiguration.CustomMethodConfigure;
 
 namespace ShredderUIWpf.ControlPanelModule.Views
 {
@@ -56,7 +58,8 @@ namespace ShredderUIWpf.ControlPanelModule.Views
 
 		private void Button_Click_1(object sender, RoutedEventArgs e)
 		{
-			NameTextEdit.Visibility = Visibility.Visible;
+			// SetCurrentValue keeps the box's binding to IsRenaming, so it hides again after the rename.
+			NameTextEdit.SetCurrentValue(VisibilityProperty, Visibility.Visible);
 			NameTextEdit.Focus();
 		}
 
