@@ -1,6 +1,7 @@
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
 using ShredderUIWpf.Common.Model;
+using ShredderUIWpf.FilesShreddingProgressModule.Services;
+using Unity;
 using ShredderUIWpf.FilesShreddingProgressModule.Views;
 
 namespace ShredderUIWpf.FilesShreddingProgressModule
@@ -14,6 +15,9 @@ namespace ShredderUIWpf.FilesShreddingProgressModule
 
         public override void Initialize()
         {
+            // The view model below needs the wipe service; one serves the module.
+            _container.RegisterSingleton<IWipeService, WipeService>();
+
             // The view is added under the name "FilesShreddingProgressView", and the descriptor
             // below must use the same region and view names so the workspace can find it.
             _regionManager.Regions["FilesShreddingProgressRegion"].Add(

@@ -20,6 +20,12 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
             // the custom comparer as the only thing that orders the top level.
             base.Sort(sortBy, direction);
 
+            // The columns show DiskPiece.X, so the pieces are compared by X. A column of no
+            // piece property (Process) is not sorted.
+            sortBy = sortBy.Replace("DiskPiece.", string.Empty);
+            if (GetPieceProperty(sortBy) == null)
+                return;
+
             var viewSource = CollectionViewSource.GetDefaultView(ItemsSource) as ListCollectionView;
             if (viewSource != null) {
                 // Only top-level folders recurse. Files arrive as null and are skipped.
@@ -38,13 +44,21 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
         private static IComparer<ExtendedDiskPiece> GetComparerer(string sortBy, ListSortDirection direction)
         {
             var type = typeof(CustomerSorter<>);
-            // sortBy must name a public DiskPiece property whose type implements IComparable of
+            // sortBy must name a public piece property whose type implements IComparable of
             // itself; otherwise building the sorter throws.
-            var typeArgs = new[] { typeof(DiskPiece).GetProperty(sortBy).PropertyType };
+            var typeArgs = new[] { GetPieceProperty(sortBy).PropertyType };
             var constructorArg = new Type[] { typeof(string), typeof(ListSortDirection) };
             var param = new object[] { sortBy, direction };
             var sorter = (IComparer<ExtendedDiskPiece>)type.MakeGenericType(typeArgs).GetConstructor(constructorArg).Invoke(param);
             return sorter;
+        }
+
+        /// <summary>
+        /// Properties is declared by files and folders, not by DiskPiece.
+        /// </summary>
+        private static System.Reflection.PropertyInfo GetPieceProperty(string name)
+        {
+            return typeof(DiskPiece).GetProperty(name) ?? typeof(FileInfo).GetProperty(name);
         }
 
         private void SortCollection(string sortBy, ListSortDirection direction, ExtendedDiskPiece folder)

@@ -21,38 +21,40 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Converters
                 return string.Empty;
 
             string status = string.Empty;
+            // The status texts are formats: {0} is the item's name, and {1} the lock error.
+            var name = diskInfo.DiskPiece == null ? string.Empty : diskInfo.DiskPiece.Caption;
             switch (diskInfo.Status) {
                 case Status.Unknown:
                     status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusUnknown;
                     break;
                 case Status.WaitingForProcessing:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusStatring;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusStatring, name);
                     break;
                 case Status.Processed:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusDone;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusDone, name);
                     break;
                 case Status.NotFound:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusFileNotFound;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusFileNotFound, name);
                     break;
                 case Status.Locked:
-                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusFileLocked, diskInfo.ErrorMessage);
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusFileLocked, name, diskInfo.ErrorMessage);
                     break;
                 case Status.Paused:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusPauseShredding;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusPauseShredding, name);
                     break;
                 case Status.Resumed:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusResumeShredding;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusResumeShredding, name);
                     break;
                 case Status.Stopped:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusStopShredding;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusStopShredding, name);
                     break;
                 case Status.LimitDateWipe:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusTryout;
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusTryout, name);
                     break;
                 // Any status not listed above, which includes most failures, is shown as access
                 // denied, with the error text appended when there is one.
                 default:
-                    status = ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusDenied.ToString();
+                    status = string.Format(ShredderUIWpf.FilesShreddingProgressModule.Properties.Resources.StatusDenied, name);
                     if (!string.IsNullOrWhiteSpace(diskInfo.ErrorMessage)) {
                         // Trailing line breaks are removed so the appended message does not end
                         // with a blank line.

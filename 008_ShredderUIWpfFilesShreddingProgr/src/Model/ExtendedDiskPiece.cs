@@ -43,8 +43,9 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Model
             { 
                 _content = value;
 
-                // A handler is attached on every assignment and forwards changes to the static
-                // ContentChanged with this piece as sender.
+                // A handler is attached to each list assigned (none for null) and forwards its
+                // changes to the static ContentChanged with this piece as sender.
+                if (_content != null)
                 _content.ObservableCollection.CollectionChanged += (sender, e) =>
                                                                 {
                                                                     ContentChanged.Invoke(this, e);
@@ -64,9 +65,9 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Model
 
         /// <summary>
         /// Static, so one subscriber receives content changes from every piece; the sender tells
-        /// them apart.
+        /// them apart. The empty default handler lets pieces change with no subscriber.
         /// </summary>
-        public static event EventHandler<NotifyCollectionChangedEventArgs> ContentChanged;
+        public static event EventHandler<NotifyCollectionChangedEventArgs> ContentChanged = delegate { };
 
         public DiskPiece RestoreTo { get; set; }
 
