@@ -283,6 +283,9 @@ namespace ShredderUIWpf
                     _eventAggregator,
                     _container);
             DataContext = controlPanelViewModel;
+            // The control panel module's view resolves this same view model, so both show one method
+            // list.
+            _container.RegisterInstance(controlPanelViewModel);
 
             homeView.Init(new global::ShredderUIWpf.HomeModule.ViewModels.HomeViewModel(eventAggregator, container));
 
