@@ -51,24 +51,24 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         }
 		
 		/// <summary>
-		/// File and free-disk shredding share one label. Any state other than Running clears the
+		/// File and free-disk shredding share one label. Any state other than Began clears the
 		/// text, including a pause.
 		/// </summary>
 		public void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-	        Boolean running = (arg.State == ShreddingState.Running);
+	        Boolean running = (arg.State == ShreddingState.Began);
 
             if (running)
             {
 	            switch(arg.Source)
 				{
-		            case ShreddingSource.Files:
+		            case ShreddingSource.FilesAndFolders:
 				        Operation = "Shredding...";
 					    break;
-				    case ShreddingSource.Freedisks:
+				    case ShreddingSource.FreeDiskSpace:
 				        Operation = "Shredding...";
 					    break;
-				    case ShreddingSource.Scanning:
+				    case ShreddingSource.RecoverScan:
 				        Operation = "Scanning...";
 					    break;
 				    default:

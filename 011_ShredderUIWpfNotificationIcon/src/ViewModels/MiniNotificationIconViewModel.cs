@@ -30,7 +30,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 	    private ICommand _pauseResumeCommand;
 	    private ICommand _cancelCommand;
         /// <summary>
-        /// Initial label. It changes only when a Paused or Resumed state arrives.
+        /// Initial label. It changes only when a Suspended or Resumed state arrives.
         /// </summary>
         private string _pauseLabel="Pause";
 	    private string _operation;
@@ -118,35 +118,35 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         }
 
         /// <summary>
-        /// Each state touches only its own property. Running and Finished drive IsShredding, while
-        /// Paused and Resumed drive the label, so a pause keeps the buttons enabled.
+        /// Each state touches only its own property. Began and Ended drive IsShredding, while
+        /// Suspended and Resumed drive the label, so a pause keeps the buttons enabled.
         /// </summary>
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            if (arg.State == ShreddingState.Running || arg.State == ShreddingState.Finished)
+            if (arg.State == ShreddingState.Began || arg.State == ShreddingState.Ended)
             {               
-				IsShredding = arg.State == ShreddingState.Running;
+				IsShredding = arg.State == ShreddingState.Began;
             }
 			
-            if (arg.State == ShreddingState.Paused || arg.State == ShreddingState.Resumed)
+            if (arg.State == ShreddingState.Suspended || arg.State == ShreddingState.Resumed)
             {               
-				PauseLabel = arg.State == ShreddingState.Paused ? "Resume" : "Pause";
+				PauseLabel = arg.State == ShreddingState.Suspended ? "Resume" : "Pause";
             }
        
-            if (arg.State == ShreddingState.Running)
+            if (arg.State == ShreddingState.Began)
             {     
 				// Updated only when a run starts. It keeps its value through pauses and after
 				// finishing.
-				HideUnavailableItems = arg.Source == ShreddingSource.Scanning;
+				HideUnavailableItems = arg.Source == ShreddingSource.RecoverScan;
 	            switch(arg.Source)
 				{
-		            case ShreddingSource.Files:
+		            case ShreddingSource.FilesAndFolders:
 				        Operation = "Shredding...";
 					    break;
-				    case ShreddingSource.Freedisks:
+				    case ShreddingSource.FreeDiskSpace:
 				        Operation = "Shredding...";
 					    break;
-				    case ShreddingSource.Scanning:
+				    case ShreddingSource.RecoverScan:
 				        Operation = "Scanning...";
 					    break;
 				    default:
@@ -156,7 +156,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
             }
             else
 			{
-				// Every non-Running state, including Paused and Resumed, clears the operation
+				// Every non-Began state, including Suspended and Resumed, clears the operation
 				// text.
 				Operation= "";
 			}
@@ -234,12 +234,12 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         }
 
         /// <summary>
-        /// This view model does not track whether the run is paused. It sends Toggle, and the label
-        /// follows the Paused or Resumed state that comes back.
+        /// This view model does not track whether the run is paused. It sends PauseResume, and the label
+        /// follows the Suspended or Resumed state that comes back.
         /// </summary>
         public void OnPauseResumeCommandExecuted()
         {          
-            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Toggle);  
+            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.PauseResume);  
         }
 
         public ICommand CancelCommand
@@ -254,12 +254,12 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         }
 
         /// <summary>
-        /// Only requests cancellation. IsShredding and the buttons change when a Finished state
+        /// Only requests cancellation. IsShredding and the buttons change when an Ended state
         /// arrives.
         /// </summary>
         public void OnCancelCommandExecuted()
         {
-            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Cancel);  
+            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Stop);  
         }
         
 

@@ -78,7 +78,7 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
 
         public void OnStartScanningCommandExecuted()
         {
-            _eventAggregator.GetEvent<ScanningRequestEvent>().Publish(ScanningRequestState.Run);
+            _eventAggregator.GetEvent<ScanningRequestEvent>().Publish(ScanningRequestState.Start);
         }
 
         public ICommand StopScanningCommand
@@ -88,9 +88,9 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
 
         public void OnStopScanningCommandExecuted()
         {
-			// Stopping a scan publishes two requests: first a shredding Abort, then a scanning
+			// Stopping a scan publishes two requests: first a shredding Terminate, then a scanning
 			// Stop.
-			_eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Abort);
+			_eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Terminate);
             _eventAggregator.GetEvent<ScanningRequestEvent>().Publish(ScanningRequestState.Stop);
         }
 
@@ -108,13 +108,13 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
         {
             if(State == StatisticsViewState.ReadyToShredding || State == StatisticsViewState.None || State == StatisticsViewState.ReadyToScanning)
             {
-                if (view == MainWindowViews.FreeDiskScreen)
+                if (view == MainWindowViews.FreeDiskSpace)
                     State = StatisticsViewState.ReadyToShredding;
-                else if(view == MainWindowViews.EntireDiskScreen)
+                else if(view == MainWindowViews.EntireDiskSpace)
                     State = StatisticsViewState.ReadyToShredding;
-                else if(view == MainWindowViews.FreeSpaceDiskScreen)
+                else if(view == MainWindowViews.Folder)
                     State = StatisticsViewState.ReadyToShredding;
-                else if(view == MainWindowViews.RecoverFilesScreen)
+                else if(view == MainWindowViews.Undeleter)
                     State = StatisticsViewState.ReadyToScanning;
                 else
                     State = StatisticsViewState.None;
@@ -180,24 +180,24 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
 
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            // A Starting event from a Recovering source puts the panel into Scanning, not
+            // A Began event from a RecoverScan source puts the panel into Scanning, not
             // Shredding.
-            if (arg.State == ShreddingState.Starting)
+            if (arg.State == ShreddingState.Began)
             {
-	            IsShreddingInProgress = (arg.State == ShreddingState.Starting);
+	            IsShreddingInProgress = (arg.State == ShreddingState.Began);
 
 	            switch (arg.Source)
                 {
-	                case ShreddingSource.Files:
+	                case ShreddingSource.FilesAndFolders:
 		                State = StatisticsViewState.Shredding;
 		                break;
-	                case ShreddingSource.DisksDeleteAllFreeSpace:
+	                case ShreddingSource.FreeDiskSpace:
 		                State = StatisticsViewState.Shredding;
 		                break;
-	                case ShreddingSource.DisksDeleteEntireESpace:
+	                case ShreddingSource.EntireDiskSpace:
 		                State = StatisticsViewState.Shredding;
 		                break;
-	                case ShreddingSource.Recovering:
+	                case ShreddingSource.RecoverScan:
 		                State = StatisticsViewState.Scanning;
 		                break;
 	                default:
@@ -205,15 +205,15 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
 	                }
             }
 
-            if (arg.State == ShreddingState.Finished)
+            if (arg.State == ShreddingState.Ended)
             {
 	            // Always false in this branch. A finished run therefore ends with false, not null,
 	            // and keeps the panel off the start layout.
-	            IsShreddingInProgress = (arg.State == ShreddingState.Starting);
+	            IsShreddingInProgress = (arg.State == ShreddingState.Began);
 
                 // Only a finished recovery scan changes State. A finished shred stays in Shredding
                 // until a new session resets it.
-                if (arg.Source == ShreddingSource.Recovering)
+                if (arg.Source == ShreddingSource.RecoverScan)
                 {
                     State = StatisticsViewState.ReadyToRecover;
                 }
@@ -265,7 +265,7 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
 				 return;
 			 }
 
-			_eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(flag == "1" ? ShreddingRequestState.RunAgain : ShreddingRequestState.Run);
+			_eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(flag == "1" ? ShreddingRequestState.ReRun : ShreddingRequestState.Start);
 	    }
 
 
@@ -275,12 +275,12 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
         }
 
         /// <summary>
-        /// Pause and resume share this one request. The same Pause value is sent either way, and
+        /// Pause and resume share this one request. The same PauseResume value is sent either way, and
         /// the receiver does the toggling.
         /// </summary>
         public void OnResumePauseShreddingCommandExecuted()
         {
-            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Pause);
+            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.PauseResume);
         }
 
         public ICommand CancelShreddingCommand
@@ -290,7 +290,7 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
 
         public void OnCancelShreddingCommandExecuted()
         {
-            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Cancel);
+            _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Stop);
         }
 
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using ShredderUIWpf.StatisticsModule.Framework;
 using ShredderUIWpf.StatisticsModule.ViewModels;
-using ShredderUIWpf.Common.Model;
 
 namespace ShredderUIWpf.StatisticsModule.Views
 {
@@ -12,6 +11,12 @@ namespace ShredderUIWpf.StatisticsModule.Views
         {
             InitializeComponent();
             DataContext = statisticsViewModel;
+            // The run state arrives on the publisher's thread; the visual state follows it on the UI thread.
+            statisticsViewModel.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "IsShreddingInProgress")
+                    Dispatcher.BeginInvoke(new System.Action(() => ProgressChanged(statisticsViewModel.IsShreddingInProgress)));
+            };
         }
 
         /// <summary>
