@@ -16,10 +16,10 @@ namespace ShredderUIWpf.UndeleterModule.Repositories
         {
             return new System.Collections.Generic.List<SelectionCommand>()
             {
-                new SelectionCommand(SelectionCommandType.Invert){Title="Selection"},
-                new SelectionCommand(SelectionCommandType.DeselectAll){Title="Deselect All"},
+                new SelectionCommand(SelectionCommandType.Choise){Title="Selection"},
+                new SelectionCommand(SelectionCommandType.UncheckAll){Title="Deselect All"},
                 new SelectionCommand(SelectionCommandType.SelectAll){Title="Select All"},
-                new SelectionCommand(SelectionCommandType.InvertSelection){Title="Invert Selection"},
+                new SelectionCommand(SelectionCommandType.InvertAll){Title="Invert Selection"},
             };
         }
         #endregion

@@ -6,7 +6,6 @@ using Microsoft.Practices.Prism.ViewModel;
 using ShredderUIWpf.Common.Events;
 using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.Common.Services;
-using ShredderUIWpf.UndeleterModule.Events;
 using ShredderUIWpf.UndeleterModule.Repositories;
 using System;
 using System.Collections.Generic;
@@ -188,19 +187,19 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
 
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            if (arg.State == ShreddingState.Started)
+            if (arg.State == ShreddingState.Began)
             {
                 _isShreddingInProgress = true;
                 IsEnabled = false;
 
-                // Selections are cleared only when the run was started from this screen, and a
+                // Selections are cleared only when the run was started from another screen, and a
                 // deleted event is published for each disk.
-                if (arg.Source == ShreddingSource.Undeleter)
+                if (arg.Source != ShreddingSource.RecoverScan)
                 {
                     SetSelectionStateOfFreeDiskSpace("", false);
                 }
             }
-            else if (arg.State == ShreddingState.Finished)
+            else if (arg.State == ShreddingState.Ended)
             {
                 // Finishing does not re-enable the view. Only a new session does that, via
                 // OnStartNewSessionEventExecuted.
@@ -241,7 +240,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             {
                 var messageBoxResult = ShredderUIWpf.Common.Model.MessageBox.ShowModal(messageBoxType: MessageBoxType.Information,
                                                                                        messageButtons: MessageButtons.OKCancel,
-                                                                                       caption: "New Session Required",
+                                                                                       title: "New Session Required",
                                                                                        message: "Last shredding report will be cleared and new session started.");
                 if (messageBoxResult == ShredderUIWpf.Common.Model.MessageBoxResult.OK)
                 {
@@ -275,7 +274,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             if (e.PropertyName == "IsSelected")
             {
-                _eventAggregator.GetEvent<AnyDisksToShreddingSelectedChangedEvent>().Publish(DiskInfos.Any(u => u.IsSelected));
+                _eventAggregator.GetEvent<AnyDisksToScanSelectedChangedEvent>().Publish(DiskInfos.Any(u => u.IsSelected));
             }
         }
         private void OnPluggableDeviceListUpdatedEventExecuted(bool flag)
@@ -311,7 +310,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         }
 
         /// <summary>
-        /// Choosing any entry other than SelectDisk in the selection list acts as a one-shot
+        /// Choosing any entry other than Choise in the selection list acts as a one-shot
         /// command. The work is posted to the dispatcher so it runs after the current property
         /// notification completes.
         /// </summary>
@@ -325,7 +324,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                     return;
                 }
 
-                if (SelectionCommand.SelectionCommandType == SelectionCommandType.SelectDisk)
+                if (SelectionCommand.SelectionCommandType == SelectionCommandType.Choise)
                 {
                     return;
                 }
@@ -351,7 +350,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             {
                 var messageBoxResult = ShredderUIWpf.Common.Model.MessageBox.ShowModal(messageBoxType: MessageBoxType.Information,
                                                                                        messageButtons: MessageButtons.OKCancel,
-                                                                                       caption: "New Session Required",
+                                                                                       title: "New Session Required",
                                                                                        message: "Last shredding report will be cleared and new session started.");
                 if (messageBoxResult == ShredderUIWpf.Common.Model.MessageBoxResult.OK)
                 {
@@ -367,21 +366,21 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             {
                 // While a run is in progress the bulk command is discarded and the list is reset
                 // without touching any selection.
-                SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.SelectDisk);
+                SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
                 return;
             }
 
             if (SelectionCommand.SelectionCommandType == SelectionCommandType.SelectAll)
-                SetSelectionStateOfFreeDiskSpace("", false);
-            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.UnSelectAll)
                 SetSelectionStateOfFreeDiskSpace("", true);
-            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.ChangeSelect)
+            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.UncheckAll)
+                SetSelectionStateOfFreeDiskSpace("", false);
+            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.InvertAll)
                 SetSelectionStateOfFreeDiskSpace("", null);
 
-            // Resetting to SelectDisk returns the list to its neutral entry, so the same command
+            // Resetting to Choise returns the list to its neutral entry, so the same command
             // can be picked again. This re-enters RaisePropertyChanged, which stops at the
-            // SelectDisk check.
-            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.SelectDisk);
+            // Choise check.
+            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
         }
 
         private bool _isShreddingInProgress = false;

@@ -9,14 +9,13 @@ using System.Windows;
 using log4net;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 using Shredder.Misc;
 using ShredderComInterop.Undeleter;
 using ShredderUIWpf.Common.Controls;
 using ShredderUIWpf.Common.Events;
 using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.Common.Services;
-using ShredderUIWpf.UndeleterModule.Events;
 using ShredderUIWpf.UndeleterModule.Model;
 using ShredderUIWpf.UndeleterModule.Properties;
 using ShredderUIWpf.UndeleterModule.Views;
@@ -155,10 +154,10 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             if (_isManualScanning)
             {
-                // Replacing the file list while a scan runs needs the user's confirmation. Only an
-                // OK result cancels the scan and loads the new files; any other answer keeps the
+                // Replacing the file list while a scan runs needs the user's confirmation. Only a
+                // Yes cancels the scan and loads the new files; any other answer keeps the
                 // running scan.
-                if (MessageBox.ShowModal(MessageBoxType.Warning, MessageButtons.YesNo, Resource.Scanning_is_already_started_title, Resource.Scanning_is_already_started_message) == MessageBoxResult.OK)
+                if (MessageBox.ShowModal(MessageBoxType.Warning, MessageButtons.YesNo, Resource.Scanning_is_already_started_title, Resource.Scanning_is_already_started_message) == MessageBoxResult.Yes)
                 {
                     if (_source != null)
                     {
@@ -301,8 +300,8 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
 
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
-                State = ShreddingState.Preparing,
-                Source = ShreddingSource.Scanning
+                State = ShreddingState.Began,
+                Source = ShreddingSource.RecoverScan
             });
             isStopped = false;
             IsShreddingBegun = true;
@@ -336,13 +335,13 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             _log.Info("Scanning completed");
             _isManualScanning = false;
-            // Caps the final progress at 100. _overallprogress is only ever set to 0 or 100 here,
-            // so a normal completion publishes 0.
-            _eventAggregator.GetEvent<ChangedOverallProgressScanningEvent>().Publish(_overallprogress >= 100 ? 100 : _overallprogress);
+            // A completed scan has covered every disk.
+            _overallprogress = 100;
+            _eventAggregator.GetEvent<ChangedOverallProgressScanningEvent>().Publish(_overallprogress);
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
-                State = ShreddingState.Completed,
-                Source = ShreddingSource.Scanning
+                State = ShreddingState.Ended,
+                Source = ShreddingSource.RecoverScan
             });
 
 
@@ -352,10 +351,10 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
 
                 var count = _allChapter.Content.Count();
 
-                // Only files whose status is not Empty count as recoverable. The same filter
+                // Only files whose status is not Unrecoverable count as recoverable. The same filter
                 // decides which files are handed on in
                 // OnDiskFreeAfterScanningPrepareEventExecuted.
-                var notEmptyCount = _allChapter.Content.Count(u => u.RecoverStatus != RecoverStatus.Empty);
+                var notEmptyCount = _allChapter.Content.Count(u => u.RecoverStatus != RecoverStatus.Unrecoverable);
                 
                 var res = new ShredderUIWpf.Common.Controls.MessageBoxDialog(MessageBoxType.Question, MessageButtons.OkCancel, Resource.Notification, string.Format(Resource.Scanning_completed, count, notEmptyCount), true, note: Resource.Scanning_completed_header, notebold: Resource.Scanning_completed_note);
                 res.NoteBold = Resource.Scanning_complete_boldnote;
@@ -372,36 +371,22 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
-                State = ShreddingState.Completed,
-                Source = ShreddingSource.Scanning
+                State = ShreddingState.Ended,
+                Source = ShreddingSource.RecoverScan
             });
             _isManualScanning = false;
         }
 
         private void StopScanning()
         {
-            // Throws if no scan was ever started, because _source is only created in
-            // BeginScanning.
-            _source.Cancel();
-            var disks = _disks
-                .Select(u => new Disk()
-                {
-                    Path = u.Path,
-                    Size = u.FullSize
-                })
-                .ToArray();
-            // This operation is built but never started or stored.
-            var runningWipe = new UndeleteMultiScanOperation(disks, _source.Token);
+            // _source is only created in BeginScanning. The running operation reports its end
+            // through OnCancel.
+            if (_source != null)
+                _source.Cancel();
 
             _overallprogress = 100;
-            _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
-            {
-                State = ShreddingState.Preparing,
-                Source = ShreddingSource.Scanning
-            });
             _isManualScanning = false;
             isStopped = false;
-            IsShreddingBegun = true;
         }
 
         public bool IsShreddingBegun
@@ -457,9 +442,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             if (Application.Current == null || IsShreddingBegun) return;
             try
             {
-                // Writes to _disks happen under a read lock, so concurrent adders are not kept
-                // apart from each other.
-                _disksLock.EnterReadLock();
+                _disksLock.EnterWriteLock();
                 // Disks are matched by Path, so adding a path that is already listed does nothing.
                 var d = _disks.FirstOrDefault(i => i.Path == item.Path);
 
@@ -474,7 +457,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             }
             finally
             {
-                _disksLock.ExitReadLock();
+                _disksLock.ExitWriteLock();
             }
         }
 
@@ -483,7 +466,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             if (Application.Current == null || IsShreddingBegun) return;
             try
             {
-                _disksLock.EnterReadLock();
+                _disksLock.EnterWriteLock();
                 // Remove matches with List<T>.Remove, which uses DiskInfo's own equality, not the
                 // Path match used when adding.
                 _disks.Remove(item);
@@ -494,7 +477,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             }
             finally
             {
-                _disksLock.ExitReadLock();
+                _disksLock.ExitWriteLock();
             }
         }
 
@@ -503,27 +486,19 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             // Collects the first character of each recoverable file's path, for example "C" from
             // "C:\x.doc", giving one entry per drive letter.
             var allPathes = _allChapter.Content
-                .Where(u => u.RecoverStatus != RecoverStatus.Empty)
+                .Where(u => u.RecoverStatus != RecoverStatus.Unrecoverable)
                 .Select(u => u.Path.Substring(0, 1))
                 .Distinct()
                 .ToList();
 
-            // The new-session event also reaches this class and clears the chapters synchronously.
-            // This works only because allPathes was already copied into a list.
-            _eventAggregator.GetEvent<StartNewSessionEvent>().Publish(true);
-            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.SettingUp);
-            _eventAggregator.GetEvent<DisksAddedEvent>().Publish(allPathes);
 
             Dictionary<string, IEnumerable<FileInfoToRecover>> filesToAdd = null;
 
             foreach (var path in allPathes)
             {
                 var pathValue = path.Substring(0, 1);
-                // This reads _allChapter after StartNewSessionEvent was published above. If
-                // subscribers run synchronously, the chapters are already cleared and every list
-                // here is empty.
                 var list = _allChapter.Content.ObservableCollection
-                    .Where(f => f.RecoverStatus != RecoverStatus.Empty && f.Path.StartsWith(pathValue))
+                    .Where(f => f.RecoverStatus != RecoverStatus.Unrecoverable && f.Path.StartsWith(pathValue))
                     .ToList();
 
                 if (list != null && list.Count > 0)
@@ -539,6 +514,11 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 }
             }
 
+            // The new-session event also reaches this class and clears the chapters synchronously,
+            // so it goes out only once the files are collected.
+            _eventAggregator.GetEvent<StartNewSessionEvent>().Publish(true);
+            _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
+            _eventAggregator.GetEvent<DisksAddedEvent>().Publish(allPathes);
             _eventAggregator.GetEvent<DiskFilesAddedEvent>().Publish(filesToAdd);
         }
 
