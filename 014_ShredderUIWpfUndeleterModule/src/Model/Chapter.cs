@@ -43,6 +43,56 @@ namespace ShredderUIWpf.UndeleterModule.Model
 
             }
         }
+
+        /// <summary>
+        /// The chapter a file goes to, from its extension's category.
+        /// </summary>
+        public static ChapterType ExtensionTypeToChapterType(ExtensionType type)
+        {
+            switch (type)
+            {
+                case ExtensionType.Archive:
+                    return ChapterType.Archives;
+                case ExtensionType.Document:
+                    return ChapterType.Documents;
+                case ExtensionType.Image:
+                    return ChapterType.Images;
+                case ExtensionType.Other:
+                    return ChapterType.Other;
+                case ExtensionType.Audio:
+                    return ChapterType.Audios;
+                case ExtensionType.Video:
+                    return ChapterType.Videos;
+                case ExtensionType.Web:
+                    return ChapterType.Web;
+                default:
+                    throw new Exception("");
+            }
+        }
+
+        public static ExtensionType ChapterTypeToExtensionType(ChapterType type)
+        {
+            switch (type)
+            {
+                case ChapterType.Archives:
+                    return ExtensionType.Archive;
+                case ChapterType.Documents:
+                    return ExtensionType.Document;
+                case ChapterType.Images:
+                    return ExtensionType.Image;
+                case ChapterType.Other:
+                    return ExtensionType.Other;
+                case ChapterType.Audios:
+                    return ExtensionType.Audio;
+                case ChapterType.Videos:
+                    return ExtensionType.Video;
+                case ChapterType.Web:
+                    return ExtensionType.Web;
+                default:
+                    throw new Exception("");
+            }
+        }
+
         public ChapterType ChapterType
         {
             get { return _chapterType; }

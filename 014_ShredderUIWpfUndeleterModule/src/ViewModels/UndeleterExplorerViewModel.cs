@@ -47,8 +47,6 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
 
             UpdateDisksListDetails();
 
-            // On creation the shared grid is switched to show only unshredded items.
-            _eventAggregator.GetEvent<GridExplorerVisibilityModeChangedEvent>().Publish(GridExplorerVisibilityMode.UnshrededOnly);
             _eventAggregator.GetEvent<ShreddingEvent>().Subscribe(OnShreddingEventExecuted);
             _eventAggregator.GetEvent<StartNewSessionEvent>().Subscribe(OnStartNewSessionEventExecuted);
             _eventAggregator.GetEvent<PluggableDeviceListUpdatedEvent>().Subscribe(OnPluggableDeviceListUpdatedEventExecuted);

@@ -51,67 +51,21 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             CurrentChapter = Chapters.FirstOrDefault(u => u.ChapterType == obj);
         }
 
-        private ChapterType ExtensionTypeToChapterType(ExtensionType type)
-        {
-            switch (type)
-            {
-                case ExtensionType.Archives:
-                    return ChapterType.Archive;
-                case ExtensionType.Documents:
-                    return ChapterType.Document;
-                case ExtensionType.Photos:
-                    return ChapterType.Image;
-                case ExtensionType.Others:
-                    return ChapterType.Other;
-                case ExtensionType.Vault:
-                    return ChapterType.Security;
-                case ExtensionType.Video:
-                    return ChapterType.Video;
-                case ExtensionType.Messenger:
-                    return ChapterType.Messenger;
-                default:
-                    throw new Exception("");
-            }
-        }
-
-        private ExtensionType ChapterTypeToExtensionType(ChapterType type)
-        {
-            switch (type)
-            {
-                case ChapterType.Archive:
-                    return ExtensionType.Archives;
-                case ChapterType.Document:
-                    return ExtensionType.Documents;
-                case ChapterType.Image:
-                    return ExtensionType.Photos;
-                case ChapterType.Other:
-                    return ExtensionType.Others;
-                case ChapterType.Security:
-                    return ExtensionType.Vault;
-                case ChapterType.Video:
-                    return ExtensionType.Video;
-                case ChapterType.Messenger:
-                    return ExtensionType.Messenger;
-                default:
-                    throw new Exception("");
-            }
-        }
-
         private void InitChapters()
         {
             Chapters = new ObservableList<Chapter>()
             {
-                new Chapter(ChapterType.Archive),
-                new Chapter(ChapterType.Image),
-                new Chapter(ChapterType.Video),
+                new Chapter(ChapterType.Archives),
+                new Chapter(ChapterType.Images),
+                new Chapter(ChapterType.Videos),
                 new Chapter(ChapterType.Other),
-                new Chapter(ChapterType.Document),
-                new Chapter(ChapterType.Security),
-                new Chapter(ChapterType.Messenger),
-                new Chapter(ChapterType.Allfiles)
+                new Chapter(ChapterType.Documents),
+                new Chapter(ChapterType.Audios),
+                new Chapter(ChapterType.Web),
+                new Chapter(ChapterType.All)
             };
 
-            _allChapter = Chapters.FirstOrDefault(u => u.ChapterType == ChapterType.Allfiles);
+            _allChapter = Chapters.FirstOrDefault(u => u.ChapterType == ChapterType.All);
 
             foreach (var item in Chapters)
             {
@@ -202,7 +156,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 // Content is replaced, not refilled, so the handler hooked in InitChapters stays
                 // on the old collection. The handler is hooked again below so live counts keep
                 // working on the new list.
-                item.Content = new ObservableList<FileInfoToRecover>(files.Where(u => ExtensionTypeToChapterType(u.ExtensionType) == item.ChapterType));
+                item.Content = new ObservableList<FileInfoToRecover>(files.Where(u => Chapter.ExtensionTypeToChapterType(u.ExtensionType) == item.ChapterType));
 
                 // The counts are published by hand, because building a list from a sequence raises
                 // no CollectionChanged event.
@@ -239,11 +193,10 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             // ResetChaptersWithFiles uses the ExtensionType already stored on each file instead,
             // so the two paths can place a file differently if the two disagree.
             var fileType = GetFileType(fileInfoToRecover.Name);
-            // The lookup never yields Allfiles, because ExtensionTypeToChapterType has no case
-            // returning it. An ExtensionType missing from that switch throws here and the file is
-            // lost.
-            var item = Chapters.FirstOrDefault(u => u.ChapterType == ExtensionTypeToChapterType(fileType));
-            // Each file goes into its type chapter and into the all-files chapter, so the Allfiles
+            // The lookup never yields All, because ExtensionTypeToChapterType has no case
+            // returning it; it has one for each ExtensionType.
+            var item = Chapters.FirstOrDefault(u => u.ChapterType == Chapter.ExtensionTypeToChapterType(fileType));
+            // Each file goes into its type chapter and into the all-files chapter, so the All
             // count always equals the sum of the other seven.
             item.Content.Add(fileInfoToRecover);
             _allChapter.Content.Add(fileInfoToRecover);
@@ -356,7 +309,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 // OnDiskFreeAfterScanningPrepareEventExecuted.
                 var notEmptyCount = _allChapter.Content.Count(u => u.RecoverStatus != RecoverStatus.Unrecoverable);
                 
-                var res = new ShredderUIWpf.Common.Controls.MessageBoxDialog(MessageBoxType.Question, MessageButtons.OkCancel, Resource.Notification, string.Format(Resource.Scanning_completed, count, notEmptyCount), true, note: Resource.Scanning_completed_header, notebold: Resource.Scanning_completed_note);
+                var res = new ShredderUIWpf.Common.Controls.MessageBoxDialog(MessageBoxType.Question, MessageButtons.OkCancel, Resource.Notification, Resource.Scanning_completed, true, null, Resource.Scanning_completed_header, string.Format(Resource.Scanning_completed_note, count, notEmptyCount, count - notEmptyCount), null);
                 res.NoteBold = Resource.Scanning_complete_boldnote;
                 res.ShowDialog();
 
