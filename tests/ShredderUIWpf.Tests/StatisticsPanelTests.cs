@@ -90,13 +90,14 @@ namespace ShredderUIWpf.Tests
             Assert.Equal(StatisticsViewState.Shredding, _panel.State);
 
             _panel.StartShreddingCommand.Execute("1");
+            Shredding(ShreddingState.Began, ShreddingSource.FreeDiskSpace);
+            Assert.False(_panel.IsNeedReRun);
             _panel.StartShreddingCommand.Execute("2");
 
             Assert.Equal("ReRun", string.Join(" ", _requests));
             Assert.Equal(new[] { true }, sessions);
             Assert.Equal(StatisticsViewState.ReadyToScanning, _panel.State);
             Assert.Null(_panel.IsShreddingInProgress);
-            Assert.False(_panel.IsNeedReRun);
             Assert.Null(_panel.DisksSelected);
         }
 

@@ -185,6 +185,8 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
             if (arg.State == ShreddingState.Began)
             {
 	            IsShreddingInProgress = (arg.State == ShreddingState.Began);
+	            // A run that begins has nothing to run again until its progress says so.
+	            _eventAggregator.GetEvent<ChangedStatisticsViewEvent>().Publish(new ChangedStatisticsViewEventArgs { HasVisibleRunAgain = false });
 
 	            switch (arg.Source)
                 {
