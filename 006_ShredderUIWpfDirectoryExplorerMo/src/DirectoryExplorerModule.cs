@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Regions;
 using ShredderUIWpf.DirectoryExplorerModule.Views;
 using ShredderUIWpf.DirectoryExplorerModule.ViewModels;

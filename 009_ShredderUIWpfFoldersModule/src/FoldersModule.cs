@@ -1,6 +1,6 @@
 using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.FoldersModule.Repositories;
-using Microsoft.Practices.Unity;
+using Unity;
 using ShredderUIWpf.FoldersModule.Views;
 using Microsoft.Practices.Prism.Regions;
 

@@ -46,7 +46,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         long _widthOfDynamicColumn;
 
         /// <summary>
-        /// Set by a Processing shredding event and cleared only by StartNewSessionEvent, so it
+        /// Set by a Began shredding event and cleared only by StartNewSessionEvent, so it
         /// stays true after the run finishes.
         /// </summary>
         public bool IsShreddingInProgress { get { return _isShreddingInProgress; } }
@@ -73,14 +73,14 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
 
 
         /// <summary>
-        /// Neither flag is cleared here. After Processing then Finished both are true, and that
+        /// Neither flag is cleared here. After Began then Ended both are true, and that
         /// makes MoveToShredd ask for a new session.
         /// </summary>
         void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            if (arg.State == ShreddingState.Finished)
+            if (arg.State == ShreddingState.Ended)
                 _isNewSessionReady = true;
-            if (arg.State == ShreddingState.Processing)
+            if (arg.State == ShreddingState.Began)
                 _isShreddingInProgress = true;
         }
 
@@ -165,7 +165,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
 
             if (stoppeditself)
             {
-                Common.Model.MessageBox.Show(MessageBoxType.Information, MessageButtons.OK, "Complate Search", string.Format("Search done with {0} file or folder found.", SubFolders.Count));
+                Common.Model.MessageBox.Show(MessageBoxType.Information, MessageButtons.OK, "Complete Search", string.Format("Search done with {0} file or folder found.", SubFolders.Count));
             }
 
             if (!stoppeditself)
@@ -176,8 +176,8 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
 
 
         /// <summary>
-        /// Opens a folder in Explorer state. A drive is handled like null: it shows an empty list
-        /// and leaves _lastOpened null.
+        /// Opens a folder in Explorer state. The root, which has no path, is handled like null:
+        /// it shows an empty list and leaves _lastOpened null.
         /// </summary>
         public void OnFolderExploreEventExecuted(FolderInfo folderInfo)
         {
@@ -186,17 +186,11 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             WidthOfDynamicColumn = 74;
             NoSearchResultToDisplay = false;
 
-            // The else belongs to the inner if. Null skips both branches, and a drive is turned
-            // into null.
-            if(folderInfo != null)
-            if (folderInfo.FolderType != FolderTypeEnum.Drive)
-            {
-                // Moves the collection and property handlers from _lastOpened to this folder. It
-                // needs _lastOpened to still hold the previous folder.
-                RefreshSubscribing(folderInfo);
-            }
-            else
+            if (folderInfo != null && folderInfo.FolderType == FolderTypeEnum.Root)
                 folderInfo = null;
+            // Moves the collection and property handlers from _lastOpened to this folder (none
+            // for null). It needs _lastOpened to still hold the previous folder.
+            RefreshSubscribing(folderInfo);
 
 
             // The previous folder's auto-refresh and parent handlers are detached before new ones
@@ -320,8 +314,8 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             // leave the view as it is. The explore handler detaches and reattaches these handlers.
             if (e.OldItems != null)
             {
-                //reopen
-                _eventAggregator.GetEvent<FolderExploreEvent>().Publish(_lastOpened);
+                //reopen, on the UI thread that owns the views' collections
+                OnUIThread(() => _eventAggregator.GetEvent<FolderExploreEvent>().Publish(_lastOpened));
             }
         }
 
@@ -331,7 +325,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             // Fires when the parent swaps its whole SubFolders property, not when items change.
             if (e.PropertyName == "SubFolders")
             {
-                _eventAggregator.GetEvent<FolderExploreEvent>().Publish(_lastOpened);
+                OnUIThread(() => _eventAggregator.GetEvent<FolderExploreEvent>().Publish(_lastOpened));
             }
         }
 
@@ -342,7 +336,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             // the new collection objects.
             if (e.PropertyName == "SubFolders" || e.PropertyName == "SubFiles")
             {
-                RefreshSubFolders();
+                OnUIThread(RefreshSubFolders);
                 RefreshSubscribing(sender as FolderInfo);
             }
         }
@@ -373,14 +367,22 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
 
         void SubFiles_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Each change schedules its own full rebuild on the thread pool. A rebuild reads the
-            // contents that are current when it runs.
-            Task.Factory.StartNew(() => RefreshSubFolders());
+            // Each change schedules its own full rebuild on the UI thread, which must own the
+            // collection view the list binds. A rebuild reads the contents current when it runs.
+            OnUIThread(RefreshSubFolders);
         }
 
         void SubFolders_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            Task.Factory.StartNew(() => RefreshSubFolders());
+            OnUIThread(RefreshSubFolders);
+        }
+
+        /// <summary>
+        /// Queues the action on the UI thread; changes in the folder tree arrive on other threads.
+        /// </summary>
+        static void OnUIThread(Action action)
+        {
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(action);
         }
 
         public DelegateCommand<IEnumerable<DiskPiece>> MoveToShreddCommand

@@ -21,8 +21,9 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Views
         public DirectoryExplorerView(DirectoryExplorerViewModel directoryExplorerViewModel)
         {
             InitializeComponent();
-            this.DataContext = directoryExplorerViewModel;
+            // View is set first: the column style's converter reads it once DataContext is set.
             directoryExplorerViewModel.View = this;
+            this.DataContext = directoryExplorerViewModel;
         }
 
         private void ToShredder_Click(object sender, RoutedEventArgs e)
@@ -30,7 +31,8 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Views
             DirectoryExplorerViewModel dem =
                 this.DataContext as DirectoryExplorerViewModel;
 
-            dem.MoveToShreddCommand.Execute(this.ExplorerListView.SelectedItems.Cast<DiskPiece>());
+            // A copy: the pieces are published later, after the selection may have changed.
+            dem.MoveToShreddCommand.Execute(this.ExplorerListView.SelectedItems.Cast<DiskPiece>().ToList());
         }
 
         private void Refresh_Click(object sender, RoutedEventArgs e)

@@ -11,10 +11,10 @@ namespace ShredderUIWpf.FoldersModule.Repositories
             // and returning to that entry performs no action.
             return new List<SelectionCommand>()
             {
-                new SelectionCommand(SelectionCommandType.Selection){Title="Selection"},
-                new SelectionCommand(SelectionCommandType.DeselectAll){Title="Deselect All"},
+                new SelectionCommand(SelectionCommandType.Choise){Title="Selection"},
+                new SelectionCommand(SelectionCommandType.UncheckAll){Title="Deselect All"},
                 new SelectionCommand(SelectionCommandType.SelectAll){Title="Select All"},
-                new SelectionCommand(SelectionCommandType.InvertSelection){Title="Invert Selection"}
+                new SelectionCommand(SelectionCommandType.InvertAll){Title="Invert Selection"}
             };
         }
     }

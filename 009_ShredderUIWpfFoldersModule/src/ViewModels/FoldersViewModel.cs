@@ -46,6 +46,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         private int _busyCount;
         private ObservableList<FolderInfo> _folderInfos;
         private bool _isNewSessionReady;
+        private FolderInfo _selectedTreeItem;
 
         public FoldersViewModel(
             ISelectionCommandRepository ISelectionCommandRepository,
@@ -60,6 +61,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
             _folderInfoService = folderInfoService;
             _automaticRefresherService = automaticRefresherFolderModuleService;
             _eventAggregator = eventAggregator;
+            ShreddingInfo = new ShreddingInfo();
             SelectionCommands = _selectionCommandRepository.GetSelectionCommands();
             // The first entry is the no-op Selection command, so this assignment reaches the
             // RaisePropertyChanged override and returns there without acting. First() throws if
@@ -94,11 +96,16 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
 
         private void folder_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only root entries are inspected. Any root whose state is not NotSelected reports
+            // Only root entries are inspected. Any root whose state is not Unchecked reports
             // true.
             if(e.PropertyName=="FoldersSelectionState")
             {
-                _eventAggregator.GetEvent<AnyFilesToShreddingSelectedChangedEvent>().Publish(FolderInfos.Any(u=>u.FoldersSelectionState != FoldersSelectionState.NotSelected));
+                _eventAggregator.GetEvent<AnyFilesToShreddingSelectedChangedEvent>().Publish(FolderInfos.Any(u=>u.FoldersSelectionState != FoldersSelectionState.Unchecked));
+            }
+            // The disk tree holds every selected file; the other roots are grafted into it.
+            if (e.PropertyName == "Count")
+            {
+                ShreddingInfo.FilesCount = _fileSystemCacheService.MyComputer.Count;
             }
         }
 
@@ -106,12 +113,12 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         {
             // The two flags are cleared only by StartNewSessionEvent. While a run is in progress
             // and no report is ready, selection clicks do nothing.
-            if(arg.State==ShreddingState.Started)
+            if(arg.State==ShreddingState.Began)
             {
                 _isShreddingInProgress = true;
                 return;
             }
-            if (arg.State == ShreddingState.NewSessionRequired)
+            if (arg.State == ShreddingState.Ended)
             {
                 _isNewSessionReady = true;
             }
@@ -135,10 +142,10 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                 IsBusy = true;
                 if (pivot.IsExpanded)
                 {
-                    // Only unscanned folders are filled on expand. Each child is then put under
-                    // automatic refresh, and its SubFolders collection is watched, so folders
-                    // added or removed later are tracked too.
-                    if (pivot.FolderInfoState == FolderInfoState.Unscanned)
+                    // Folders with no loading or unloading under way are filled on expand. Each
+                    // child is then put under automatic refresh, and its SubFolders collection is
+                    // watched, so folders added or removed later are tracked too.
+                    if (pivot.FolderInfoState == FolderInfoState.None)
                     {
                             if (pivot.Path != null)
                             {
@@ -180,8 +187,11 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                 }
             }
 
-            if (e.PropertyName == "IsTreeItemSelected")
+            // Only the newly selected item counts: the tree clears the old item's flag after
+            // setting the new one's, and that clear must not bring back the old folder's files.
+            if (e.PropertyName == "IsTreeItemSelected" && pivot.IsTreeItemSelected)
             {
+                SelectedTreeItem = pivot;
                 ListView lv = View.lvDetails;
                 if (lv != null)
                 {
@@ -224,6 +234,24 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                 RaisePropertyChanged(() => SelectionCommand);
             }
         }
+
+        /// <summary>
+        /// The folder last selected in the tree.
+        /// </summary>
+        public FolderInfo SelectedTreeItem
+        {
+            get { return _selectedTreeItem; }
+            set
+            {
+                _selectedTreeItem = value;
+                RaisePropertyChanged(() => SelectedTreeItem);
+            }
+        }
+
+        /// <summary>
+        /// Selected-file count shown in the toolbar.
+        /// </summary>
+        public ShreddingInfo ShreddingInfo { get; private set; }
 
         public ObservableList<FolderInfo> FolderInfos
         {
@@ -344,8 +372,9 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
 
         public void OnExploreFolderButtonClickCommandExecuted(FolderInfo folderInfo)
         {
-            // Favourites entries are published as null rather than as a folder to explore.
-            if (folderInfo != null && folderInfo.FolderType == FolderTypeEnum.ExplorerFavourites)
+            // The root entry, which has no path, is published as null rather than as a folder
+            // to explore.
+            if (folderInfo != null && folderInfo.FolderType == FolderTypeEnum.Root)
             {
                 folderInfo = null;
             }
@@ -392,7 +421,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
             {
                 fileInfo.IsSelected = !fileInfo.IsSelected;
                 // The second argument is the file's selection state from before the toggle. For
-                // example, checking an unchecked file sets IsSelected to true and passes true.
+                // example, checking an unchecked file sets IsSelected to true and passes false.
                 _fileSystemCacheService.ProcessSingleItem(fileInfo.Parent, !fileInfo.IsSelected);
             }
             else if (_isNewSessionReady)
@@ -439,7 +468,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
             {
                 if (SelectionCommand != null)
                 {
-                    if (SelectionCommand.SelectionCommandType == SelectionCommandType.Selection)
+                    if (SelectionCommand.SelectionCommandType == SelectionCommandType.Choise)
                     {
                         return;
                     }
@@ -483,7 +512,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
          
         private void ChangeSelection()
         {
-            if (SelectionCommand.SelectionCommandType == SelectionCommandType.DeselectAll)
+            if (SelectionCommand.SelectionCommandType == SelectionCommandType.UncheckAll)
             {
                 _fileSystemCacheService.DeselectAll();
             }
@@ -491,18 +520,18 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
             {
                 _fileSystemCacheService.SelectAll();
             }
-            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.InvertSelection)
+            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.InvertAll)
             {
                 _fileSystemCacheService.InvertAll();
             }
             // The combo returns to the no-op Selection entry, so the same command can be picked
             // again. The result is null if the repository has no Selection entry.
-            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Selection);
+            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
         }
 
         private void FillSubSubFolders(FolderInfo folderInfo)
         {
-            _folderInfoService.RefreshFolderRecursiveWithRest(folderInfo);
+            _folderInfoService.RefreshFolderRecursiveWithRest(folderInfo, false, false);
         }
     }
 }

@@ -194,12 +194,12 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             get
             {
                 // Start is allowed when searching is enabled and the trimmed token has three or
-                // more characters. Stop is allowed while searching in any view other than Device
-                // and Bookmark.
+                // more characters. Stop is allowed while searching in any view other than Folder
+                // and Star.
                 if (_searchClickCommand == null)
                     _searchClickCommand = new DelegateCommand(OnSearchClickCommandExecuted, () =>
                         (IsEnabledSearch && SearchToken.Trim().Length >= 3) ||
-                        (Searching && (activeView != MainWindowViews.Device && activeView != MainWindowViews.Bookmark)));
+                        (Searching && (activeView != MainWindowViews.Folder && activeView != MainWindowViews.Star)));
                 return _searchClickCommand;
             }
         }
@@ -235,7 +235,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             this.Searching = !Searching;
             if (Searching == false)
             {
-                // Stopping only raises the flag. The worker still flushes pending matches and then
+                // Stopping only raises the flag. The worker sends no further matches and then
                 // reports the search as not completed.
                 _iscanceled = true;
 
@@ -255,8 +255,9 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                 {
 
                     // The token is trimmed once here. CurrentFolderInfo is read when the work item
-                    // runs, not when it is queued.
-                    BeginSearch(CurrentFolderInfo, SearchToken.Trim());
+                    // runs, not when it is queued; before the root has loaded it is null, and the
+                    // root is then waited for.
+                    BeginSearch(CurrentFolderInfo ?? _fileSystemCacheService.MyComputer, SearchToken.Trim());
                 });
             }
 
@@ -293,27 +294,27 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
 
             DateTime time = DateTime.Now;
 
-            _log.Debug(string.Format("Calculating size in '{0}', time: {1}, size: {2}, files: {3}, folder: {4}", (CurrentFolderInfo == null || string.IsNullOrEmpty(CurrentFolderInfo.Path) ? "Root" : CurrentFolderInfo.Path), time, _totalSize, _totalFiles, _totalFolders));
+            _log.Debug(string.Format("Calculating size in '{0}', time: {1}, size: {2}, files: {3}, folder: {4}", (item == null || string.IsNullOrEmpty(item.Path) ? "Root" : item.Path), time, _totalSize, _totalFiles, _totalFolders));
             Stack<string> ignoredlist = new Stack<string>();
             // Used drive space serves as the total for the root or a drive root, and a full byte
             // count only for an ordinary folder. For example, drives with 40 GB and 60 GB used
             // give 100 GB.
-            if (CurrentFolderInfo.FolderType == FolderTypeEnum.Root)
+            if (item.FolderType == FolderTypeEnum.Root)
             {
-                foreach (FolderInfo fitem in CurrentFolderInfo.SubFolders)
+                foreach (FolderInfo fitem in item.SubFolders)
                 {
                     _totalSize += FileSystemHelper.GetDriveUsedSize(fitem.Path);
                 }
             }
-            else if (string.Compare(CurrentFolderInfo.Path, new System.IO.DirectoryInfo(CurrentFolderInfo.Path).Root.FullName) == 0)
+            else if (string.Compare(item.Path, new System.IO.DirectoryInfo(item.Path).Root.FullName) == 0)
             {
-                _totalSize = FileSystemHelper.GetDriveUsedSize(CurrentFolderInfo.Path);
+                _totalSize = FileSystemHelper.GetDriveUsedSize(item.Path);
             }
             else
             {
-                CalcualteSize(CurrentFolderInfo, ref _totalSize, ref _totalFolders, ref _totalFiles, ignoredlist);
+                CalcualteSize(item, ref _totalSize, ref _totalFolders, ref _totalFiles, ignoredlist);
             }
-            _log.Debug(string.Format("Calculated size in '{0}', time: {1}, size: {2}, files: {3}, folder: {4}, ignored: {5}", (CurrentFolderInfo == null || string.IsNullOrEmpty(CurrentFolderInfo.Path) ? "Root" : CurrentFolderInfo.Path), DateTime.Now - time, _totalSize, _totalFiles, _totalFolders, ignoredlist.Count));
+            _log.Debug(string.Format("Calculated size in '{0}', time: {1}, size: {2}, files: {3}, folder: {4}, ignored: {5}", (item == null || string.IsNullOrEmpty(item.Path) ? "Root" : item.Path), DateTime.Now - time, _totalSize, _totalFiles, _totalFolders, ignoredlist.Count));
 
 
             // Counts from sizing are reset so the final log reflects the search pass only.
@@ -331,7 +332,9 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             {
                 System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
-                    _eventAggregator.GetEvent<FolderCollectEvent>().Publish(_searchresult.ToArray());
+                    // A cancelled search sends no hits on: the list may show another folder now.
+                    if (!_iscanceled)
+                        _eventAggregator.GetEvent<FolderCollectEvent>().Publish(_searchresult.ToArray());
                     _searchresult.Clear();
                     // Setting current equal to total shows a full bar even when unreadable files
                     // left the byte count short.
@@ -425,8 +428,8 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
 
                         // progress holds the truncated percent at the last flush. After a flush at
                         // 7.9 it is 7, so the next flush comes above 9.5. The time check compares
-                        // the Seconds component of the elapsed time with 15.
-                        if (SearchProgress - progress > updateStepProgressPercentLimit || (DateTime.Now - _time).Seconds > updateStepTimeLimit)
+                        // the elapsed seconds with 15.
+                        if (SearchProgress - progress > updateStepProgressPercentLimit || (DateTime.Now - _time).TotalSeconds > updateStepTimeLimit)
                         {
 
                             if (System.Windows.Application.Current != null)
@@ -441,8 +444,8 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                                     lock (_searchresult)
                                     {
                                         // Progress has already been raised above; there is just no
-                                        // batch to publish.
-                                        if (_searchresult.Count <= 0)
+                                        // batch to publish, or the search was cancelled.
+                                        if (_searchresult.Count <= 0 || _iscanceled)
                                             return;
                                         items = _searchresult.ToArray();
                                         _searchresult.Clear();
@@ -540,9 +543,9 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         {
 
             activeView = view;
-            // Searching is enabled only in the Device and Bookmark views.
-            this.IsEnabledSearch = (activeView == MainWindowViews.Device ||
-                activeView==  MainWindowViews.Bookmark);
+            // Searching is enabled only in the Folder and Star (favourites) views.
+            this.IsEnabledSearch = (activeView == MainWindowViews.Folder ||
+                activeView==  MainWindowViews.Star);
 
             UpdateUserInterfaceItemStates();
         }
