@@ -314,8 +314,8 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             // leave the view as it is. The explore handler detaches and reattaches these handlers.
             if (e.OldItems != null)
             {
-                //reopen, on the UI thread that owns the views' collections
-                OnUIThread(() => _eventAggregator.GetEvent<FolderExploreEvent>().Publish(_lastOpened));
+                //reopen
+                _eventAggregator.GetEvent<FolderExploreEvent>().Publish(_lastOpened);
             }
         }
 
@@ -378,7 +378,8 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         }
 
         /// <summary>
-        /// Queues the action on the UI thread; changes in the folder tree arrive on other threads.
+        /// Queues the action on the UI thread; property changes in the folder tree may arrive on
+        /// other threads.
         /// </summary>
         static void OnUIThread(Action action)
         {
