@@ -43,9 +43,12 @@ namespace ShredderUIWpf.Tests
             editor.SubmitChanges();
 
             // The method list reads the methods through its own service and wraps each one.
-            var listed = new CustomMethodsService().GetAllMethods().Select(u => new CustomWipeMethod { DataModelMethod = u }).Single();
+            // The service stays alive while its methods load their passes, as the control panel's does.
+            var methods = new CustomMethodsService();
+            var listed = methods.GetAllMethods().Select(u => new CustomWipeMethod { DataModelMethod = u }).Single();
             var engine = new PassRecorder();
             listed.Setup(engine);
+            GC.KeepAlive(methods);
 
             Assert.Equal("Custom Method №1", listed.Name);
             Assert.Equal(new[] { "AA", "random", "0102" }, engine.Passes);

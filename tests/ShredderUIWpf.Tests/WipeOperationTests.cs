@@ -51,10 +51,12 @@ namespace ShredderUIWpf.Tests
                 methods.CommitChanges();
             }
             // The custom method is loaded from the database, as the control panel loads it.
-            var custom = new CustomWipeMethod { DataModelMethod = new MethodsRepository().GetAllMethods().Single() };
+            var repository = new MethodsRepository();
+            var custom = new CustomWipeMethod { DataModelMethod = repository.GetAllMethods().Single() };
 
             var first = Finish(Start(new FileWipeOperation(_zero, Options(delete: false), new[] { a })));
             var second = Finish(Start(new FileWipeOperation(custom, Options(delete: false, repeat: 2), new[] { b })));
+            GC.KeepAlive(repository);
 
             // Each file now has another name and holds what the method's last pass wrote.
             var wipedA = Directory.GetFiles(Path.GetDirectoryName(a)).Single();
