@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using ShredderUIWpf.Common.Events;
 using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.EntireDiskShreddingModule.Repositories;
@@ -49,7 +49,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule
                                                                                      ToolbarVisibilityMode = true,
                                                                                      AccordionVisibilityMode = true,
                                                                                      ShreddingProgressVisibilityMode = true,
-                                                                                     MainViewVisibilityMode = GridExplorerVisibilityMode.Grid
+                                                                                     MainViewVisibilityMode = GridExplorerVisibilityMode.GridOnly
                                                                                  });
         }
 

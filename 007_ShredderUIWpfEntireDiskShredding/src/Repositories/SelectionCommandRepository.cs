@@ -16,10 +16,10 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.Repositories
             // other's copy; the order here is the order the items appear in.
             return new List<SelectionCommand>
                 {
-                    new SelectionCommand(SelectionCommandType.Selection) {Title = "Selection"},
-                    new SelectionCommand(SelectionCommandType.DeselectAll) {Title = "Deselect All"},
+                    new SelectionCommand(SelectionCommandType.Choise) {Title = "Selection"},
+                    new SelectionCommand(SelectionCommandType.UncheckAll) {Title = "Deselect All"},
                     new SelectionCommand(SelectionCommandType.SelectAll) {Title = "Select All"},
-                    new SelectionCommand(SelectionCommandType.InvertSelection) {Title = "Invert Selection"}
+                    new SelectionCommand(SelectionCommandType.InvertAll) {Title = "Invert Selection"}
                 };
         }
 

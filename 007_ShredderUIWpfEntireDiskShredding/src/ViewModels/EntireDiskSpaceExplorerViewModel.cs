@@ -41,7 +41,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
         private bool _isNewSessionReady;
         private SelectionCommand _selectionCommand;
         private IEnumerable<SelectionCommand> _selectionCommands;
-        private readonly DateTime _latestUpdate = DateTime.Now;
+        private DateTime _latestUpdate = DateTime.Now;
         #endregion
 
         public EntireDiskSpaceExplorerViewModel(
@@ -55,7 +55,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             _selectionCommandRepository = selectionCommandRepository;
             _fileSystemMonitorService = fileSystemMonitorService;
             SelectionCommands = _selectionCommandRepository.GetSelectionCommands();
-            // Setting this runs the RaisePropertyChanged override. A non-Custom first entry queues
+            // Setting this runs the RaisePropertyChanged override. A non-Choise first entry queues
             // a selection change through Application.Current.
             SelectionCommand = SelectionCommands.First();
 
@@ -78,12 +78,13 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
         /// <summary>
         /// Reloads the disk list when the disk count changes or any matching disk's size moves by
-        /// more than 1%. Ignored while disabled and within a minute of _latestUpdate.
+        /// more than 1%. Ignored while disabled and within a minute of the last check.
         /// </summary>
         private void FileSystemMonitorServiceFileSystemEvent(object sender, FileSystemEventArgs e)
         {
             if (!IsEnabled) { return; }
             if ((DateTime.Now - _latestUpdate).TotalMinutes < 1){return;}
+            _latestUpdate = DateTime.Now;
             // A listed disk matches a fresh one when its path starts with the fresh path. Example:
             // listed 500, fresh 490 gives 500/490*100 = 102.04, off by 2.04, so it reloads. A
             // fresh size of 0 against a nonzero listed size divides to infinity and counts as
@@ -106,18 +107,18 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            if (arg.State == ShreddingState.Start)
+            if (arg.State == ShreddingState.Began)
             {
                 _isShreddingInProgress = true;
                 IsEnabled = false;
                 // Any other source clears every mark when shredding starts. Clearing publishes a
                 // deletion for each disk.
-                if (arg.Source != ShreddingSource.DalletecButton)
+                if (arg.Source != ShreddingSource.EntireDiskSpace)
                 {
                     SetSelectionStateOfEntireDiskSpace("", false);
                 }
             }
-            else if (arg.State == ShreddingState.PrepareCompleted)
+            else if (arg.State == ShreddingState.Ended)
             {
                 _isNewSessionReady = true;
             }
@@ -133,7 +134,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
         private void OnInteropCommandEventExecuted(ShredderCommand command)// interop
         {
             // Only Items[0] is read. "all" (any case) leaves info null, which marks every disk.
-            if (command.Command == ShredderCommands.ShredderCommandAddd)
+            if (command.Command == CommandType.EntireDiskSpaceToShredderDisk)
             {
                 _log.Info("Adding to shredding view");
 
@@ -190,7 +191,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                 }
 
                 // The main window switches to the shredding view before the marks are applied.
-                _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FileShredding);
+                _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.EntireDiskSpace);
 
                 OnMarkEntireDiskSpaceOnDiskTreePanelEventExecuted(new MarkDiskArg {Disk = info, FireEvent = true, IsSelected = true});
             }
@@ -291,10 +292,10 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
         protected override void RaisePropertyChanged(string propertyName)
         {
             base.RaisePropertyChanged(propertyName);
-            // Only a non-Custom choice acts. It is queued, so the reset to Custom in
+            // Only a non-Choise choice acts. It is queued, so the reset to Choise in
             // ChangeSelection happens outside this setter call.
             if ((propertyName != "SelectionCommand") || (SelectionCommand == null)) { return; }
-            if (SelectionCommand.SelectionCommandType != SelectionCommandType.Custom)
+            if (SelectionCommand.SelectionCommandType != SelectionCommandType.Choise)
                 Application.Current.Dispatcher.BeginInvoke((Action)StartSessionIfNeed);
         }
 
@@ -321,24 +322,24 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             if (_isShreddingInProgress)
             {
                 SelectionCommand =
-                    SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Custom);
+                    SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
                 return;
             }
             switch (SelectionCommand.SelectionCommandType)
             {
-                case SelectionCommandType.All:
+                case SelectionCommandType.SelectAll:
                     SetSelectionStateOfEntireDiskSpace("", true);
                     break;
-                case SelectionCommandType.None:
+                case SelectionCommandType.UncheckAll:
                     SetSelectionStateOfEntireDiskSpace("", false);
                     break;
-                case SelectionCommandType.Invert:
+                case SelectionCommandType.InvertAll:
                     SetSelectionStateOfEntireDiskSpace("", null);
                     break;
             }
-            // Resetting to Custom lets the same choice be picked again. Custom does not queue
+            // Resetting to Choise lets the same choice be picked again. Choise does not queue
             // another change, so this does not loop.
-            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Custom);
+            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
         }
 
         #region Properties

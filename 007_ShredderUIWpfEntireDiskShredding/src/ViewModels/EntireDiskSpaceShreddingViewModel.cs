@@ -16,7 +16,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
    using Microsoft.Practices.Prism.Commands;
    using Microsoft.Practices.Prism.Events;
    using Microsoft.Practices.Prism.ViewModel;
-   using Microsoft.Practices.Unity;
+   using Unity;
 
    using ShredderComInterop.Wiper;
 
@@ -163,13 +163,13 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
       private void OnShreddingEventExecuted(ShreddingEventArg arg)
       {
-         if (arg.State == ShreddingState.Started)
+         if (arg.State == ShreddingState.Began)
          {
             IsShreddingBegun = true;
 
             // A shredding start from any other source empties this queue, because the two kinds of
             // work are not queued together.
-            if (arg.Source != ShreddingSource.EntireDiskSpaceShredder)
+            if (arg.Source != ShreddingSource.EntireDiskSpace)
             {
                QueueDiskSpaceInfos.Clear();
             }
@@ -314,7 +314,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                    Size = item.Size,
                    Type = item.Type,
                    IsSelected = true,
-                   State = State.ToShredding
+                   State = Models.State.ToShredding
                 };
 
             QueueDiskSpaceInfos.Add(i);
@@ -322,7 +322,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          else
          {
             i.IsSelected = true;
-            i.State = State.ToShredding;
+            i.State = Models.State.ToShredding;
          }
       }
 
@@ -376,7 +376,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
                   return;
                }
-               else if (QueueDiskSpaceInfos.Count(u => u.IsSelected && u.State == State.ToShredding) <= 0)
+               else if (QueueDiskSpaceInfos.Count(u => u.IsSelected && u.State == Models.State.ToShredding) <= 0)
                {
                   MessageBox.ShowModal(
                                      MessageBoxType.Warning,
@@ -411,7 +411,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
                return;
             }
-            else if (state == ShreddingRequestState.Exit)
+            else if (state == ShreddingRequestState.Terminate)
             {
                _runningWipe.Stop();
 
@@ -420,11 +420,12 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             else if (state == ShreddingRequestState.Resume)
             {
                _runningWipe.Resume();
+               _isShreddingPaused = false;
 
                _eventAggregator.GetEvent<ShreddingEvent>().Publish(
                   new ShreddingEventArg
                   {
-                     Source = ShreddingSource.EntireDiskSpaceShredder,
+                     Source = ShreddingSource.EntireDiskSpace,
                      State = ShreddingState.Resumed
                   });
 
@@ -433,20 +434,21 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             else if (state == ShreddingRequestState.Pause)
             {
                _runningWipe.Pause();
+               _isShreddingPaused = true;
 
                _eventAggregator.GetEvent<ShreddingEvent>().Publish(
                   new ShreddingEventArg
                   {
-                     Source = ShreddingSource.EntireDiskSpaceShredder,
-                     State = ShreddingState.Paused
+                     Source = ShreddingSource.EntireDiskSpace,
+                     State = ShreddingState.Suspended
                   });
 
                return;
             }
             else if (state == ShreddingRequestState.PauseResume)
             {
-               // The toggle relies on _isShreddingPaused alone. The explicit Pause and Resume
-               // branches above do not change that flag.
+               // The toggle relies on _isShreddingPaused, which the explicit Pause and Resume
+               // branches above keep in step.
                if (!_isShreddingPaused)
                {
                   _runningWipe.Pause();
@@ -463,8 +465,8 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                _eventAggregator.GetEvent<ShreddingEvent>().Publish(
                   new ShreddingEventArg
                   {
-                     Source = ShreddingSource.EntireDiskSpaceShredder,
-                     State = _isShreddingPaused ? ShreddingState.Paused : ShreddingState.Resumed
+                     Source = ShreddingSource.EntireDiskSpace,
+                     State = _isShreddingPaused ? ShreddingState.Suspended : ShreddingState.Resumed
                   });
 
                return;
@@ -482,7 +484,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          di.IsSelected = !di.IsSelected;
          // Toggling selection also resets the state. A deselected drive goes to None, and a
          // selected one is queued as ToShredding.
-         di.State = !di.IsSelected ? State.None : State.ToShredding;
+         di.State = !di.IsSelected ? Models.State.None : Models.State.ToShredding;
 
          // The tree view keeps the toggled drive as its current item.
          View.DriveInfosTreeView.SelectedItem = di;
@@ -623,8 +625,8 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          _eventAggregator.GetEvent<ShreddingEvent>().Publish(
                   new ShreddingEventArg
                   {
-                     State = ShreddingState.Started,
-                     Source = ShreddingSource.EntireDiskSpaceShredder
+                     State = ShreddingState.Began,
+                     Source = ShreddingSource.EntireDiskSpace
                   });
 
          IsShreddingBegun = true;
@@ -672,7 +674,6 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                _overallprogress >= 100 ? 100 : _overallprogress,
                null,
                _disksSelected,
-               0,
                _method.Name,
                false));
          }
@@ -681,8 +682,8 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          this._eventAggregator.GetEvent<ShreddingEvent>().Publish(
             new ShreddingEventArg
             {
-               State = ShreddingState.Completed,
-               Source = ShreddingSource.EntireDiskSpaceShredder
+               State = ShreddingState.Ended,
+               Source = ShreddingSource.EntireDiskSpace
             });
 
          // A cancelled run without an error still gets the summary with its finish time. Only an
@@ -690,7 +691,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          if (e.Error == null)
          {
             _currentOperationInfo += "\nFinished at: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            _log.Info("Action: Wipe files/folders\n" + this._currentOperationInfo);
+            _log.Info("Action: Wipe entire disk(s)\n" + this._currentOperationInfo);
 
             MessageBox.ShowModal(
                MessageBoxType.Information,
@@ -741,27 +742,27 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                   {
                      if (progress.FileProgress.StatusCode == WipeStatus.FileSystemNotSupported)
                      {
-                        info.State = State.FileSystemNotSupport;
+                        info.State = Models.State.FileSystemNotSupport;
                      }
                      else if (progress.FileProgress.StatusCode == WipeStatus.UnmountedAbortation)
                      {
-                        info.State = State.AbortedUnmounted;
+                        info.State = Models.State.AbortedUnmounted;
                      }
                      else if (progress.FileProgress.StatusCode == WipeStatus.Interrupted)
                      {
-                        info.State = State.Stopped;
+                        info.State = Models.State.Stopped;
                      }
                      else
                      {
-                        info.State = State.Fail;
+                        info.State = Models.State.Fail;
                         info.ErrorMessage = progress.FileProgress.ErrorMessage;
                      }
                   }
                   else
                   {
-                     // A report with no failure marks the drive Finished once its progress reaches
+                     // A report with no failure marks the drive Done once its progress reaches
                      // 100. Below 100 the drive stays in the shredding state.
-                     info.State = info.Process < 100 ? State.Shreding : State.Finished;
+                     info.State = info.Process < 100 ? Models.State.Shredding : Models.State.Done;
                   }
 
 
@@ -792,7 +793,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                      new LicenseDetails
                      {
                         TryCount = count,
-                        State = LicenseState.Accepted
+                        State = LicenseState.Trial
                      });
                }));
       }
@@ -808,18 +809,18 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             return;
          }
 
-         // Before a wipe starts, a removal marks the drive Removed, and any other device change
+         // Before a wipe starts, a removal marks the drive Unmounted, and any other device change
          // resets it to None. During a wipe, only the removal of an unfinished drive changes its
          // state.
          if (!IsShreddingBegun)
          {
-            info.State = args.State == PluggableDeviceState.Removal ? State.Removed : State.None;
+            info.State = args.State == PluggableDeviceState.Detached ? Models.State.Unmounted : Models.State.None;
          }
          else
          {
-            if (args.State == PluggableDeviceState.Removal && info.Process < 100)
+            if (args.State == PluggableDeviceState.Detached && info.Process < 100)
             {
-               info.State = State.Unmounted;
+               info.State = Models.State.Unmounted;
             }
          }
       }

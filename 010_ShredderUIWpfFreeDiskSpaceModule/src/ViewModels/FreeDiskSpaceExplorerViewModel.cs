@@ -13,7 +13,6 @@ using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
 using ShredderUIWpf.Common.Events;
 using ShredderUIWpf.Common.Model;
-using ShredderUIWpf.FreeDiskSpaceModule.Factories;
 using ShredderUIWpf.Common.Services;
 using log4net;
 using ShredderUIWpf.Common.Args;
@@ -215,7 +214,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         {
             // A wipe start disables the screen; if the wipe came from another source, every disk
             // is deselected with events so no free space wipe is queued alongside it.
-            if (arg.State == ShreddingState.Start)
+            if (arg.State == ShreddingState.Began)
             {
                 _isShreddingInProgress = true;
                 IsEnabled = false;
@@ -223,10 +222,10 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                 if (arg.Source != ShreddingSource.FreeDiskSpace)
                     SetSelectionStateOfFreeDiskSpace("", false);
             }
-            else if (arg.State == ShreddingState.ReadyNewSession)
+            else if (arg.State == ShreddingState.Ended)
             {
-                // Only marks that a new session may now be offered; the in-progress flag stays set
-                // until StartNewSessionEvent arrives.
+                // The wipe has ended: only marks that a new session may now be offered; the
+                // in-progress flag stays set until StartNewSessionEvent arrives.
                 _isNewSessionReady = true;
             }
         }
@@ -263,14 +262,14 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
 
         private void OnInteropCommandEventExecuted(ShredderCommand command)
         {
-            if (command.Command == ShredderCommandType.AddToShreddingView)
+            if (command.Command == CommandType.FreeDiskSpaceToShredderDisk)
             {
                 _log.Info("Adding to shredding view");
 
                 _log.Info(string.Format("Processing command {0}", command.Command));
 
                 // While a wipe has started, the request is only accepted after the user agrees to
-                // a new session, and only once the last session reported ReadyNewSession;
+                // a new session, and only once the last session reported Ended;
                 // otherwise a warning is shown and the request is dropped.
                 if (_isShreddingInProgress)
                 {
@@ -318,7 +317,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                     }
                 }
 
-                _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpaceView);
+                _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
                 OnMarkFreeDiskSpaceOnDiskTreePanelEventExecuted(new MarkDiskArg { Disk = disk, FireEvent = true, IsSelected = true });
             }
         }
@@ -393,10 +392,10 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             if (!IsEnabled)
                 return;
             
-            // Throttle: checks are skipped for one minute after _latestUpdate, which is set here
-            // only in the constructor.
+            // Throttle: checks are skipped for one minute after the last one.
             if ((DateTime.Now - _latestUpdate).TotalMinutes < 1)
                 return;
+            _latestUpdate = DateTime.Now;
 
             bool needUpdate = false;
             var latest = _folderInfoService.GetDiskInfos();
@@ -557,13 +556,13 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         {
             base.RaisePropertyChanged(propertyName);
             // Choosing a selection command runs the action deferred on the dispatcher, so the
-            // property change finishes before ChangeSelection resets SelectionCommand. The None
+            // property change finishes before ChangeSelection resets SelectionCommand. The Choise
             // entry is skipped so that this reset does not run the action again.
             if (propertyName == "SelectionCommand")
             {
                 if (SelectionCommand == null)
                     return;
-                if (SelectionCommand.SelectionCommandType == SelectionCommandType.None)
+                if (SelectionCommand.SelectionCommandType == SelectionCommandType.Choise)
                     return;
 
                 // Application.Current must be non-null here, unlike the other dispatcher calls in
@@ -596,12 +595,12 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         {
             if (_isShreddingInProgress)
             {
-                // While a wipe runs, the request is dropped and the picker is returned to None.
-                SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.None);
+                // While a wipe runs, the request is dropped and the picker is returned to Choise.
+                SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
                 return;
             }
 
-            if (SelectionCommand.SelectionCommandType == SelectionCommandType.UnselectAll)
+            if (SelectionCommand.SelectionCommandType == SelectionCommandType.UncheckAll)
             {
                 SetSelectionStateOfFreeDiskSpace("", false);
             }
@@ -609,14 +608,14 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             {
                 SetSelectionStateOfFreeDiskSpace("", true);
             }
-            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.SwitchAll)
+            else if (SelectionCommand.SelectionCommandType == SelectionCommandType.InvertAll)
             {
                 SetSelectionStateOfFreeDiskSpace("", null);
             }
 
-            // Resets the picker to None so that the same action can be chosen again and raise a
+            // Resets the picker to Choise so that the same action can be chosen again and raise a
             // property change.
-            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.None);
+            SelectionCommand = SelectionCommands.FirstOrDefault(u => u.SelectionCommandType == SelectionCommandType.Choise);
         }
     }
 }

@@ -12,7 +12,7 @@ using log4net;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 using ShredderComInterop.Wiper;
 using ShredderUIWpf.Common.Args;
 using ShredderUIWpf.Common.Events;
@@ -116,12 +116,12 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         #region Commands Methods
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
-            // A Begun event from another module clears this queue. This module's own Begun keeps
+            // A Began event from another module clears this queue. This module's own Began keeps
             // the queue, since its disks are being wiped.
-            if (arg.State == Common.Events.ShreddingState.Begun)
+            if (arg.State == Common.Events.ShreddingState.Began)
             {
                 IsShreddingBegun = true;
-                if (arg.Source == Common.Events.ShreddingSource.FreeDiskSpaceModule) { return; }
+                if (arg.Source == Common.Events.ShreddingSource.FreeDiskSpace) { return; }
                 QueueFreeDiskSpaceInfos.Clear();
             }
         }
@@ -148,7 +148,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                             IsSelected = true
                         });
                     }
-                    _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.StartShredding);
+                    _eventAggregator.GetEvent<ShreddingRequestEvent>().Publish(ShreddingRequestState.Start);
                 }));
             }
         }
@@ -260,11 +260,11 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         }
         public void OnShreddingRequestEventCompleted(ShreddingRequestState state)
         {
-            // With no running wipe, only a StartShredding request is handled, and only when this
+            // With no running wipe, only a Start request is handled, and only when this
             // module's workspace is active. Other requests are ignored in that case.
             if (_runningWipe == null)
             {
-                if (state == ShreddingRequestState.StartShredding &&
+                if (state == ShreddingRequestState.Start &&
                 ViewManagerService.Instance.ActiveWorkspace == "FreeDiskSpaceModule")
                 {
                     if (_method == null)                        
@@ -289,41 +289,42 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             }
             else
             {
-                if (state == ShreddingRequestState.StopShredding)
+                if (state == ShreddingRequestState.Stop)
                 {
                     _runningWipe.Stop();
                     return;
                 }
-                // Closing the free-disk view stops the wipe the same way as StopShredding.
-                if (state == ShreddingRequestState.FreeDiskCloseCloseShredding)
+                // Terminate stops the wipe the same way as Stop.
+                if (state == ShreddingRequestState.Terminate)
                 {
                     _runningWipe.Stop();
                     return;
                 }
-                if (state == ShreddingRequestState.RunShredding)
+                if (state == ShreddingRequestState.Resume)
                 {
                     _runningWipe.Resume();
+                    _isShreddingPaused = false;
                     _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
                     {
-                        Source = Common.Events.ShreddingSource.FreeDiskSpaceModule,
-                        State = Common.Events.ShreddingState.Run
+                        Source = Common.Events.ShreddingSource.FreeDiskSpace,
+                        State = Common.Events.ShreddingState.Resumed
                     });
                     return;
                 }
-                if (state == ShreddingRequestState.PauseShredding)
+                if (state == ShreddingRequestState.Pause)
                 {
                     _runningWipe.Pause();
+                    _isShreddingPaused = true;
                     _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
                     {
-                        Source = Common.Events.ShreddingSource.FreeDiskSpaceModule,
-                        State = Common.Events.ShreddingState.Pause
+                        Source = Common.Events.ShreddingSource.FreeDiskSpace,
+                        State = Common.Events.ShreddingState.Suspended
                     });
                     return;
                 }
-                // The toggle depends on _isShreddingPaused. The explicit Pause and Run requests do
-                // not update that flag, so mixing the two kinds of request can make the toggle act
-                // in reverse.
-                if (state == ShreddingRequestState.PausePlaySwitchShredding)
+                // The toggle depends on _isShreddingPaused, which the explicit Pause and Resume
+                // requests keep in step.
+                if (state == ShreddingRequestState.PauseResume)
                 {
                     if (!_isShreddingPaused)
                     {
@@ -337,8 +338,8 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
 
                     _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
                     {
-                        Source = Common.Events.ShreddingSource.FreeDiskSpaceModule,
-                        State = _isShreddingPaused ? Common.Events.ShreddingState.Pause : Common.Events.ShreddingState.Run
+                        Source = Common.Events.ShreddingSource.FreeDiskSpace,
+                        State = _isShreddingPaused ? Common.Events.ShreddingState.Suspended : Common.Events.ShreddingState.Resumed
                     });
                     return;
                 }
@@ -349,13 +350,13 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             return !IsShreddingBegun;
         }
         /// <summary>
-        /// Clicking a disk toggles it between ToShredding and WillNotBeShredded. The tree panel is
+        /// Clicking a disk toggles it between ToShredding and None. The tree panel is
         /// updated without raising a selection event back.
         /// </summary>
         public void OnSelectDiskToShreddingFreeSpaceCommandExecuted(ExtendedFreeDiskSpaceInfo di)
         {
             di.IsSelected = !di.IsSelected;
-            di.State = di.IsSelected ? Models.State.ToShredding : Models.State.WillNotBeShredded;
+            di.State = di.IsSelected ? Models.State.ToShredding : Models.State.None;
             // This needs View to be set before the command runs.
             View.DriveInfosTreeView.SelectedItem = di;
             _eventAggregator.GetEvent<MarkFreeDiskSpaceOnDiskTreePanelEvent>().Publish(new MarkDiskArg()
@@ -446,11 +447,11 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             _runningWipe.RunWorkerAsync();
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
-                State = Common.Events.ShreddingState.Begun,
-                Source = Common.Events.ShreddingSource.FreeDiskSpaceModule,
+                State = Common.Events.ShreddingState.Began,
+                Source = Common.Events.ShreddingSource.FreeDiskSpace,
             });
-            // The flag is set after publishing Begun. OnShreddingEventExecuted sees the
-            // FreeDiskSpaceModule source and returns without clearing the queue.
+            // The flag is set after publishing Began. OnShreddingEventExecuted sees the
+            // FreeDiskSpace source and returns without clearing the queue.
             IsShreddingBegun = true;
             // A new wipe always starts unpaused, which keeps the PausePlaySwitch toggle in step.
             _isShreddingPaused = false;
@@ -472,14 +473,13 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                     _overallprogress >= 100 ? 100 : _overallprogress,
                     null,
                     _disksSelected,
-                    0,
-                    _method.Name
-                    ));
+                    _method.Name,
+                    false));
             }
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
-                State = Common.Events.ShreddingState.Completed,
-                Source = Common.Events.ShreddingSource.FreeDiskSpaceModule,
+                State = Common.Events.ShreddingState.Ended,
+                Source = Common.Events.ShreddingSource.FreeDiskSpace,
             });
             // On error only a generic message is shown and no summary is logged. A cancelled run
             // still gets the summary.
@@ -490,7 +490,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             }
 
             _currentOperationInfo += "\nFinished at: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            _log.Info($"Action: Wipe files/folders\n{_currentOperationInfo}");
+            _log.Info($"Action: Wipe free disk space\n{_currentOperationInfo}");
             MessageBox.ShowModal(MessageBoxType.Done, MessageButtons.Cancel, Resources.Shredding_completed + ": Deleted file(s)", _currentOperationInfo);
         }
         private void wipeProgress(Progress progress)
@@ -545,8 +545,8 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                     }
                     else
                     {
-                        // A disk counts as Shredded only once its own progress reaches 100.
-                        diskFreeSpaceExtendedInfo.State = diskFreeSpaceExtendedInfo.Process < 100 ? Models.State.Shredding : Models.State.Shredded;
+                        // A disk counts as Done only once its own progress reaches 100.
+                        diskFreeSpaceExtendedInfo.State = diskFreeSpaceExtendedInfo.Process < 100 ? Models.State.Shredding : Models.State.Done;
                     }
                     // This value is kept so the completion handler can publish the final overall
                     // progress.
@@ -557,8 +557,8 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                         progress.OverallProgress.CurrentProgress,
                         progress.OverallProgress.EstimatedTime,
                         _disksSelected,
-                        _method.Name
-                        ));
+                        _method.Name,
+                        false));
                 }
                 catch (Exception e)
                 {
@@ -582,18 +582,18 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             // updated.
             var target = QueueFreeDiskSpaceInfos.FirstOrDefault(i => i.Path.StartsWith(args.DeviceName));
             if (target == null) return;
-            // Before a wipe, a disconnected disk is marked unplugged. Any other state change
+            // Before a wipe, a disconnected disk is marked Unmounted. Any other state change
             // leaves the disk excluded until it is reselected.
             if (!IsShreddingBegun)
             {
-                target.State = args.State == Common.Events.PluggableDeviceState.Disconnected ?
-                    Models.State.Disk_Unplugged : Models.State.WillNotBeShredded;
+                target.State = args.State == Common.Events.PluggableDeviceState.Detached ?
+                    Models.State.Unmounted : Models.State.None;
             }
             else
             {
                 // During a wipe, only disks that have not reached 100 are marked aborted.
                 // Reconnecting a disk does not change its state.
-                if (args.State == Common.Events.PluggableDeviceState.Disconnected && target.Process < 100)
+                if (args.State == Common.Events.PluggableDeviceState.Detached && target.Process < 100)
                 {
                     target.State = Models.State.AbortedUnmounted;
                 }
