@@ -221,7 +221,7 @@ namespace ShredderUIWpf.Tests
             return path;
         }
 
-        private static Run Start(WipeOperation operation)
+        internal static Run Start(WipeOperation operation)
         {
             var run = new Run();
             operation.OnProgress += p =>
@@ -241,7 +241,7 @@ namespace ShredderUIWpf.Tests
             return run;
         }
 
-        private static Run Finish(Run run)
+        internal static Run Finish(Run run)
         {
             Assert.True(run.Done.Wait(Timeout));
             Assert.Null(run.Result.Error);
@@ -251,7 +251,7 @@ namespace ShredderUIWpf.Tests
         [DllImport("libc")]
         private static extern uint getuid();
 
-        private class Run
+        internal class Run
         {
             public readonly List<Progress> Reports = new List<Progress>();
             public readonly ManualResetEventSlim Paused = new ManualResetEventSlim();

@@ -275,7 +275,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                 {
                     if (_isNewSessionReady)
                     {
-                        var result = MessageBox.ShowModal(MessageBoxType.YesNo, MessageButtons.Yes, "New Session Required", "Last shredding report will be cleared and new session started.");
+                        var result = MessageBox.ShowModal(MessageBoxType.Question, MessageButtons.YesNo, "New Session Required", "Last shredding report will be cleared and new session started.");
                         if (result == MessageBoxResult.Yes)
                         {
                             // Publishing StartNewSessionEvent reaches this class's own subscriber
@@ -459,7 +459,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                 // user agrees.
                 if (_isNewSessionReady)
                 {
-                    var result = MessageBox.ShowModal(MessageBoxType.YesNo, MessageButtons.Yes, "New Session Required", "Last shredding report will be cleared and new session started.");
+                    var result = MessageBox.ShowModal(MessageBoxType.Question, MessageButtons.YesNo, "New Session Required", "Last shredding report will be cleared and new session started.");
                     if (result == MessageBoxResult.Yes)
                     {
                         _eventAggregator.GetEvent<StartNewSessionEvent>().Publish(true);
@@ -581,7 +581,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             {
                 if (_isNewSessionReady)
                 {
-                    var result = MessageBox.ShowModal(MessageBoxType.YesNo, MessageButtons.Yes, "New Session Required", "Last shredding report will be cleared and new session started.");
+                    var result = MessageBox.ShowModal(MessageBoxType.Question, MessageButtons.YesNo, "New Session Required", "Last shredding report will be cleared and new session started.");
                     if (result == MessageBoxResult.Yes)
                     {
                         _eventAggregator.GetEvent<StartNewSessionEvent>().Publish(true);

@@ -269,13 +269,13 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                 {
                     if (_method == null)                        
                     {
-                        MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.Cancel, Resources.Start_Shredding, Resources.Shredding_Method_Missed_Message);
+                        MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.Ok, Resources.Start_Shredding, Resources.Shredding_Method_Missed_Message);
                         return;
                     }
                     // At least one selected disk must still be in the ToShredding state.
                     if (QueueFreeDiskSpaceInfos.Count(u => u.IsSelected && u.State == Models.State.ToShredding) <= 0)
                     {
-                        MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.Cancel, Resources.Start_Shredding, Resources.Shredding_Item_Missed_Message);
+                        MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.Ok, Resources.Start_Shredding, Resources.Shredding_Item_Missed_Message);
                         return;
                     }
                     // If the user answers No, nothing starts and the request is dropped.
@@ -485,13 +485,13 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             // still gets the summary.
             if (e.Error != null)
             {
-                MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.Cancel, Resources.Notification, "Internal Error");
+                MessageBox.ShowModal(MessageBoxType.Error, MessageButtons.Ok, Resources.Notification, "Internal Error");
                 return;
             }
 
             _currentOperationInfo += "\nFinished at: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             _log.Info($"Action: Wipe free disk space\n{_currentOperationInfo}");
-            MessageBox.ShowModal(MessageBoxType.Done, MessageButtons.Cancel, Resources.Shredding_completed + ": Deleted file(s)", _currentOperationInfo);
+            MessageBox.ShowModal(MessageBoxType.Information, MessageButtons.Ok, Resources.Shredding_completed + ": Deleted file(s)", _currentOperationInfo);
         }
         private void wipeProgress(Progress progress)
         {
