@@ -232,7 +232,7 @@ namespace ShredderUIWpf.Tests
             return path;
         }
 
-        private static Run Start(WipeOperation operation)
+        internal static Run Start(WipeOperation operation)
         {
             var run = new Run();
             operation.OnProgress += p =>
@@ -252,7 +252,7 @@ namespace ShredderUIWpf.Tests
             return run;
         }
 
-        private static Run Finish(Run run)
+        internal static Run Finish(Run run)
         {
             Assert.True(run.Done.Wait(Timeout));
             Assert.Null(run.Result.Error);
@@ -262,7 +262,7 @@ namespace ShredderUIWpf.Tests
         [DllImport("libc")]
         private static extern uint getuid();
 
-        private class Run
+        internal class Run
         {
             public readonly List<Progress> Reports = new List<Progress>();
             public readonly ManualResetEventSlim Paused = new ManualResetEventSlim();
