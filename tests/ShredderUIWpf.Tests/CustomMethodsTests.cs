@@ -73,7 +73,10 @@ namespace ShredderUIWpf.Tests
                 repository.CreateNewNonCustomMethod("Built in", "");
                 repository.CommitChanges();
             }
-            Assert.Equal(new[] { "Kept" }, new CustomMethodsService().GetAllMethods().Select(u => u.Name));
+            var list = new CustomMethodsService();
+            Assert.Equal(new[] { "Kept" }, list.GetAllMethods().Select(u => u.Name));
+            GC.KeepAlive(list);
+            GC.KeepAlive(editor);
         }
 
         [Fact]

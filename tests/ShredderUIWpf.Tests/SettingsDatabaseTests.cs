@@ -124,7 +124,8 @@ namespace ShredderUIWpf.Tests
 
                 methods.RenameCustomMethod(method, "Renamed");
                 methods.CommitChanges();
-                Assert.Equal("Renamed", new MethodsRepository().GetAllMethods().Single().Name);
+                using (var reloaded = new MethodsRepository())
+                    Assert.Equal("Renamed", reloaded.GetAllMethods().Single().Name);
 
                 methods.DeleteCustomMethod(method);
                 methods.CommitChanges();
@@ -158,7 +159,8 @@ namespace ShredderUIWpf.Tests
                 presets.DeletePreset(preset);
                 Assert.Empty(presets.GetAllPresets());
             }
-            Assert.Equal(2, new MethodsRepository().GetAllMethods().Count());
+            using (var methods = new MethodsRepository())
+                Assert.Equal(2, methods.GetAllMethods().Count());
         }
 
         [Fact]
