@@ -51,10 +51,12 @@ namespace ShredderUIWpf.Tests
                 methods.CommitChanges();
             }
             // The custom method is loaded from the database, as the control panel loads it.
-            var custom = new CustomWipeMethod { DataModelMethod = new MethodsRepository().GetAllMethods().Single() };
+            var repository = new MethodsRepository();
+            var custom = new CustomWipeMethod { DataModelMethod = repository.GetAllMethods().Single() };
 
             var first = Finish(Start(new FileWipeOperation(_zero, Options(delete: false), new[] { a })));
             var second = Finish(Start(new FileWipeOperation(custom, Options(delete: false, repeat: 2), new[] { b })));
+            GC.KeepAlive(repository);
 
             // Each file now has another name and holds what the method's last pass wrote.
             var wipedA = Directory.GetFiles(Path.GetDirectoryName(a)).Single();
@@ -230,7 +232,7 @@ namespace ShredderUIWpf.Tests
             return path;
         }
 
-        private static Run Start(WipeOperation operation)
+        internal static Run Start(WipeOperation operation)
         {
             var run = new Run();
             operation.OnProgress += p =>
@@ -250,7 +252,7 @@ namespace ShredderUIWpf.Tests
             return run;
         }
 
-        private static Run Finish(Run run)
+        internal static Run Finish(Run run)
         {
             Assert.True(run.Done.Wait(Timeout));
             Assert.Null(run.Result.Error);
@@ -260,7 +262,7 @@ namespace ShredderUIWpf.Tests
         [DllImport("libc")]
         private static extern uint getuid();
 
-        private class Run
+        internal class Run
         {
             public readonly List<Progress> Reports = new List<Progress>();
             public readonly ManualResetEventSlim Paused = new ManualResetEventSlim();
