@@ -885,6 +885,9 @@ namespace ShredderUIWpf
             // The resize handler is attached last so the initial layout pass does not overwrite
             // the saved column widths.
             directoryExplorerRegion.SizeChanged += DirectoryExplorerRegionSizeChanged;
+
+            // Looks for recoverable deleted files and says so in a notification when done.
+            BeginBackgroundScanning();
         }
 
         private void BeginBackgroundScanning()
