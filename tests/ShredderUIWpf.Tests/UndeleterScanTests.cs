@@ -31,6 +31,7 @@ namespace ShredderUIWpf.Tests
             var trash = Directory.CreateDirectory(Path.Combine(_volume, ".Trash-" + getuid(), "files")).FullName;
             File.WriteAllText(Path.Combine(trash, "report.doc"), "report");
             File.WriteAllText(Path.Combine(trash, "notes.txt"), "notes");
+            File.WriteAllText(Path.Combine(trash, "PHOTO.JPG"), "photo");
             var chapters = Enum.GetValues(typeof(ChapterType)).Cast<ChapterType>().ToDictionary(u => u, u => new Chapter(u));
             var analyzer = new ExtensionAnalizerService();
             var done = new ManualResetEventSlim();
@@ -48,10 +49,13 @@ namespace ShredderUIWpf.Tests
             Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
 
             var all = chapters[ChapterType.All].Content;
-            Assert.Equal(new[] { "notes.txt", "report.doc" }, all.Select(u => u.Name).OrderBy(u => u));
+            Assert.Equal(new[] { "PHOTO.JPG", "notes.txt", "report.doc" }, all.Select(u => u.Name).OrderBy(u => u, StringComparer.Ordinal));
             Assert.All(all, u => Assert.Equal(RecoverStatus.Excellent, u.RecoverStatus));
             Assert.All(all, u => Assert.StartsWith(trash, u.Path));
             Assert.Equal(all.Count, chapters.Where(u => u.Key != ChapterType.All).Sum(u => u.Value.Content.Count));
+            // The categories come from the data.dat that ships with Common.
+            Assert.Equal(new[] { "notes.txt", "report.doc" }, chapters[ChapterType.Documents].Content.Select(u => u.Name).OrderBy(u => u));
+            Assert.Equal("PHOTO.JPG", chapters[ChapterType.Images].Content.Single().Name);
         }
 
         [Fact]
