@@ -112,6 +112,10 @@ namespace ShredderUIWpf
 					completed = NamedEventsHelper.OpenOrCreate("WaitOnShredderAppRun");
 
 					ShutdownMode = ShutdownMode.OnMainWindowClose;
+					// The shell and the modules' views are built below, before Main loads App.xaml:
+					// its theme must be there first for their StaticResource keys. Main's later
+					// call then does nothing.
+					InitializeComponent();
 					Bootstrapper boot2 = new Bootstrapper();
 					boot2.Run();
 					Container = boot2.Container;
