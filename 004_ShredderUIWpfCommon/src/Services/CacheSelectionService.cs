@@ -162,15 +162,16 @@ namespace ShredderUIWpf.Common.Services
 
         private void Invert(TaskDescriptor descriptor, bool fireEvent)
         {
-            Invert(descriptor.Folder, descriptor.TokenSource.Token);
+            Invert(descriptor.Folder, descriptor.TokenSource.Token, fireEvent);
             Publish(descriptor.Folder, fireEvent);
         }
 
         /// <summary>
         /// A wholly checked or unchecked folder flips as a whole; a partly checked one flips each
-        /// of its files and folders.
+        /// of its files and folders, and each of those folders is published, since a partly
+        /// checked folder's own event tells only of its files.
         /// </summary>
-        private void Invert(FolderInfo folder, CancellationToken token)
+        private void Invert(FolderInfo folder, CancellationToken token, bool fireEvent)
         {
             token.ThrowIfCancellationRequested();
             switch (folder.FoldersSelectionState)
@@ -194,7 +195,12 @@ namespace ShredderUIWpf.Common.Services
                     {
                         foreach (var subFolder in folder.SubFolders)
                         {
-                            Invert(subFolder, token);
+                            Invert(subFolder, token, fireEvent);
+                            // The placeholder of a folder never opened has no path.
+                            if (subFolder.Path != null)
+                            {
+                                Publish(subFolder, fireEvent);
+                            }
                         }
                     }
                     break;

@@ -253,12 +253,18 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
         }
 
         /// <summary>
-        /// A listed piece leaves the list; a piece inside a listed folder is excluded from it.
+        /// A listed piece leaves the list; a piece inside a listed folder is excluded from it; the
+        /// pieces listed inside an unlisted folder leave with it.
         /// </summary>
         private void Exclude(DiskPiece piece)
         {
             var entry = _cacheExtendedService.GetExtendedDiskPiece(piece);
-            if (entry == null) return;
+            if (entry == null)
+            {
+                foreach (var inner in ShreddingItems.Where(u => IsInside(u.DiskPiece.Path, piece.Path)).ToList())
+                    RemoveTop(inner);
+                return;
+            }
             if (entry.ParentExtendedFolderInfo == null)
             {
                 RemoveTop(entry);
