@@ -568,13 +568,15 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                     // Picking the surrogate opens the editor instead of publishing a method, so
                     // the surrogate never reaches CurrentMethodChangedEvent. The list is then
                     // rebuilt so that methods added in the editor appear.
+                    // The method chosen before the surrogate is read first: rebuilding the list
+                    // makes a bound combo box whose selection left the list write null back.
+                    WipeMethod previous;
+                    _viewMethodCache.TryGetValue(_currentView, out previous);
                     new CustomMethodsView(new CustomMethodsViewModel(_eventAggregator,_customMethodsService)).InitDialog();
                     RefreshMethods();
                     // The early return skips the publish here. The method chosen before the
                     // surrogate is then selected again from the rebuilt list (by name, since the
                     // list holds new objects), which publishes it.
-                    WipeMethod previous;
-                    _viewMethodCache.TryGetValue(_currentView, out previous);
                     Method = Methods.FirstOrDefault(u => previous != null && u.Name == previous.Name) ?? Methods.First();
                     return;
                 }
