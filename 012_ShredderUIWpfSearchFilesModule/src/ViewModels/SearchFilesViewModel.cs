@@ -354,6 +354,10 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                 System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
                     // This is true only when the walk finished without being stopped or cleared.
+                    // A finished walk also leaves the searching state, so the next press starts a
+                    // new search instead of stopping this one.
+                    if (!_iscanceled)
+                        Searching = false;
                     _eventAggregator.GetEvent<FolderSearchDoneEvent>().Publish(!_iscanceled);
 
                 }), new object[0]);
