@@ -172,7 +172,8 @@ namespace ShredderUIWpf
         private readonly Stack<string> _highPriorityStatuses = new Stack<string>();
         private readonly ILog _log = LogManager.GetLogger(typeof(Shell));
 
-        private MainWindowViews _currentView;
+        // The home page is the view shown at start.
+        private MainWindowViews _currentView = MainWindowViews.Home;
         private List<string> _cursorWaitingStack = new List<string>();
         private MenuItem _exitShredder;
 
