@@ -6,14 +6,15 @@ using Xunit;
 namespace ShredderUIWpf.Tests
 {
     /// <summary>
-    /// Points HOME, XDG_CONFIG_HOME and APPDATA at a new temporary folder, so the settings database
-    /// (%APPDATA%\SettingsDB.sdf; under Mono $XDG_CONFIG_HOME) never touches the user's own; Dispose
-    /// puts them back and deletes the folder. Tests that use it run in the collection below, alone.
+    /// Points HOME, XDG_CONFIG_HOME, XDG_DATA_HOME and APPDATA at a new temporary folder, so the
+    /// settings database (%APPDATA%\SettingsDB.sdf; under Mono $XDG_CONFIG_HOME), the engine's trial
+    /// count and the home trash never touch the user's own; Dispose puts them back and deletes the
+    /// folder. Tests that use it run in the collection below, alone.
     /// </summary>
     public sealed class TempProfile : IDisposable
     {
         public const string Collection = "Temporary profile folder";
-        private static readonly string[] Variables = { "HOME", "XDG_CONFIG_HOME", "APPDATA" };
+        private static readonly string[] Variables = { "HOME", "XDG_CONFIG_HOME", "XDG_DATA_HOME", "APPDATA" };
         private readonly string[] _saved = Variables.Select(Environment.GetEnvironmentVariable).ToArray();
 
         public TempProfile()

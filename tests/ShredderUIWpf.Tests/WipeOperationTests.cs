@@ -15,24 +15,26 @@ using Xunit;
 
 namespace ShredderUIWpf.Tests
 {
+    [Collection(TempProfile.Collection)]
     public class WipeOperationTests : IDisposable
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "wipe-" + Guid.NewGuid().ToString("N"));
+        private readonly TempProfile _profile = new TempProfile();
+
+        private readonly string _root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wipe-" + Guid.NewGuid().ToString("N"))).FullName;
 
         private readonly WipeMethod _zero = StandartWipeMethod.GetMethods().Single(u => u.Name == "Zero");
 
         public WipeOperationTests()
         {
-            foreach (var name in new[] { "HOME", "XDG_CONFIG_HOME", "XDG_DATA_HOME", "APPDATA" })
-                Environment.SetEnvironmentVariable(name, Directory.CreateDirectory(Path.Combine(_root, "profile", name)).FullName);
             Environment.SetEnvironmentVariable(ShredderClass.FreeSpaceCapVariable, "65536");
         }
 
         public void Dispose()
         {
             Directory.Delete(_root, true);
+            _profile.Dispose();
         }
 
         [Fact]
