@@ -162,14 +162,12 @@ namespace SettingsConfiguration.MethodConfigure
         {
             // Pending new methods are searched along with the database rows, and methods queued
             // for deletion are left out.
-            return _dataContext.Methods.AsEnumerable().Union(_newMethods).Except(_deletedMethods).
-                FirstOrDefault(u => u.ID == id);
+            return GetAllMethods().FirstOrDefault(u => u.ID == id);
         }
 
         public Methods GetMethodByName(string name)
         {
-            return _dataContext.Methods.AsEnumerable().Union(_newMethods).Except(_deletedMethods).
-                FirstOrDefault(u => u.Name.ToLower() == name.ToLower());
+            return GetAllMethods().FirstOrDefault(u => u.Name.ToLower() == name.ToLower());
         }
         /// <summary>
         /// Pobiera wszystkie metody wymazywania dysku z bazy danych

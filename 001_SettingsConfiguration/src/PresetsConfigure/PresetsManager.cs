@@ -36,8 +36,7 @@ namespace SettingsConfiguration.PresetsConfigure
         {
             var p = new Presets();
             p.Name = name;
-            // The method is taken from this manager's context; one from another would be inserted again.
-            p.Methods = method == null ? null : _dataContext.Methods.Single(u => u.ID == method.ID);
+            p.Methods = OwnMethod(method);
             p.Folders = folders;
             _dataContext.Presets.InsertOnSubmit(p);
             _dataContext.SubmitChanges();
@@ -52,9 +51,18 @@ namespace SettingsConfiguration.PresetsConfigure
         public void EditPreset(Presets preset, string name, string folders, Methods method)
         {
             preset.Name = name;
-            preset.Methods = method == null ? null : _dataContext.Methods.Single(u => u.ID == method.ID);
+            preset.Methods = OwnMethod(method);
             preset.Folders = folders;
             _dataContext.SubmitChanges();
+        }
+
+        /// <summary>
+        /// The method as this manager's context holds it; one from another context would be
+        /// inserted again.
+        /// </summary>
+        private Methods OwnMethod(Methods method)
+        {
+            return method == null ? null : _dataContext.Methods.Single(u => u.ID == method.ID);
         }
 
         public IEnumerable<Presets> GetAllPresets()
