@@ -12,8 +12,8 @@ namespace ShredderUIWpf.Common.Services
     /// <summary>
     /// Keeps the opened folders current: each subscribed folder is watched through the file
     /// monitor, together with its drive, and a file or folder created, deleted or renamed directly
-    /// in it refreshes it one level. It also starts the disk watcher and passes its plugged and
-    /// unplugged drives on as PluggableDeviceStateChangedEvent.
+    /// in it refreshes it one level. It also passes the disk watcher's plugged and unplugged drives
+    /// on as PluggableDeviceStateChangedEvent.
     /// </summary>
     public class AutomaticRefresherService : IAutomaticRefresherService
     {
@@ -42,7 +42,6 @@ namespace ShredderUIWpf.Common.Services
 
             diskService.OnDeviceAdded += deviceName => PublishDeviceState(deviceName, PluggableDeviceState.Attached);
             diskService.OnDeviceRemoved += deviceName => PublishDeviceState(deviceName, PluggableDeviceState.Detached);
-            diskService.StartWatcher();
         }
 
         public void SubscribeFolderInfo(FolderInfo folderInfo)
