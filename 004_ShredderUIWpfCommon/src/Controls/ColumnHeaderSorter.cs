@@ -33,9 +33,12 @@ namespace ShredderUIWpf.Common.Controls
             if (view == null)
                 return;
 
-            view.SortDescriptions.Clear();
-            view.SortDescriptions.Add(new SortDescription(sortBy, direction));
-            view.Refresh();
+            // One refresh, when the block ends, instead of one per change.
+            using (view.DeferRefresh())
+            {
+                view.SortDescriptions.Clear();
+                view.SortDescriptions.Add(new SortDescription(sortBy, direction));
+            }
         }
 
         private void OnHeaderClick(object sender, RoutedEventArgs e)
