@@ -114,7 +114,7 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
             OnUiThread(() =>
             {
                 if (!CanChangeList()) return;
-                foreach (var piece in added) Include(piece);
+                Recount(added.Select(Include).ToList());
             });
         }
 
@@ -129,14 +129,11 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
                 if (!CanChangeList()) return;
                 if (folder.FoldersSelectionState == FoldersSelectionState.CheckedAll)
                 {
-                    Include(folder);
+                    Recount(new[] { Include(folder) });
                     return;
                 }
-                foreach (var file in folder.SubFiles ?? new ObservableList<FileInfo>())
-                {
-                    if (file.IsSelected) Include(file);
-                    else Exclude(file);
-                }
+                Recount((folder.SubFiles ?? new ObservableList<FileInfo>())
+                    .Select(file => file.IsSelected ? Include(file) : Exclude(file)).ToList());
             });
         }
 
@@ -144,7 +141,7 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
         {
             OnUiThread(() =>
             {
-                if (CanChangeList()) Exclude(folder);
+                if (CanChangeList()) Recount(new[] { Exclude(folder) });
             });
         }
 
@@ -228,50 +225,52 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
 
         /// <summary>
         /// A piece already known (listed, or inside a listed folder) is included again; a new one
-        /// is listed, taking the place of the listed pieces inside it.
+        /// is listed, taking the place of the listed pieces inside it. Returns the list entry whose
+        /// sizes are to be recounted, if any.
         /// </summary>
-        private void Include(DiskPiece piece)
+        private ExtendedDiskPiece Include(DiskPiece piece)
         {
             var entry = _cacheExtendedService.GetExtendedDiskPiece(piece);
             if (entry != null)
             {
                 SetExcluded(entry, false);
-                Recount(Top(entry));
-                return;
+                return Top(entry);
             }
             if (ShreddingItems.Any(u => IsInside(piece.Path, u.DiskPiece.Path)))
             {
                 // Inside a listed folder but not read with it (hidden, or made since).
                 _log.Info(string.Format(Resources.Shredding_Item_Missed_Message, piece.Path));
-                return;
+                return null;
             }
             foreach (var inner in ShreddingItems.Where(u => IsInside(u.DiskPiece.Path, piece.Path)).ToList())
                 RemoveTop(inner);
 
             var added = piece is FolderInfo ? NewFolder(piece.Path) : NewFile(piece.Path);
             if (added != null) ShreddingItems.Add(added);
+            return null;
         }
 
         /// <summary>
         /// A listed piece leaves the list; a piece inside a listed folder is excluded from it; the
-        /// pieces listed inside an unlisted folder leave with it.
+        /// pieces listed inside an unlisted folder leave with it. Returns the list entry whose sizes
+        /// are to be recounted, if any.
         /// </summary>
-        private void Exclude(DiskPiece piece)
+        private ExtendedDiskPiece Exclude(DiskPiece piece)
         {
             var entry = _cacheExtendedService.GetExtendedDiskPiece(piece);
             if (entry == null)
             {
                 foreach (var inner in ShreddingItems.Where(u => IsInside(u.DiskPiece.Path, piece.Path)).ToList())
                     RemoveTop(inner);
-                return;
+                return null;
             }
             if (entry.ParentExtendedFolderInfo == null)
             {
                 RemoveTop(entry);
-                return;
+                return null;
             }
             SetExcluded(entry, true);
-            Recount(Top(entry));
+            return Top(entry);
         }
 
         private ExtendedDiskPiece NewFolder(string path)
@@ -332,6 +331,15 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
                 var file = item.DiskPiece as FileInfo;
                 if (file != null) file.IsSelected = !excluded;
             }
+        }
+
+        /// <summary>
+        /// Recounts each changed list entry once, however many of its pieces changed.
+        /// </summary>
+        private static void Recount(IEnumerable<ExtendedDiskPiece> changed)
+        {
+            foreach (var top in changed.Where(u => u != null).Distinct())
+                Recount(top);
         }
 
         /// <summary>
