@@ -96,8 +96,8 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.ViewModels
         {
             get
             {
-                var workspace = ViewManagerService.Instance.ActiveWorkspace;
-                return workspace == "FoldersModule" || workspace == "FilesShreddingProgressModule";
+                // The Folder chapter's workspace list starts with the folders module.
+                return ViewManagerService.Instance.ActiveWorkspace == "FoldersModule";
             }
         }
         #endregion Properties
