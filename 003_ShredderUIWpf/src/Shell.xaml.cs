@@ -724,6 +724,7 @@ namespace ShredderUIWpf
 
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {            
+            var isDiskSource = arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace;
             if (arg.State == ShreddingState.Began)
             {
                 // A new run hides any pending balloon notification, such as the background-scan
@@ -733,7 +734,7 @@ namespace ShredderUIWpf
                 {
                     ShowHighPriorityStatus(Properties.Resources.Shredding_Files_StatusBarMessage);
                 }
-                else if ((arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace))
+                else if (isDiskSource)
                 {
                     ShowHighPriorityStatus(Properties.Resources.Shredding_Disks_StatusBarMessage);
                 }
@@ -748,12 +749,12 @@ namespace ShredderUIWpf
                     _isAnyFilesToShreddingSelected = false;
                 }
 
-                if ((arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace))
+                if (isDiskSource)
                 {
                     _isAnyDisksToShreddingSelected = false;
                 }
 
-                if (arg.Source == ShreddingSource.FilesAndFolders || arg.Source == ShreddingSource.FreeDiskSpace || arg.Source == ShreddingSource.EntireDiskSpace)
+                if (arg.Source == ShreddingSource.FilesAndFolders || isDiskSource)
                 {
                     HideHighPriorityStatus();
                 }
