@@ -12,12 +12,10 @@ namespace ShredderUIWpf.HomeModule.ViewModels
 	public class HomeViewModel
 	{
 		private readonly IEventAggregator _eventAggregator;
-		private readonly IUnityContainer _container;
 
 		public HomeViewModel(IEventAggregator eventAggregator, IUnityContainer container)
 		{
 			_eventAggregator = eventAggregator;
-			_container = container;
 			OpenChapterCommand = new DelegateCommand<MainWindowViews?>(OnOpenChapterCommandExecuted);
 		}
 
