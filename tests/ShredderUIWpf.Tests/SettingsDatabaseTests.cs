@@ -60,19 +60,6 @@ namespace ShredderUIWpf.Tests
             return method;
         }
 
-        /// <summary>
-        /// Seeds the Do/Ask/Skip behaviours, each with its weight; no code of the program seeds them.
-        /// </summary>
-        private static void SeedBehaviors(params string[] names)
-        {
-            using (var db = new SettingsDB(StringsStorage.SettingsDBConnectionString))
-            {
-                for (int i = 0; i < names.Length; i++)
-                    db.Behavior.InsertOnSubmit(new Behavior { Name = names[i], Weights = new Weights { Description = names[i], Value = i + 1 } });
-                db.SubmitChanges();
-            }
-        }
-
         [Fact]
         public void DatabaseIsCreatedWhenItCannotBeOpenedAndOpensTheNextTime()
         {
@@ -199,13 +186,12 @@ namespace ShredderUIWpf.Tests
         public void FileRulesByExtensionAndAttributeDecideWhichPathsPass()
         {
             OpenOrCreate();
-            SeedBehaviors("Do", "Ask", "Skip");
             var folder = Directory.CreateDirectory(Path.Combine(_profile.Folder, "files")).FullName;
             Func<string, string> file = name => { var path = Path.Combine(folder, name); File.WriteAllText(path, "x"); return path; };
-            var paths = new[] { file("a.tmp"), file("b.TXT"), file("c.log"), file(".hidden.log"), file(".hidden.doc"), Path.Combine(folder, "gone.txt") };
+            var paths = new[] { file("a.bak"), file("b.TXT"), file("c.log"), file(".hidden.log"), file(".hidden.doc"), Path.Combine(folder, "gone.txt") };
             using (var actions = new ActionsManager())
             {
-                actions.SetBehaviorByFileType(actions.AddNewFileType(".tmp"), Behaviors.Skip);
+                actions.SetBehaviorByFileType(actions.AddNewFileType(".bak"), Behaviors.Skip);
                 actions.SetBehaviorByFileType(actions.AddNewFileType(".txt"), Behaviors.Do);
                 actions.SetBehaviorByFileAttribute(actions.AddNewFileAttribute(FileAttributes.Hidden, "Hidden"), Behaviors.Ask);
                 actions.SetBehaviorByFileType(actions.AddNewFileType(".doc"), Behaviors.Do);
@@ -331,7 +317,11 @@ namespace ShredderUIWpf.Tests
         public void ChangedRulesAreObeyedAndAnUnknownBehaviourIsRefused()
         {
             OpenOrCreate();
-            SeedBehaviors("Do", "Ask", "Skip", "Shred");
+            using (var db = new SettingsDB(StringsStorage.SettingsDBConnectionString))
+            {
+                db.Behavior.InsertOnSubmit(new Behavior { Name = "Shred", Weights = new Weights { Description = "Shred", Value = 4 } });
+                db.SubmitChanges();
+            }
             var folder = Directory.CreateDirectory(Path.Combine(_profile.Folder, "files")).FullName;
             var tmp = Path.Combine(folder, "a.tmp");
             var hidden = Path.Combine(folder, ".b.txt");

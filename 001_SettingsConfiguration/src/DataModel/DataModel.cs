@@ -458,6 +458,19 @@ namespace SettingsConfiguration.DataModel
 		{
 		}
 
+		/// <summary>
+		/// Creates the database, then the Do, Ask and Skip behaviors that the file rules refer to,
+		/// each with its weight: the heavier of an attribute rule and an extension rule decides.
+		/// </summary>
+		public new void CreateDatabase()
+		{
+			base.CreateDatabase();
+			string[] names = { "Do", "Ask", "Skip" };
+			for (int i = 0; i < names.Length; i++)
+				this.Behavior.InsertOnSubmit(new Behavior { Name = names[i], Weights = new Weights { Description = names[i], Value = i + 1 } });
+			this.SubmitChanges();
+		}
+
 		public global::System.Data.Linq.Table<Behavior> Behavior
 		{
 			get
