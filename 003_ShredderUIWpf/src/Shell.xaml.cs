@@ -1498,9 +1498,8 @@ namespace ShredderUIWpf
         {
             try
             {
-                // CodeBase is a URI, so GetDirectoryName keeps a "file:" prefix. Any failure to
-                // open the manual is ignored.
-                Process.Start(Path.GetDirectoryName(Assembly.GetEntryAssembly().CodeBase) + @"\Easy_File_Shredder_User_Manual.pdf");
+                // The manual lies beside the exe. Any failure to open it is ignored.
+                Process.Start(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\Easy_File_Shredder_User_Manual.pdf");
             }
             catch
             {

@@ -55,6 +55,27 @@ namespace ShredderUIWpf.Tests
         }
 
         [Fact]
+        public void EditsAfterApplyAreSavedByOk()
+        {
+            ICustomMethodsService editor = new CustomMethodsService();
+            var method = editor.CreateNewMethod("Mine");
+            // The editor's step list is bound to WipeSteps and reads it again when told it changed.
+            var shown = method.WipeSteps;
+            method.PropertyChanged += (s, e) => { if (e.PropertyName == "WipeSteps") shown = method.WipeSteps; };
+            method.AddWipeStep(new RandomSequenceWipeStep());
+            method.AddWipeStep(new PatternWipeStep { Pattern = new byte[] { 0x55 } });
+            editor.SubmitChanges();
+
+            shown.RemoveAt(0);
+            editor.SubmitChanges();
+
+            var list = new CustomMethodsService();
+            Assert.Equal(new[] { false }, list.GetAllMethods().Single().WipeSteps.Select(u => u.IsRandomStep));
+            GC.KeepAlive(list);
+            GC.KeepAlive(editor);
+        }
+
+        [Fact]
         public void OnlySubmittedCustomMethodsAreListed()
         {
             ICustomMethodsService editor = new CustomMethodsService();

@@ -164,9 +164,10 @@ namespace SettingsConfiguration.DataModel
 			this.Nodes = next;
 			dataContext.SubmitChanges();
 			// Drops the cached collection and the change flag, so the next WipeSteps read reflects
-			// the chain just saved.
+			// the chain just saved, and tells the views bound to the old collection to read it.
 			_wipeSteps = null;
 			_haveChanges = false;
+			SendPropertyChanged("WipeSteps");
 		}
 
 		/// <summary>

@@ -787,6 +787,14 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         private void RefreshMethods()
         {
             Methods = null;
+            // The rebuilt list holds new objects: each chapter's remembered method is taken from
+            // it by name, as the method chosen before the editor is.
+            foreach (var view in _viewMethodCache.Keys.ToList())
+            {
+                var remembered = _viewMethodCache[view];
+                if (remembered != null)
+                    _viewMethodCache[view] = Methods.FirstOrDefault(u => u.Name == remembered.Name) ?? Methods.First();
+            }
         }
 
         private void InitMethods()

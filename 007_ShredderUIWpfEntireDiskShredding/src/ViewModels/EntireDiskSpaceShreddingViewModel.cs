@@ -312,6 +312,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                    Caption = item.Caption,
                    Path = item.Path,
                    Size = item.Size,
+                   FullSize = item.FullSize,
                    Type = item.Type,
                    IsSelected = true,
                    State = Models.State.ToShredding
