@@ -1,4 +1,5 @@
 using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Events;
 using Unity;
 using System;
 using System.Diagnostics;
@@ -10,6 +11,7 @@ using System.Windows;
 using System.Windows.Threading;
 using log4net;
 using log4net.Config;
+using ShredderUIWpf.Common.Events;
 using ShredderUIWpf.Common.Helpers;
 using ShredderUIWpf.Common.Model;
 using ShredderUIWpf.Interproc;
@@ -119,6 +121,9 @@ namespace ShredderUIWpf
 					Bootstrapper boot2 = new Bootstrapper();
 					boot2.Run();
 					Container = boot2.Container;
+					// The shell opens on the home page: shown as the Home button shows it, to the
+					// shell and every module, before a command file can change the view.
+					Container.Resolve<IEventAggregator>().GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.Home);
 
 					// Installing the command service on a pool thread keeps it from delaying the
 					// UI.
@@ -197,7 +202,7 @@ namespace ShredderUIWpf
 			try {
 				ShredderClient client = new ShredderClient();
 				_log.Info(string.Format("Launching command stored in '{0}'", args[1].ToString()));
-				client.ExecuteCommand(args[1].ToString());
+				client.ExecuteCommand(Path.GetFullPath(args[1].ToString()));
 			} catch (Exception e) {
 				_log.Info(string.Format("Fail to call command, {0}, {1}", e.Message, e.StackTrace));
 			}

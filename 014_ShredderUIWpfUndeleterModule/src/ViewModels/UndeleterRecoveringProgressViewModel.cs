@@ -249,13 +249,13 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             _runningWipe.OnFileFound += new ContainingEventHandler<FileRecord>(_runningWipe_OnFileFound);
             _runningWipe.OnComplete += new EventHandler(_runningWipe_OnCompleted);
             _runningWipe.OnCancel += new EventHandler(_runningWipe_OnCancel);
-            _runningWipe.Start();
-
+            // Began goes out before the scan starts: a scan with nothing to report can end at once.
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
                 State = ShreddingState.Began,
                 Source = ShreddingSource.RecoverScan
             });
+            _runningWipe.Start();
             isStopped = false;
             IsShreddingBegun = true;
         }

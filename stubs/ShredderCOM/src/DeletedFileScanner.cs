@@ -1,7 +1,8 @@
 // Stands in for the native wipe engine's scan for deleted files (ShredderCOM.net). A disk cannot
 // be read raw here, so the entries of the volume's freedesktop trash are reported as the deleted
 // files: <volume>/.Trash-<uid>/files, and the home trash ($XDG_DATA_HOME/Trash/files) when the
-// volume is the mount that holds it.
+// volume is the mount that holds it. That trash exists only on Unix: on Windows the scan reports
+// nothing and ends at once.
 namespace ShredderCOM.net
 {
     using System;
@@ -14,6 +15,11 @@ namespace ShredderCOM.net
     {
         public static IEnumerable<FileInfo> Scan(string volume)
         {
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
+            {
+                return Enumerable.Empty<FileInfo>();
+            }
+
             var trashes = new List<string> { Path.Combine(volume, ".Trash-" + getuid(), "files") };
             string home = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Trash", "files");
             if (Slashed(MountOf(home)) == Slashed(Path.GetFullPath(volume)))

@@ -6,7 +6,8 @@
 //   the environment variable named by FreeSpaceCapVariable, is written by the passes in the
 //   folder given and deleted.
 // - WipeDisk: no device is ever touched; a regular file (a disk image) is overwritten whole by the
-//   passes, anything else is refused with AccessDenied.
+//   passes, anything else is refused with AccessDenied. On Linux libc's statx tells a regular file
+//   from a device; on Windows a device path (\\.\ or \\?\) or a folder is refused, a file is wiped.
 // Every ShredderClass counts one trial run at its first wipe (see Licensing).
 namespace ShredderCOM.net
 {
@@ -140,14 +141,31 @@ namespace ShredderCOM.net
         {
             return Run(() =>
             {
-                var stat = new byte[256];
-                if (statx(-100, path, 0, 1, stat) != 0)
+                bool regular;
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
                 {
-                    return ShredderResult.Unmounted;
+                    var stat = new byte[256];
+                    if (statx(-100, path, 0, 1, stat) != 0)
+                    {
+                        return ShredderResult.Unmounted;
+                    }
+
+                    // stx_mode: a regular file only.
+                    regular = (BitConverter.ToUInt16(stat, 28) & 0xF000) == 0x8000;
+                }
+                else
+                {
+                    // Windows: a device path (\\.\PhysicalDrive0) is refused; a disk image is a file.
+                    bool device = path.StartsWith(@"\\.\") || path.StartsWith(@"\\?\");
+                    if (!device && !File.Exists(path) && !Directory.Exists(path))
+                    {
+                        return ShredderResult.Unmounted;
+                    }
+
+                    regular = !device && File.Exists(path);
                 }
 
-                // stx_mode: a regular file only.
-                if ((BitConverter.ToUInt16(stat, 28) & 0xF000) != 0x8000)
+                if (!regular)
                 {
                     LastError = "Only a disk image file can be wiped here; devices and folders are refused.";
                     return ShredderResult.AccessDenied;
