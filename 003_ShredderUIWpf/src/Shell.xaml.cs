@@ -534,11 +534,6 @@ namespace ShredderUIWpf
         {
             // set the new current mode (and show it to user)
             _currentView = view;
-            string[] workspaces;
-            if (_chapterWorkspaces.TryGetValue(view, out workspaces))
-            {
-                ViewManagerService.Instance.ShowWorkspace(workspaces, _eventAggregator);
-            }
             ShowStatus();
             ChangeTitleAccordingView(view);
             homeView.Visibility = view == MainWindowViews.Home ? Visibility.Visible : Visibility.Collapsed;
@@ -549,25 +544,7 @@ namespace ShredderUIWpf
                 gridFolderlbl.Text = string.Empty;
                 VisibleControlPanel.Visibility = Visibility.Visible;
                 BorderExplorerColumn.Visibility = Visibility.Visible;
-                BorderOuterExplorerColumn.Visibility = Visibility.Visible;
-
-                // In Undeleter, the folder column takes whatever HVBorders leaves after the outer
-                // explorer column. Before that column has been laid out, its ActualWidth is 0, so
-                // the MinWidth of 300 is used instead.
-                if (BorderOuterExplorerColumn.ActualWidth > 0)
-                {
-                    colBEColumn.Width = new GridLength((HVBorders.ActualWidth - BorderOuterExplorerColumn.ActualWidth));
-                }
-                else
-                {
-                    colBEColumn.Width = new GridLength(colBEColumn.MinWidth);
-                }
-
-                BorderExplorerColumn.Width = colBEColumn.Width.Value;
-                BorderExplorerColumn.HorizontalAlignment = HorizontalAlignment.Stretch;
-
-                grs.Visibility = Visibility.Visible;
-                FoldersRegion.UpdateLayout();
+                ShowOuterExplorerColumn();
             }
             else
             {
@@ -604,6 +581,40 @@ namespace ShredderUIWpf
                 BorderExplorerColumn.HorizontalAlignment = HorizontalAlignment.Stretch;
                 FoldersRegion.UpdateLayout();
             }
+
+            // The chapter's modules come last, so the layout they ask for wins over the defaults
+            // above.
+            string[] workspaces;
+            if (_chapterWorkspaces.TryGetValue(view, out workspaces))
+            {
+                ViewManagerService.Instance.ShowWorkspace(workspaces, _eventAggregator);
+            }
+        }
+
+        /// <summary>
+        /// Shows the outer column (directory explorer, shredding lists) beside the folder column.
+        /// </summary>
+        private void ShowOuterExplorerColumn()
+        {
+            BorderOuterExplorerColumn.Visibility = Visibility.Visible;
+
+            // The folder column takes whatever HVBorders leaves after the outer explorer column.
+            // Before that column has been laid out, its ActualWidth is 0, so the MinWidth of 300
+            // is used instead.
+            if (BorderOuterExplorerColumn.ActualWidth > 0)
+            {
+                colBEColumn.Width = new GridLength((HVBorders.ActualWidth - BorderOuterExplorerColumn.ActualWidth));
+            }
+            else
+            {
+                colBEColumn.Width = new GridLength(colBEColumn.MinWidth);
+            }
+
+            BorderExplorerColumn.Width = colBEColumn.Width.Value;
+            BorderExplorerColumn.HorizontalAlignment = HorizontalAlignment.Stretch;
+
+            grs.Visibility = Visibility.Visible;
+            FoldersRegion.UpdateLayout();
         }
 
         private void OnBrowseToFolderEventExecuted(List<DiskPiece> list)
@@ -1248,6 +1259,17 @@ namespace ShredderUIWpf
                     ? _settings.ToolbarRowDefinitionHeight
                     : new GridLength(0);
             }
+            if (state.ShreddingProgressVisibilityMode.HasValue)
+            {
+                if (state.ShreddingProgressVisibilityMode.Value)
+                {
+                    ShowOuterExplorerColumn();
+                }
+                else
+                {
+                    BorderOuterExplorerColumn.Visibility = Visibility.Collapsed;
+                }
+            }
             if (state.MainViewVisibilityMode.HasValue)
             {
                 OnGridExplorerVisibilityModeChangedEventExecuted(state.MainViewVisibilityMode.Value);
@@ -1319,8 +1341,9 @@ namespace ShredderUIWpf
                 );
 
             // This repeats the sizing from ChangedCurrentMainWindowViewEventCompleted, so
-            // full-width views track window resizes. Undeleter keeps its splitter-driven layout.
-            if (_currentView != MainWindowViews.Undeleter)
+            // full-width views track window resizes. A view with the outer column keeps its
+            // splitter-driven layout.
+            if (BorderOuterExplorerColumn.Visibility != Visibility.Visible)
             {
                 colBEColumn.Width = new GridLength(((Width == 0 ? ActualWidth : Width) - LeftNavigationPanel.ActualWidth - 10));
                 BorderExplorerColumn.Width = ((Width == 0 ? ActualWidth : Width) - LeftNavigationPanel.ActualWidth - 10);

@@ -178,6 +178,16 @@ namespace ShredderUIWpf.Common.Services
 		
 		public void ProcessItem(FolderInfo item)
 		{
+			// The disk list's root has no path: ticking or unticking it does so to each disk
+			// beneath it, as Select All and Deselect All do.
+			if (item.FolderType == FolderTypeEnum.Root) {
+				if (item.FoldersSelectionState == FoldersSelectionState.CheckedAll) {
+					this._cacheSelectionService.DeselectFolderInfoEntirely(item.SubFolders.ToList<FolderInfo>(), true);
+				} else {
+					this._cacheSelectionService.SelectFolderInfoEntirely(item.SubFolders.ToList<FolderInfo>(), true);
+				}
+				return;
+			}
 			this._cacheSelectionService.ProcessFolderInfoChanges(item, true, false, false);
 		}
 		

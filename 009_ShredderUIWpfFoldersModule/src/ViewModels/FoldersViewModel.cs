@@ -69,6 +69,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
             SelectionCommand = SelectionCommands.First();
             _eventAggregator.GetEvent<FolderExploreRequestEvent>().Subscribe(OnFolderExploreRequestEventExecuted);
             _eventAggregator.GetEvent<FolderExploreEvent>().Subscribe(OnFolderExploreEventExecuted);
+            _eventAggregator.GetEvent<SynchronizeFoldersRequestEvent>().Subscribe(OnSynchronizeFoldersRequestEventExecuted);
             _eventAggregator.GetEvent<ShreddingEvent>().Subscribe(OnShreddingEventExecuted);
             _eventAggregator.GetEvent<StartNewSessionEvent>().Subscribe(OnStartNewSessionEventExecuted);
             _eventAggregator.GetEvent<DirectoriesSelectionDeletedEvent>().Subscribe(OnDirectoriesSelectionDeletedEventCompleted);
@@ -309,6 +310,17 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                 _openedFoldeInfo.IsOpened = true;
                 _openedFoldeInfo.UpdateExpand();
                 _openedFoldeInfo.IsTreeItemSelected = true;
+            }
+        }
+
+        /// <summary>
+        /// Find in tree view: selects again the folder that the directory explorer shows.
+        /// </summary>
+        public void OnSynchronizeFoldersRequestEventExecuted(bool arg)
+        {
+            if (_openedFoldeInfo != null)
+            {
+                OnFolderExploreEventExecuted(_openedFoldeInfo);
             }
         }
 
