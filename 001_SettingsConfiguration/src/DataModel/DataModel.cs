@@ -460,15 +460,15 @@ namespace SettingsConfiguration.DataModel
 		}
 
 		/// <summary>
-		/// Creates the database, then the Do, Ask and Skip behaviors that the file rules refer to,
-		/// each with its weight: the heavier of an attribute rule and an extension rule decides.
+		/// Creates the database, then a row for each of the Behaviors (Do, Ask, Skip) that the file
+		/// rules refer to, weighted 1, 2, 3 in that order: the heavier of an attribute rule and an
+		/// extension rule decides.
 		/// </summary>
 		public new void CreateDatabase()
 		{
 			base.CreateDatabase();
-			string[] names = { "Do", "Ask", "Skip" };
-			for (int i = 0; i < names.Length; i++)
-				this.Behavior.InsertOnSubmit(new Behavior { Name = names[i], Weights = new Weights { Description = names[i], Value = i + 1 } });
+			foreach (Behaviors behavior in Enum.GetValues(typeof(Behaviors)))
+				this.Behavior.InsertOnSubmit(new Behavior { Name = behavior.ToString(), Weights = new Weights { Description = behavior.ToString(), Value = (int)behavior + 1 } });
 			this.SubmitChanges();
 		}
 

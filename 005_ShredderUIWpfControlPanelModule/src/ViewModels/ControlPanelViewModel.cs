@@ -577,7 +577,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                     // The early return skips the publish here. The method chosen before the
                     // surrogate is then selected again from the rebuilt list (by name, since the
                     // list holds new objects), which publishes it.
-                    Method = Methods.FirstOrDefault(u => previous != null && u.Name == previous.Name) ?? Methods.First();
+                    Method = InRebuiltList(previous);
                     return;
                 }
                 _eventAggregator.GetEvent<CurrentMethodChangedEvent>().Publish(Method);
@@ -791,10 +791,17 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             // it by name, as the method chosen before the editor is.
             foreach (var view in _viewMethodCache.Keys.ToList())
             {
-                var remembered = _viewMethodCache[view];
-                if (remembered != null)
-                    _viewMethodCache[view] = Methods.FirstOrDefault(u => u.Name == remembered.Name) ?? Methods.First();
+                if (_viewMethodCache[view] != null)
+                    _viewMethodCache[view] = InRebuiltList(_viewMethodCache[view]);
             }
+        }
+
+        /// <summary>
+        /// The method of the same name in the rebuilt list, or its first method when none has it.
+        /// </summary>
+        private WipeMethod InRebuiltList(WipeMethod method)
+        {
+            return Methods.FirstOrDefault(u => method != null && u.Name == method.Name) ?? Methods.First();
         }
 
         private void InitMethods()

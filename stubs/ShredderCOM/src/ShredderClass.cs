@@ -157,12 +157,11 @@ namespace ShredderCOM.net
                 {
                     // Windows: a device path (\\.\PhysicalDrive0) is refused; a disk image is a file.
                     bool device = path.StartsWith(@"\\.\") || path.StartsWith(@"\\?\");
-                    if (!device && !File.Exists(path) && !Directory.Exists(path))
+                    regular = !device && File.Exists(path);
+                    if (!device && !regular && !Directory.Exists(path))
                     {
                         return ShredderResult.Unmounted;
                     }
-
-                    regular = !device && File.Exists(path);
                 }
 
                 if (!regular)
