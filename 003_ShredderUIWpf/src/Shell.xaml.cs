@@ -598,12 +598,13 @@ namespace ShredderUIWpf
         {
             BorderOuterExplorerColumn.Visibility = Visibility.Visible;
 
-            // The folder column takes whatever HVBorders leaves after the outer explorer column.
-            // Before that column has been laid out, its ActualWidth is 0, so the MinWidth of 300
-            // is used instead.
+            // The folder column takes whatever HVBorders leaves after the outer explorer column's
+            // last width and the splitter, never less than its MinWidth of 300; the outer column
+            // then takes the rest. Before that column has been laid out, its ActualWidth is 0, so
+            // the MinWidth is used instead.
             if (BorderOuterExplorerColumn.ActualWidth > 0)
             {
-                colBEColumn.Width = new GridLength((HVBorders.ActualWidth - BorderOuterExplorerColumn.ActualWidth));
+                colBEColumn.Width = new GridLength(Math.Max(colBEColumn.MinWidth, HVBorders.ActualWidth - BorderOuterExplorerColumn.ActualWidth - grs.ActualWidth));
             }
             else
             {

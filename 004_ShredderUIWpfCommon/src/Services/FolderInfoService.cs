@@ -191,8 +191,10 @@ namespace ShredderUIWpf.Common.Services
 	        }
 
 	        // The placeholder must be removed before the diff, or it would be reported as a folder
-	        // that disappeared from disk.
-	        parent.SubFolders.Remove(_fakeFolderInfo);
+	        // that disappeared from disk. Its removal marks the folder's first load, which is not
+	        // items appearing on disk: a fully ticked folder keeps its tick through it.
+	        bool keepsCheckedAll = parent.SubFolders.Remove(_fakeFolderInfo)
+	            && parent.FoldersSelectionState == FoldersSelectionState.CheckedAll;
 
             // Except relies on the equality that FolderInfo and FileInfo define. Items found on
             // disk go into the first list and vanished ones into the second.
@@ -206,8 +208,8 @@ namespace ShredderUIWpf.Common.Services
             List<FileInfo> removedFiles = parent.SubFiles.Except(fileInfosByPath).ToList();
 	        removedDiskPieces.AddRange(removedFiles);
 
-            // Items that appear during a refresh always start unselected, even under a fully
-            // checked parent.
+            // Items that appear during a later refresh always start unselected, even under a
+            // fully checked parent.
             foreach (FolderInfo newFolder in newFolderInfos)
 	        {
 	            newFolder.FoldersSelectionState = FoldersSelectionState.Unchecked;
@@ -271,6 +273,13 @@ namespace ShredderUIWpf.Common.Services
 	            {
 	                parentSubFolder.SubFolders = new ObservableList<FolderInfo> { new FolderInfo() };
 	            }
+	        }
+
+	        // Set after the new placeholders, which would demote the subfolders again; the tick
+	        // passes down to every loaded folder and file.
+	        if (keepsCheckedAll)
+	        {
+	            parent.FoldersSelectionState = FoldersSelectionState.CheckedAll;
 	        }
 
             return new Tuple<IEnumerable<DiskPiece>, IEnumerable<DiskPiece>>(newDiskPieces, removedDiskPieces);
