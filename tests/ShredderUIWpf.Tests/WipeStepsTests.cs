@@ -1,5 +1,7 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
+using SettingsConfiguration.CustomMethodConfigure;
 using SettingsConfiguration.MethodConfigure;
 using Xunit;
 
@@ -37,6 +39,21 @@ namespace ShredderUIWpf.Tests
 
             step.ReplaceBitAtIndex(true, 1);
             Assert.Equal(0x03, step.Pattern[0]);
+        }
+
+        [Fact]
+        public void AssignedBitCollectionRebuildsThePatternOnEachEdit()
+        {
+            var step = new PatternWipeStep();
+            step.PatternAsCollection = new ObservableCollection<SmartBool> { new SmartBool { Value = true } };
+            Assert.Equal(new byte[] { 0x01 }, step.Pattern);
+            Assert.True(step.HaveChanges);
+
+            step.AddBitToCollection(true);
+            Assert.Equal(new byte[] { 0x03 }, step.Pattern);
+            step.PatternAsCollection[0].Value = false;
+            Assert.Equal(new byte[] { 0x02 }, step.Pattern);
+            Assert.Equal(" 02 ", step.ToString());
         }
 
         [Fact]

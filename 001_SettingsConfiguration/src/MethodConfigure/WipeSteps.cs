@@ -97,7 +97,18 @@ namespace SettingsConfiguration.MethodConfigure
         public ObservableCollection<SmartBool> PatternAsCollection
         {
             get { return _patternAsCollection; }
-            set { _patternAsCollection = value; SendPropertyChanged("PatternAsCollection"); }
+            set
+            {
+                _patternAsCollection = value;
+                // The new collection and its bits get the handlers that rebuild the bytes on each
+                // edit, as the collection built from Pattern has. The new bits are a change too.
+                _patternAsCollection.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(PatternAsCollection_CollectionChanged);
+                foreach (var bit in _patternAsCollection)
+                    bit.PropertyChanged += new PropertyChangedEventHandler(smartBool_PropertyChanged);
+                SendPropertyChanged("PatternAsCollection");
+                InvalidateHex();
+                HaveChanges = true;
+            }
         }
 
         // EFFECTS: Sets this particular type of step is not random

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Timers;
 using SettingsConfiguration.DataModel;
 
@@ -45,6 +46,7 @@ namespace SettingsConfiguration.ScheduleConfigure
         /// Rereads schedules and rebuilds timers and subscriber lists. Earlier subscriptions are
         /// lost and the new timers are not started.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void Reset()
         {
             DisposeTimers();
@@ -83,6 +85,7 @@ namespace SettingsConfiguration.ScheduleConfigure
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void DeleteSchedule(Schedule schedule)
         {
             // Its preset links go with it, and its timer stops.
@@ -93,6 +96,7 @@ namespace SettingsConfiguration.ScheduleConfigure
             _scheduleToTimerMapping[schedule].Stop();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public Schedule EditSchedule(Schedule schedule, DateTime nextStart, TimeSpan interval, string name, List<Presets> presets)
         {
             schedule.NextStart = nextStart;
@@ -142,6 +146,7 @@ namespace SettingsConfiguration.ScheduleConfigure
             return list;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RunSchedule(Schedule schedule)
         {
             _schedulesActions[schedule](schedule);
@@ -163,6 +168,7 @@ namespace SettingsConfiguration.ScheduleConfigure
             _schedulesActions[schedule] -= action;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public Schedule AddNewSchedule(DateTime nextStart, TimeSpan interval, string name, List<Presets> presets)
         {
             var schedule = new Schedule();
@@ -187,10 +193,16 @@ namespace SettingsConfiguration.ScheduleConfigure
             return schedule;
         }
 
+        // Ticks and the members that change the lists or submit take this instance's lock in turn,
+        // so a tick never meets a half-done change or a second submit on the data context.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             var timer = sender as Timer;
-            var schedule = _timerToScheduleMapping[timer];
+            Schedule schedule;
+            // A tick already on its way when Reset dropped its timer finds no schedule.
+            if (!_timerToScheduleMapping.TryGetValue(timer, out schedule))
+                return;
             // Runs on a thread-pool thread. The one-second window matches the tick, so each due
             // time is caught by a single tick. A missed window leaves the schedule in the waiting
             // list.
