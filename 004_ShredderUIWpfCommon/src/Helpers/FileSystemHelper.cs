@@ -12,9 +12,9 @@ namespace ShredderUIWpf.Common.Helpers {
 		public static long GetDriveUsedSize(string path) {
 			long totalSize = 0;
 			try {
-				// Matches on the exact root string from Path.GetPathRoot, e.g. "C:\\"; when
-				// nothing matches, drive is null and the resulting exception is logged.
-				DriveInfo drive = DriveInfo.GetDrives().FirstOrDefault(d => d.RootDirectory.ToString() == Path.GetPathRoot(path));
+				// Matches the root from Path.GetPathRoot, e.g. "C:\\", in any case, as Windows
+				// names drives; when nothing matches, drive is null and the exception is logged.
+				DriveInfo drive = DriveInfo.GetDrives().FirstOrDefault(d => string.Equals(d.RootDirectory.ToString(), Path.GetPathRoot(path), StringComparison.OrdinalIgnoreCase));
                 // Used space is total minus the space free to the current user, so quotas can make
                 // this larger than the bytes really in use.
                 totalSize = drive.TotalSize - drive.AvailableFreeSpace;

@@ -70,7 +70,9 @@ namespace ShredderUIWpf.Common.Services
 				try {
 					if (driveInfo.IsReady && (driveInfo.DriveType == DriveType.Fixed || driveInfo.DriveType == DriveType.Removable)) {
 						string physicalPath2 = this.GetPhysicalPath(driveInfo.RootDirectory.ToString());
-						if (physicalPath.StartsWith(physicalPath2)) {
+						// The device name must end where a path segment ends, so volume one does
+						// not take volume ten's paths.
+						if ((physicalPath + "\\").StartsWith(physicalPath2 + "\\")) {
 							// Replace swaps every occurrence of the device prefix, and StartsWith
 							// is culture-sensitive and case-sensitive; the result keeps the drive
 							// letter without its trailing backslash, e.g. "C:".
@@ -110,7 +112,7 @@ namespace ShredderUIWpf.Common.Services
 		public void StopWatcher()
 		{
 			// Only clears the flag; the loop ends after its current pass and sleep, and the thread
-			// is not joined.
+			// is not joined. A thread that a later StartWatcher has replaced ends there too.
 			this._iWatchingRun = false;
 		}
 		
@@ -171,7 +173,7 @@ namespace ShredderUIWpf.Common.Services
 		/// </summary>
 		protected void Watcher()
 		{
-			while (this._iWatchingRun) {
+			while (this._iWatchingRun && this._watcher == Thread.CurrentThread) {
 				foreach (string key in this._disks.Keys) {
 					this._disks[key].IsUpdated = false;
 				}

@@ -32,18 +32,22 @@ namespace ShredderUIWpf.Common.Services
 		private void RefreshRoot()
 		{
 			// Builds the disk node into _root before anything else; the Desktop and Documents
-			// nodes are then added into it only when GetDesktop or GetMyDocuments run.
+			// nodes are then grafted into it. The list is set only when whole, since the getters
+			// build the tree while it is null.
 			this.GetMyComputer();
-			this._rootColl = new ObservableList<FolderInfo>();
+			this.GetDesktop();
+			this.GetMyDocuments();
+			ObservableList<FolderInfo> rootColl = new ObservableList<FolderInfo>();
 			if (this._desktop != null) {
-				this._rootColl.Add(this._desktop);
+				rootColl.Add(this._desktop);
 			}
 			if (this._documents != null) {
-				this._rootColl.Add(this._documents);
+				rootColl.Add(this._documents);
 			}
 			if (this._root != null) {
-				this._rootColl.Add(this._root);
+				rootColl.Add(this._root);
 			}
+			this._rootColl = rootColl;
 		}
 		
 		private void GetMyComputer()
@@ -107,7 +111,7 @@ namespace ShredderUIWpf.Common.Services
 			// of the deepest match.
 			for (int i = 0; i < list.Count<FolderInfo>(); i++) {
 				if (folderInfo.SubFolders == null) {
-					num = i;
+					num = i - 1;
 					break;
 				}
 				FolderInfo folderInfo2 = folderInfo.SubFolders.FirstOrDefault((FolderInfo u) => u.Path == list[i].Path);
@@ -161,9 +165,9 @@ namespace ShredderUIWpf.Common.Services
 		
 		public void InvertAll()
 		{
-			// Acts on the children of every root entry, so a root whose SubFolders is null makes
-			// SelectMany throw.
-			this._cacheSelectionService.InvertFolderInfoEntirely(this.Root.SelectMany((FolderInfo u) => u.SubFolders).ToList<FolderInfo>(), true);
+			// Acts on the disks alone: the Desktop and Documents nodes are grafted into their tree,
+			// so acting on them too would flip them twice.
+			this._cacheSelectionService.InvertFolderInfoEntirely(this.MyComputer.SubFolders.ToList<FolderInfo>(), true);
 		}
 		
 		public void SelectAll()
@@ -226,11 +230,11 @@ namespace ShredderUIWpf.Common.Services
 		
 		public ObservableList<FolderInfo> Root {
 			get {
-				if (this._root == null) {
+				if (this._rootColl == null) {
 					// Double-checked so only one thread builds the tree; later reads skip the
 					// lock.
 					lock (this._refreshLock) {
-						if (this._root == null) {
+						if (this._rootColl == null) {
 							this.RefreshRoot();
 						}
 					}
@@ -241,9 +245,9 @@ namespace ShredderUIWpf.Common.Services
 		
 		public FolderInfo MyComputer {
 			get {
-				if (this._root == null) {
+				if (this._rootColl == null) {
 					lock (this._refreshLock) {
-						if (this._root == null) {
+						if (this._rootColl == null) {
 							this.RefreshRoot();
 						}
 					}

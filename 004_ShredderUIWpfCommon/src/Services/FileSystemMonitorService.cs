@@ -56,38 +56,38 @@ namespace ShredderUIWpf.Common.Services
                         AddWatcher(path);
                     }
                 }
-            }
 
-            // The watcher lock is released before this block, so the watcher set and the counts
-            // are updated as two separate steps.
-            try
-            {
-                _cachedPathesLock.EnterUpgradeableReadLock();
-                // The upgradeable read lock lets the check and the write happen with no other
-                // upgradeable holder in between, so two callers cannot both add the same key.
-                if (_cachedPathes.ContainsKey(path) == false)
+                // The watcher lock is held over the count too, so an UnSubscribePath of the same
+                // drive cannot remove its watchers between the check above and the count.
+                try
                 {
-                    try
+                    _cachedPathesLock.EnterUpgradeableReadLock();
+                    // The upgradeable read lock lets the check and the write happen with no other
+                    // upgradeable holder in between, so two callers cannot both add the same key.
+                    if (_cachedPathes.ContainsKey(path) == false)
                     {
-                        _cachedPathesLock.EnterWriteLock();
-                        _cachedPathes.Add(path, 1);
+                        try
+                        {
+                            _cachedPathesLock.EnterWriteLock();
+                            _cachedPathes.Add(path, 1);
+                        }
+                        finally
+                        {
+                            _cachedPathesLock.ExitWriteLock();
+                        }
                     }
-                    finally
+                    else
                     {
-                        _cachedPathesLock.ExitWriteLock();
+                        // This increment is done under the upgradeable lock only, not the write
+                        // lock, so readers holding a plain read lock would not be excluded; the
+                        // readers here take only upgradeable locks, which do exclude it.
+                        _cachedPathes[path]++;
                     }
                 }
-                else
+                finally
                 {
-                    // This increment is done under the upgradeable lock only, not the write lock,
-                    // so readers holding a plain read lock would not be excluded; the handlers
-                    // here take only upgradeable locks, which do exclude it.
-                    _cachedPathes[path]++;
+                    _cachedPathesLock.ExitUpgradeableReadLock();
                 }
-            }
-            finally
-            {
-                _cachedPathesLock.ExitUpgradeableReadLock();
             }
         }
 
@@ -166,40 +166,42 @@ namespace ShredderUIWpf.Common.Services
 
         public void UnSubscribePath(string path)
         {
-            try
+            // The watcher lock is taken first, as SubscribePath and Dispose take it.
+            lock (_cachedWatchers)
             {
-                _cachedPathesLock.EnterUpgradeableReadLock();
-                int value;
-                if (_cachedPathes.TryGetValue(path, out value))
+                try
                 {
-                    // Decrementing under the upgradeable lock; the write lock is taken only to
-                    // remove the entry once the count reaches zero.
-                    _cachedPathes[path] = value - 1;
-                    if (_cachedPathes[path] == 0)
+                    _cachedPathesLock.EnterUpgradeableReadLock();
+                    int value;
+                    if (_cachedPathes.TryGetValue(path, out value))
                     {
-                        try
+                        // Decrementing under the upgradeable lock; the write lock is taken only to
+                        // remove the entry once the count reaches zero.
+                        _cachedPathes[path] = value - 1;
+                        if (_cachedPathes[path] == 0)
                         {
-                            _cachedPathesLock.EnterWriteLock();
-                            _cachedPathes.Remove(path);
-                            //on disks only
-                            if (path.Length == 3)
+                            try
                             {
-                                // Called without locking _cachedWatchers, unlike SubscribePath and
-                                // Dispose.
-                                RemoveWatcher(path);
+                                _cachedPathesLock.EnterWriteLock();
+                                _cachedPathes.Remove(path);
+                                //on disks only
+                                if (path.Length == 3)
+                                {
+                                    RemoveWatcher(path);
+                                }
+                            }
+                            finally
+                            {
+                                _cachedPathesLock.ExitWriteLock();
                             }
                         }
-                        finally
-                        {
-                            _cachedPathesLock.ExitWriteLock();
-                        }
                     }
-                }
 
-            }
-            finally
-            {
-                _cachedPathesLock.ExitUpgradeableReadLock();
+                }
+                finally
+                {
+                    _cachedPathesLock.ExitUpgradeableReadLock();
+                }
             }
         }
 
@@ -464,14 +466,19 @@ namespace ShredderUIWpf.Common.Services
             return string.Join(Path.DirectorySeparatorChar.ToString(), list.ToArray());
         }
 
-        /// <summary>
-        /// Reads the dictionary without taking _cachedPathesLock.
-        /// </summary>
         public bool IsSubscribed(string p)
         {
-            if (_cachedPathes.ContainsKey(p) && _cachedPathes[p] > 0)
+            try
             {
-                return true;
+                _cachedPathesLock.EnterUpgradeableReadLock();
+                if (_cachedPathes.ContainsKey(p) && _cachedPathes[p] > 0)
+                {
+                    return true;
+                }
+            }
+            finally
+            {
+                _cachedPathesLock.ExitUpgradeableReadLock();
             }
             return false;
         }
