@@ -165,19 +165,19 @@ namespace ShredderUIWpf.Common.Services
 		
 		public void InvertAll()
 		{
-			// Acts on the disks alone: the Desktop and Documents nodes are grafted into their tree,
-			// so acting on them too would flip them twice.
+			// Acts on the disks alone, as SelectAll and DeselectAll do: the Desktop and Documents
+			// nodes are grafted into their tree, so acting on them too would flip them twice.
 			this._cacheSelectionService.InvertFolderInfoEntirely(this.MyComputer.SubFolders.ToList<FolderInfo>(), true);
 		}
 		
 		public void SelectAll()
 		{
-			this._cacheSelectionService.SelectFolderInfoEntirely(this.Root.SelectMany((FolderInfo u) => u.SubFolders).ToList<FolderInfo>(), true);
+			this._cacheSelectionService.SelectFolderInfoEntirely(this.MyComputer.SubFolders.ToList<FolderInfo>(), true);
 		}
 		
 		public void DeselectAll()
 		{
-			this._cacheSelectionService.DeselectFolderInfoEntirely(this.Root.SelectMany((FolderInfo u) => u.SubFolders).ToList<FolderInfo>(), true);
+			this._cacheSelectionService.DeselectFolderInfoEntirely(this.MyComputer.SubFolders.ToList<FolderInfo>(), true);
 		}
 		
 		public void ProcessItem(FolderInfo item)
