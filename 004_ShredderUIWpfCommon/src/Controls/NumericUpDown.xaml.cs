@@ -29,7 +29,7 @@ namespace ShredderUIWpf.Common.Controls
             typeof (int), typeof (NumericUpDown), new UIPropertyMetadata(2));
 
         public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue",
-            typeof (int), typeof (TextBox), new UIPropertyMetadata(3));
+            typeof (int), typeof (NumericUpDown), new UIPropertyMetadata(3));
 
         private bool _isReadOnly;
 
@@ -209,9 +209,9 @@ namespace ShredderUIWpf.Common.Controls
                         text = DigitsTextBox.Text.Remove(0, DigitsTextBox.SelectionLength);
 
                     if (DigitsTextBox.SelectionLength > 0 &&
-                        DigitsTextBox.SelectionStart - DigitsTextBox.SelectionLength >= 0)
+                        DigitsTextBox.SelectionStart >= 0)
 
-                        text = DigitsTextBox.Text.Remove(DigitsTextBox.SelectionStart - DigitsTextBox.SelectionLength,
+                        text = DigitsTextBox.Text.Remove(DigitsTextBox.SelectionStart,
                             DigitsTextBox.SelectionLength);
                 }
                 int number;
@@ -244,7 +244,7 @@ namespace ShredderUIWpf.Common.Controls
                 var proposedText = GetProposedText(textBox, text);
                 int number;
                 if (String.IsNullOrWhiteSpace(proposedText) ||
-                    (Int32.TryParse(proposedText, out number) && (number < MinValue || number > MaxValue)))
+                    (!Int32.TryParse(proposedText, out number) || (number < MinValue || number > MaxValue)))
 
                     e.CancelCommand();
             }

@@ -67,7 +67,17 @@ namespace ShredderUIWpf.Common.Controls
             }
             else
             {
-                // A null y sorts before x when ascending and after it when descending.
+                // A null sorts before a value when ascending and after it when descending; two
+                // nulls are equal.
+                if (xVal == null)
+                {
+                    if (yVal == null)
+                        return 0;
+                    if (_direction == ListSortDirection.Descending)
+                        return 1;
+                    else
+                        return -1;
+                }
                 if (yVal == null)
                 {
                     if (_direction == ListSortDirection.Descending)

@@ -268,9 +268,20 @@ namespace ShredderUIWpf.Common.Model
                 Win32.SHGetFileInfo(this.Path, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
 
                 var icon = System.Drawing.Icon.FromHandle(shinfo.hIcon);
-                System.Drawing.Icon newIcon = System.Drawing.Icon.FromHandle(new System.Drawing.Bitmap(ResizeImage(icon.ToBitmap(), new System.Drawing.Size(22, 22), true)).GetHicon());
+                var bitmap = icon.ToBitmap();
+                var resized = ResizeImage(bitmap, new System.Drawing.Size(22, 22), true);
+                var resizedBitmap = new System.Drawing.Bitmap(resized);
+                System.Drawing.Icon newIcon = System.Drawing.Icon.FromHandle(resizedBitmap.GetHicon());
                 System.IO.MemoryStream stream = new System.IO.MemoryStream();
                 newIcon.Save(stream);
+
+                // Icon.FromHandle does not own its handle: the shell's icon and the one GetHicon
+                // made are destroyed here, with the bitmaps between them.
+                Win32.DestroyIcon(shinfo.hIcon);
+                Win32.DestroyIcon(newIcon.Handle);
+                bitmap.Dispose();
+                resized.Dispose();
+                resizedBitmap.Dispose();
 
                 // Frozen so the cached bitmap can be shared across threads and across every file
                 // with this extension.
@@ -294,6 +305,9 @@ namespace ShredderUIWpf.Common.Model
 
             [DllImport("shell32.dll")]
             public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+            [DllImport("user32.dll")]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
 
         public struct SHFILEINFO

@@ -406,9 +406,10 @@ namespace ShredderUIWpf.Common.Model
 
             this.UpdateState();
             this.RaisePropertyChanged(() => this.SubFolders);
-            // Subfolder changes are relayed through the same handler as file changes. Setting a
-            // null list throws here, after the totals and state have already been updated.
-            _subFolders.ObservableCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(this.SubFilesCollectionChanged);
+            // Subfolder changes are relayed through the same handler as file changes. A null list
+            // has nothing to relay.
+            if (_subFolders != null)
+                _subFolders.ObservableCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(this.SubFilesCollectionChanged);
         }
 
         private void SetSubFilesValue(ObservableList<FileInfo> value)
@@ -427,7 +428,8 @@ namespace ShredderUIWpf.Common.Model
 
             this.UpdateState();
             this.RaisePropertyChanged(() => this.SubFiles);
-            _subFiles.ObservableCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(this.SubFilesCollectionChanged);
+            if (_subFiles != null)
+                _subFiles.ObservableCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(this.SubFilesCollectionChanged);
         }
 
         private void SubFilesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -455,12 +457,12 @@ namespace ShredderUIWpf.Common.Model
                 }
             }
 
-            // Writes the fields directly, bypassing the setters. The ancestors' totals and
-            // tri-state are not updated here.
-            _foldersSelectionState = FoldersSelectionState.Unchecked;
+            // Deselect leaves the counts to this folder: the setters zero them and pass the
+            // change to the ancestors, which re-evaluate their tri-state as well.
+            SetFoldersSelectionStateWithoutUpdate(FoldersSelectionState.Unchecked);
 
-            _subFilesCount = 0;
-            _subFoldersCount = 0;
+            SubFilesCount = 0;
+            SubFoldersCount = 0;
 
             this.RaisePropertyChanged(() => this.Count);
             this.RaisePropertyChanged(() => this.FoldersSelectionState);
@@ -479,8 +481,8 @@ namespace ShredderUIWpf.Common.Model
             if (SubFiles != null)
             {
                 // Every file is now selected, so the file count equals the list length. The
-                // ancestors' counts are not adjusted.
-                _subFilesCount = SubFiles.Count;
+                // setter passes the change to the ancestors' counts.
+                SubFilesCount = SubFiles.Count;
             }
 
             this.RaisePropertyChanged(() => this.Count);
@@ -497,7 +499,7 @@ namespace ShredderUIWpf.Common.Model
                 }
             }
 
-            _subFilesCount = 0;
+            SubFilesCount = 0;
 
             this.RaisePropertyChanged(() => this.Count);
             this.UpdateState();
@@ -809,16 +811,17 @@ namespace ShredderUIWpf.Common.Model
 
         internal void AddSubFilesSize(long added)
         {
-            // The add is atomic, but the clamp below is a separate step.
-            System.Threading.Interlocked.Add(ref _subFilesSize, added);
+            // The add is atomic, and the clamp below only replaces the total this add left, so
+            // another thread's add in between is kept.
+            var total = System.Threading.Interlocked.Add(ref _subFilesSize, added);
             
             // Negative totals are clamped to zero. The full delta is still passed upward, so
             // ancestors may not be clamped the same way.
-            if (_subFilesSize < 0)
+            if (total < 0)
             {
                 lock (this)
                 {
-                    _subFilesSize = 0;
+                    System.Threading.Interlocked.CompareExchange(ref _subFilesSize, 0, total);
                 }
             }
 
@@ -829,13 +832,13 @@ namespace ShredderUIWpf.Common.Model
 
         internal void AddSubFoldersSize(long added)
         {
-            System.Threading.Interlocked.Add(ref _subFoldersSize, added);
+            var total = System.Threading.Interlocked.Add(ref _subFoldersSize, added);
 
-            if (_subFoldersSize < 0)
+            if (total < 0)
             {
                 lock (this)
                 {
-                    _subFoldersSize = 0;
+                    System.Threading.Interlocked.CompareExchange(ref _subFoldersSize, 0, total);
                 }
             }
 
