@@ -851,13 +851,13 @@ namespace ShredderUIWpf.Common.Model
         {
             // Clamping hides an over-subtraction, for example from removing a child whose count
             // has changed since it was added.
-            System.Threading.Interlocked.Add(ref _subFoldersCount, added);
+            var total = System.Threading.Interlocked.Add(ref _subFoldersCount, added);
             
-            if (_subFoldersCount < 0)
+            if (total < 0)
             {
                 lock (this)
                 {
-                    _subFoldersCount = 0;
+                    System.Threading.Interlocked.CompareExchange(ref _subFoldersCount, 0, total);
                 }
             }
 
@@ -868,13 +868,13 @@ namespace ShredderUIWpf.Common.Model
 
         internal void AddSubFilesCount(long added)
         {
-            System.Threading.Interlocked.Add(ref _subFilesCount, added);
+            var total = System.Threading.Interlocked.Add(ref _subFilesCount, added);
 
-            if (_subFilesCount < 0)
+            if (total < 0)
             {
                 lock (this)
                 {
-                    _subFilesCount = 0;
+                    System.Threading.Interlocked.CompareExchange(ref _subFilesCount, 0, total);
                 }
             }
 
