@@ -39,6 +39,10 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         DelegateCommand<DiskPiece> _openCommand;
         ListCollectionView _subFolders;
         FolderInfo _lastOpened;
+        // The collection objects that SubFolders_CollectionChanged and SubFiles_CollectionChanged
+        // are attached to; the folder may replace them.
+        ObservableList<FolderInfo> _subscribedSubFolders;
+        ObservableList<ShredderUIWpf.Common.Model.FileInfo> _subscribedSubFiles;
         bool _isShreddingInProgress; //not in progress, shredding or something like that.
         bool _isNewSessionReady;
         ExplorerViewState _explorerViewState;
@@ -278,22 +282,24 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
 
 
         /// <summary>
-        /// Detaches from _lastOpened's collections and attaches to the given folder's. With the
-        /// same folder on both sides, handlers are removed and then added, so they stay attached
-        /// once.
+        /// Detaches from the collections attached last, even where their folder has replaced them
+        /// since, and from _lastOpened, and attaches to the given folder and its collections. With
+        /// the same folder on both sides, handlers are removed and then added, so they stay
+        /// attached once.
         /// </summary>
         void RefreshSubscribing(FolderInfo folderInfo)
         {
+            if (_subscribedSubFolders != null)
+                _subscribedSubFolders.ObservableCollection.CollectionChanged -= new NotifyCollectionChangedEventHandler(SubFolders_CollectionChanged);
+
+            if (_subscribedSubFiles != null)
+                _subscribedSubFiles.ObservableCollection.CollectionChanged -= new NotifyCollectionChangedEventHandler(SubFiles_CollectionChanged);
+
             if (_lastOpened != null)
-            {
-                if (_lastOpened.SubFolders != null)
-                    _lastOpened.SubFolders.ObservableCollection.CollectionChanged -= new NotifyCollectionChangedEventHandler(SubFolders_CollectionChanged);
-
-                if (_lastOpened.SubFiles != null)
-                    _lastOpened.SubFiles.ObservableCollection.CollectionChanged -= new NotifyCollectionChangedEventHandler(SubFiles_CollectionChanged);
-
                 _lastOpened.PropertyChanged -= folderInfo_PropertyChanged;
-            }
+
+            _subscribedSubFolders = folderInfo != null ? folderInfo.SubFolders : null;
+            _subscribedSubFiles = folderInfo != null ? folderInfo.SubFiles : null;
 
             if (folderInfo != null)
             {
@@ -303,6 +309,9 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
                 if (folderInfo.SubFiles != null)
                     folderInfo.SubFiles.ObservableCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(SubFiles_CollectionChanged);
 
+                // A folder that gets its collections while it opens comes back here before it is
+                // _lastOpened, so its handler is removed first to stay attached once.
+                folderInfo.PropertyChanged -= folderInfo_PropertyChanged;
                 folderInfo.PropertyChanged += folderInfo_PropertyChanged;
             }
         }
@@ -500,24 +509,25 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         {
             Task.Factory.StartNew(() =>
                 {
-                    try
+                    // Only real folders are refreshed; files and fake folders are skipped. Each
+                    // folder has its own try, so a failure skips only that folder.
+                    foreach (var fi in pieces.OfType<FolderInfo>())
                     {
-                        // Only real folders are refreshed; files and fake folders are skipped. One
-                        // try wraps the whole loop, so the first failure stops the remaining
-                        // folders and is only logged.
-                        foreach (var fi in pieces.OfType<FolderInfo>())
+                        if (!fi.IsFake)
                         {
-                            if (!fi.IsFake)
+                            try
                             {
                                 // Makes the size visible before it is recalculated.
                                 fi.IsSizeVisible = true;
                                 _folderInfoService.RefreshFolderRecursiveWithRest(fi, true, false);
                             }
+                            catch (Exception ex_refresh_cmd)
+                            {
+                                // A size that was not recalculated is not shown.
+                                fi.IsSizeVisible = false;
+                                _log.ErrorFormat("Just masked, real problem not resolved: {0}", ex_refresh_cmd.Message);
+                            }
                         }
-                    }
-                    catch (Exception ex_refresh_cmd)
-                    {
-                        _log.ErrorFormat("Just masked, real problem not resolved: {0}", ex_refresh_cmd.Message);
                     }
                 });
         }
