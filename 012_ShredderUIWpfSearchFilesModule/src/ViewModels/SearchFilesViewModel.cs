@@ -60,10 +60,11 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         private ICommand _searchClickCommand;
         private ICommand _enterClickCommand;
         /// <summary>
-        /// Raised by stop, clear or a folder change. The worker loops poll it between folders and
-        /// between files, so a stop takes effect at the next check rather than at once.
+        /// Cancelled by stop, clear or a folder change. Each search takes a new source, and its
+        /// worker loops poll that search's token between folders and between files, so a stop
+        /// takes effect at the next check rather than at once, even when a new search has started.
         /// </summary>
-        private bool _iscanceled = false;
+        private CancellationTokenSource _cancel = new CancellationTokenSource();
         /// <summary>
         /// Progress and a result batch are pushed to the UI when progress has risen by more than
         /// this many points, or when the time check below passes.
@@ -99,7 +100,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         {
             get
             {
-                return SearchProgress>1.0? 1.0 : (1 - SearchProgress);
+                return SearchProgress>100.0? 0.0 : (100.0 - SearchProgress);
             }
         }
 
@@ -235,9 +236,9 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             this.Searching = !Searching;
             if (Searching == false)
             {
-                // Stopping only raises the flag. The worker sends no further matches and then
+                // Stopping only cancels the token. The worker sends no further matches and then
                 // reports the search as not completed.
-                _iscanceled = true;
+                _cancel.Cancel();
 
                 _totalSize = 0;
                 _currentSize = 0;
@@ -249,7 +250,8 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                 _log.Info("Searching start....");        
                 // Listeners empty the shown list before the new batches arrive.
                 _eventAggregator.GetEvent<FolderClearEvent>().Publish(true);
-                _iscanceled = false;
+                _cancel = new CancellationTokenSource();
+                CancellationToken cancel = _cancel.Token;
                 _searchresult = new ConcurrentStack<DiskPiece>();
                 ThreadPool.QueueUserWorkItem((object o) =>
                 {
@@ -257,7 +259,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                     // The token is trimmed once here. CurrentFolderInfo is read when the work item
                     // runs, not when it is queued; before the root has loaded it is null, and the
                     // root is then waited for.
-                    BeginSearch(CurrentFolderInfo ?? _fileSystemCacheService.MyComputer, SearchToken.Trim());
+                    BeginSearch(CurrentFolderInfo ?? _fileSystemCacheService.MyComputer, SearchToken.Trim(), cancel);
                 });
             }
 
@@ -270,9 +272,9 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         /// Worker entry point. It sizes the target first so progress has a denominator, then walks
         /// each target. Finally it posts the last batch and the done flag to the UI thread.
         /// </summary>
-        private void BeginSearch(FolderInfo item, string text)
+        private void BeginSearch(FolderInfo item, string text, CancellationToken cancel)
         {
-            if (_iscanceled)
+            if (cancel.IsCancellationRequested)
             {
                 return;
             }
@@ -312,7 +314,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             }
             else
             {
-                CalcualteSize(item, ref _totalSize, ref _totalFolders, ref _totalFiles, ignoredlist);
+                CalcualteSize(item, ref _totalSize, ref _totalFolders, ref _totalFiles, ignoredlist, cancel);
             }
             _log.Debug(string.Format("Calculated size in '{0}', time: {1}, size: {2}, files: {3}, folder: {4}, ignored: {5}", (item == null || string.IsNullOrEmpty(item.Path) ? "Root" : item.Path), DateTime.Now - time, _totalSize, _totalFiles, _totalFolders, ignoredlist.Count));
 
@@ -323,7 +325,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
 
             foreach (var titem in targets)
             {
-                SearchMethod2(titem, text);
+                SearchMethod2(titem, text, cancel);
             }
 
             // Without a WPF application there is no dispatcher, so nothing is flushed or
@@ -332,9 +334,11 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             {
                 System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
-                    // A cancelled search sends no hits on: the list may show another folder now.
-                    if (!_iscanceled)
-                        _eventAggregator.GetEvent<FolderCollectEvent>().Publish(_searchresult.ToArray());
+                    // A cancelled search sends no hits on and leaves the stack and the bar alone:
+                    // the list may show another folder or a newer search now.
+                    if (cancel.IsCancellationRequested)
+                        return;
+                    _eventAggregator.GetEvent<FolderCollectEvent>().Publish(_searchresult.ToArray());
                     _searchresult.Clear();
                     // Setting current equal to total shows a full bar even when unreadable files
                     // left the byte count short.
@@ -356,9 +360,9 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                     // This is true only when the walk finished without being stopped or cleared.
                     // A finished walk also leaves the searching state, so the next press starts a
                     // new search instead of stopping this one.
-                    if (!_iscanceled)
+                    if (!cancel.IsCancellationRequested)
                         Searching = false;
-                    _eventAggregator.GetEvent<FolderSearchDoneEvent>().Publish(!_iscanceled);
+                    _eventAggregator.GetEvent<FolderSearchDoneEvent>().Publish(!cancel.IsCancellationRequested);
 
                 }), new object[0]);
             }
@@ -369,7 +373,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         /// case-insensitive substring. A folder that cannot be opened or listed is skipped without
         /// any record.
         /// </summary>
-        private void SearchMethod2(FolderInfo item, string text)
+        private void SearchMethod2(FolderInfo item, string text, CancellationToken cancel)
         {
             long progress = 0;
 
@@ -377,7 +381,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             dfs.Push(item.Path);
             while (dfs.Count > 0)
             {
-                if (_iscanceled)
+                if (cancel.IsCancellationRequested)
                 {
                     return;
                 }
@@ -412,7 +416,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
 
                     foreach (var p in System.IO.Directory.GetFiles(path, "*.*"))
                     {
-                        if (_iscanceled)
+                        if (cancel.IsCancellationRequested)
                         {
                             return;
                         }
@@ -449,10 +453,12 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                                     {
                                         // Progress has already been raised above; there is just no
                                         // batch to publish, or the search was cancelled.
-                                        if (_searchresult.Count <= 0 || _iscanceled)
+                                        if (_searchresult.Count <= 0 || cancel.IsCancellationRequested)
                                             return;
-                                        items = _searchresult.ToArray();
-                                        _searchresult.Clear();
+                                        // The batch is popped, not copied and then cleared, so a
+                                        // match the worker pushes meanwhile waits for the next one.
+                                        items = new DiskPiece[_searchresult.Count];
+                                        Array.Resize(ref items, _searchresult.TryPopRange(items));
                                     }
                                     _eventAggregator.GetEvent<FolderCollectEvent>().Publish(items);
                                 }), new object[0]);
@@ -488,7 +494,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         /// in ignoredlist and its remaining files and subfolders go uncounted. Bytes already added
         /// from it stay in the total.
         /// </summary>
-        private void CalcualteSize(FolderInfo item, ref long totalSize, ref long totalFolders, ref long totalFiles, Stack<string> ignoredlist)
+        private void CalcualteSize(FolderInfo item, ref long totalSize, ref long totalFolders, ref long totalFiles, Stack<string> ignoredlist, CancellationToken cancel)
         {
             string path_t =string.Empty;
             Stack<string> caldfs = new Stack<string>();
@@ -496,7 +502,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             caldfs.Push(item.Path );
             while (caldfs.Count > 0)
             {
-                if (_iscanceled)
+                if (cancel.IsCancellationRequested)
                 {
                     return;
                 }
@@ -508,7 +514,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
                     foreach (var p in System.IO.Directory.GetFiles(path_t, "*.*"))
                     {
                         totalFiles++;
-                        if (_iscanceled)
+                        if (cancel.IsCancellationRequested)
                         {
                             return;
                         }
@@ -558,7 +564,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         {
             // This also stops a running worker at its next check. Emptying the token then disables
             // Start and Clear through their CanExecute.
-            _iscanceled = true;
+            _cancel.Cancel();
 
             _totalSize = 0;
             _currentSize = 0;
