@@ -70,8 +70,8 @@ namespace ShredderUIWpf.UndeleterModule.Controls
         }
 
         /// <summary>
-        /// Delegates both the generic and non-generic Compare to a RegularSorter; chapterPriority
-        /// is not read by any comparison here.
+        /// Delegates the comparisons of T items to a RegularSorter; chapterPriority is not read by
+        /// any comparison here.
         /// </summary>
         public class CustomerSorter<T, TE> : IComparer<T>, IComparer where TE : IComparable<TE>
         {
@@ -97,11 +97,13 @@ namespace ShredderUIWpf.UndeleterModule.Controls
             }
 
             /// <summary>
-            /// The non-generic overload is what CustomSort calls; an item that is not a T throws
-            /// InvalidCastException on the cast.
+            /// The non-generic overload is what CustomSort calls; items that are not a T, such as
+            /// the top-level chapters, compare as equal.
             /// </summary>
             public int Compare(object x, object y)
             {
+                if (!(x is T) || !(y is T))
+                    return 0;
                 return _sorter.Compare((T)x, (T)y);
             }
         }

@@ -43,12 +43,12 @@ namespace ShredderUIWpf.UndeleterModule.Views
             }
         }
 
-        private void GridSplitter_DragStarted(object sender, DragStartedEventArgs e)
+        private void GridSplitter_DragDelta(object sender, DragDeltaEventArgs e)
         {
-            // The list narrows by the drag offset and the host ContentControl below widens by the
-            // same amount. For example, with ActualWidth 400 and offset 30 the list becomes 370
-            // and the host grows by 30.
-            DriveInfosTreeView.Width = DriveInfosTreeView.ActualWidth-e.HorizontalOffset;
+            // The list narrows by the distance dragged and the host ContentControl above widens by
+            // the same amount. For example, with ActualWidth 400 and a drag of 30 the list becomes
+            // 370 and the host grows by 30; neither drops below zero.
+            DriveInfosTreeView.Width = Math.Max(0, DriveInfosTreeView.ActualWidth-e.HorizontalChange);
             // Parent is the logical parent. When the view is not hosted it is null, and only the
             // list width changes.
             var vis=this.Parent;
@@ -59,21 +59,11 @@ namespace ShredderUIWpf.UndeleterModule.Views
                if (c != null)
                {
 
-                   c.Width = c.ActualWidth+e.HorizontalOffset;
-                   c.BorderThickness = new Thickness(5);
-                   c.BorderBrush = new SolidColorBrush(Colors.Orange);
+                   c.Width = Math.Max(0, c.ActualWidth+e.HorizontalChange);
                }
                var b = vis.FindAncestorWithChild<Border>();
                if (b != null)
                {
-                   b.BorderThickness = new Thickness(5);
-                   b.BorderBrush = new SolidColorBrush(Colors.Red);
-                   var b2 = b.FindAncestorWithChild<Border>();
-                   if (b2 != null)
-                   {
-                       b2.BorderThickness = new Thickness(5);
-                       b2.BorderBrush = new SolidColorBrush(Colors.White);
-                   }
                    var result = b.Parent as Grid;
                    vis = b.Parent;
                    var prevVis = vis;
@@ -85,39 +75,16 @@ namespace ShredderUIWpf.UndeleterModule.Views
                            break;
                        if (vis is Border)
                        {
-                       var borderInner = vis as Border;
-                       if (counter == 0)
-                       {
-                           // Thickness follows the drag offset, so an offset of 4 gives a border
-                           // of 5 on every side.
-                           borderInner.BorderThickness = new Thickness(1 + e.HorizontalOffset);
-                           borderInner.BorderBrush = new SolidColorBrush(Colors.White);
-                       }
-                       if (counter == 1)
-                       {
-                           borderInner.BorderThickness = new Thickness(1 + e.HorizontalOffset);
-                           borderInner.BorderBrush = new SolidColorBrush(Colors.Green);
-                       }
-                       if (counter == 2)
-                       {
-                           borderInner.BorderThickness = new Thickness(1 + e.HorizontalOffset);
-                           borderInner.BorderBrush = new SolidColorBrush(Colors.Pink);
-                       }
                        if (counter == 3)
                        {
-                           borderInner.BorderThickness = new Thickness(1 + e.HorizontalOffset);
-                           if (counter == 3) 
-                           {
-                               borderInner.BorderBrush = new SolidColorBrush(Colors.Blue);
-                           }
                            // At the fourth level, the splitter goes into the grid one step below
-                           // this border.
-                           if (prevVis is Grid)
+                           // this border, once.
+                           if (prevVis is Grid && _splitter == null)
                            {
                                var grid = prevVis as Grid;
                                result = grid;
                                var countColumns = grid.ColumnDefinitions.Count;
-                               GridSplitter splitter = new GridSplitter();
+                               GridSplitter splitter = _splitter = new GridSplitter();
                                splitter.BorderThickness = new Thickness(5);
                                if (counter == 1)
                                {
@@ -154,7 +121,7 @@ namespace ShredderUIWpf.UndeleterModule.Views
                            // The walk ends at the fourth level whether or not a grid was found.
                            if (counter == 3)
                            {
-                               var count1 = result.Children.Count;
+                               var count1 = result == null ? 0 : result.Children.Count;
                                break;
                            }
 
@@ -178,6 +145,8 @@ namespace ShredderUIWpf.UndeleterModule.Views
             
 
         }
+
+        private GridSplitter _splitter;
   
     }
 }
