@@ -78,8 +78,8 @@ namespace ShredderUIWpf
 			}catch(Exception exception){
 				try
 				{
-					_log.ErrorFormat("Impossible Open Databse {0}, error: {1}", settingsDb.Connection.ConnectionString, exception.Message);
-					_log.InfoFormat("Trying create new database {0}", settingsDb.Connection.ConnectionString);
+					_log.ErrorFormat("Impossible Open Databse {0}, error: {1}", StringsStorage.SettingsDBConnectionString, exception.Message);
+					_log.InfoFormat("Trying create new database {0}", StringsStorage.SettingsDBConnectionString);
 					// If the database cannot be opened, its file is deleted and recreated empty,
 					// so all stored settings and presets are lost.
 					if (File.Exists(settingsDb.Connection.Database))
@@ -90,7 +90,7 @@ namespace ShredderUIWpf
 					settingsDb.CreateDatabase();
 					_log.InfoFormat("Database {0} created", settingsDb.Connection.ConnectionString);
 				}catch(Exception errorCreate){
-					_log.ErrorFormat("Exist, Impossible Create Databse {0}, error: {1}", settingsDb.Connection.ConnectionString, errorCreate.Message);
+					_log.ErrorFormat("Exist, Impossible Create Databse {0}, error: {1}", StringsStorage.SettingsDBConnectionString, errorCreate.Message);
 					MessageBox.ShowModal(MessageBoxType.ERROR, MessageButtons.OK, ShredderUIWpf.Properties.Resources.SystemFailureAlert,
 					                     ShredderUIWpf.Properties.Resources.ErrorCreateDatabase);
 					// Returning here skips every registration below, so nothing from this method

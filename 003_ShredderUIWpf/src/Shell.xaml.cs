@@ -782,6 +782,8 @@ namespace ShredderUIWpf
                 if (arg.State == ShreddingState.Began)
                 {
                     _isShreddingInProgress = true;
+                    // Each run starts unpaused, also after one that ended while paused.
+                    ((_visibleOnlyWhileShredding[0] as MenuItem)).Header = "Pause Shredding";
                     SetVisibilityToMenuItems(_visibleOnlyWhileShredding, true);
                 }
 
