@@ -1515,9 +1515,6 @@ namespace ShredderUIWpf
                 // ShellActivated stops the flashing.
                 this.FlashWindow((UInt32)10);
             }
-            // This blocks the calling thread for a full second on every call. If the event is
-            // delivered on the UI thread, the UI is frozen for that time.
-            Thread.Sleep(1000);
         }
 
         private void UserManualMenuItem(object sender, RoutedEventArgs e)
