@@ -330,9 +330,9 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
 
         /// <summary>
         /// New folders are subscribed, along with the folders later added to their SubFolders. A
-        /// removed folder is unsubscribed entirely, and its descendants' path prefix decides
-        /// whether the open folder was inside it. For example, removing C:\Data while C:\Data\Docs
-        /// is open triggers repositioning.
+        /// removed folder is unsubscribed entirely, and its path with a separator after it is the
+        /// prefix that decides whether the open folder was inside it. For example, removing C:\Data
+        /// while C:\Data\Docs is open triggers repositioning; C:\Database stays open.
         /// </summary>
         private void SubFolders_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -358,9 +358,9 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
 
                     foreach (var q in e.OldItems.OfType<FolderInfo>())
                     {
-                        if (_openedFoldeInfo != null && _openedFoldeInfo.Path != null && q.Path != null)
+                        if (q.Path != null)
                         {
-                            if (_openedFoldeInfo == q || (_openedFoldeInfo != null && _openedFoldeInfo.Path.StartsWith(q.Path)))
+                            if (_openedFoldeInfo == q || (_openedFoldeInfo != null && _openedFoldeInfo.Path != null && _openedFoldeInfo.Path.StartsWith(q.Path.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar)))
                             {
                                 shouldChange = true;
                             }
