@@ -393,7 +393,9 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             for (int i = 0; i < collectionView.Count; i++)
             {
                 ExtendedFreeDiskSpaceInfo extendedPluggableDeviceInfo = collectionView.GetItemAt(i) as ExtendedFreeDiskSpaceInfo;
-                if (extendedPluggableDeviceInfo.IsSelected)
+                // As in the start check, a disk unplugged or reconnected since it was ticked is
+                // no longer ToShredding and is left out.
+                if (extendedPluggableDeviceInfo.IsSelected && extendedPluggableDeviceInfo.State == Models.State.ToShredding)
                 {
                     disksInQueue.Add(extendedPluggableDeviceInfo.Path);
                 }
@@ -495,16 +497,17 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         }
         private void wipeProgress(Progress progress)
         {
-            // The work is queued to the thread pool, so the event thread does not wait on the
-            // per-disk lookup and publishing.
-            ThreadPool.QueueUserWorkItem(u =>
+            // The work is queued to the dispatcher, so the event thread does not wait on the
+            // per-disk lookup and publishing, and the reports are applied one at a time in the
+            // order they came, all before the completion, which the dispatcher runs after them.
+            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
             {
                 try
                 {
                     // Progress reports a disk only by its index, CurrentNumber, into disksInQueue.
                     // That list is filled in the sorted view's order, and its order must match the
-                    // array handed to DiskWipeOperation. This lookup runs on a thread-pool thread,
-                    // so any exception is only logged.
+                    // array handed to DiskWipeOperation. This lookup runs on the dispatcher, so
+                    // any exception is only logged.
                     ExtendedFreeDiskSpaceInfo diskFreeSpaceExtendedInfo = QueueFreeDiskSpaceInfos
                         .Where(i => i.Path == disksInQueue[progress.FileProgress.CurrentNumber])
                         .FirstOrDefault();
@@ -564,7 +567,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                 {
                     _log.Error(e);
                 }
-            });
+            }));
         }
         private void _runningWipe_OnTrialCountUpdate(int count)
         {
