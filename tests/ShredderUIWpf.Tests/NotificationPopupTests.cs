@@ -45,6 +45,10 @@ namespace ShredderUIWpf.Tests
 
             Assert.Equal("PauseResume Stop", string.Join(" ", _requests));
             Assert.False(mini.IsShredding);
+
+            // The run was cancelled while paused; the next one starts unpaused.
+            Shredding(ShreddingState.Began, ShreddingSource.FilesAndFolders);
+            Assert.Equal("Pause", mini.PauseLabel);
         }
 
         [Fact]

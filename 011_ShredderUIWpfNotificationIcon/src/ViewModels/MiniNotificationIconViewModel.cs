@@ -30,7 +30,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 	    private ICommand _pauseResumeCommand;
 	    private ICommand _cancelCommand;
         /// <summary>
-        /// Initial label. It changes only when a Suspended or Resumed state arrives.
+        /// Initial label. It changes when a run begins or a Suspended or Resumed state arrives.
         /// </summary>
         private string _pauseLabel="Pause";
 	    private string _operation;
@@ -119,7 +119,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 
         /// <summary>
         /// Each state touches only its own property. Began and Ended drive IsShredding, while
-        /// Suspended and Resumed drive the label, so a pause keeps the buttons enabled.
+        /// Began, Suspended and Resumed drive the label, so a pause keeps the buttons enabled.
         /// </summary>
         private void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
@@ -128,15 +128,14 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 				IsShredding = arg.State == ShreddingState.Began;
             }
 			
-            if (arg.State == ShreddingState.Suspended || arg.State == ShreddingState.Resumed)
+            if (arg.State == ShreddingState.Began || arg.State == ShreddingState.Suspended || arg.State == ShreddingState.Resumed)
             {               
 				PauseLabel = arg.State == ShreddingState.Suspended ? "Resume" : "Pause";
             }
        
-            if (arg.State == ShreddingState.Began)
+            if (arg.State == ShreddingState.Began || arg.State == ShreddingState.Resumed)
             {     
-				// Updated only when a run starts. It keeps its value through pauses and after
-				// finishing.
+				// Updated when a run starts or resumes. It keeps its value after finishing.
 				HideUnavailableItems = arg.Source == ShreddingSource.RecoverScan;
 	            switch(arg.Source)
 				{
@@ -156,8 +155,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
             }
             else
 			{
-				// Every non-Began state, including Suspended and Resumed, clears the operation
-				// text.
+				// Suspended and Ended clear the operation text.
 				Operation= "";
 			}
         }
