@@ -536,7 +536,9 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          for (int i = 0; i < viewInfos.Count; i++)
          {
             ExtendedEntireDiskSpaceInfo di = viewInfos.GetItemAt(i) as ExtendedEntireDiskSpaceInfo;
-            if (di.IsSelected)
+            // As in the start check, a drive unplugged or reconnected since it was ticked is no
+            // longer ToShredding and is left out.
+            if (di.IsSelected && di.State == Models.State.ToShredding)
             {
                disksInQueue.Add(di.Path);
             }
@@ -714,10 +716,12 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
       private void wipeProgress(Progress progress)
       {
-         // Progress is handled on a thread-pool thread, and any exception is only logged so that
-         // it cannot reach the worker that raised the event.
-         ThreadPool.QueueUserWorkItem(
-            (u) =>
+         // Progress is handled on the dispatcher, one report at a time in the order they came and
+         // before the completion, and any exception is only logged so that it cannot reach the
+         // dispatcher.
+         Application.Current.Dispatcher.BeginInvoke(
+            new Action(
+            () =>
             {
                try
                {
@@ -781,7 +785,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                {
                   _log.Error(ex);
                }
-            });
+            }));
       }
 
       private void _runningWipe_OnTrialCountUpdate(int count)
