@@ -146,12 +146,13 @@ namespace ShredderUIWpf.Common.Services
 		
 		private static string ReadUserShellFolders(string key)
 		{
-			RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\User Shell Folders");
 			string result;
-			if (registryKey != null) {
-				result = (string)registryKey.GetValue(key);
-			} else {
-				result = null;
+			using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\User Shell Folders")) {
+				if (registryKey != null) {
+					result = (string)registryKey.GetValue(key);
+				} else {
+					result = null;
+				}
 			}
 			return result;
 		}
@@ -208,16 +209,19 @@ namespace ShredderUIWpf.Common.Services
 		private void OnPluggableDeviceStateChangedEventExceuted(PluggableDeviceStateChangedEventArg arg)
 		{
 			FolderInfo folderInfo = null;
-			if (arg.State == PluggableDeviceState.Detached) {
-				// When no node has the device name, null is passed on to RemoveSubFolder.
+			// A tree not built yet lists the disks present when it is built.
+			if (arg.State == PluggableDeviceState.Detached && this._root != null) {
 				folderInfo = this._root.SubFolders.FirstOrDefault((FolderInfo f) => f.Path == arg.DeviceName);
 				// Locks the shared subfolder list, since this runs on the event's thread while the
 				// UI may read it.
 				lock (this._root.SubFolders.SyncRoot) {
-					this._root.RemoveSubFolder(folderInfo);
+					if (folderInfo != null) {
+						this._root.RemoveSubFolder(folderInfo);
+					}
 				}
-			} else if (arg.State == PluggableDeviceState.Attached) {
+			} else if (arg.State == PluggableDeviceState.Attached && this._root != null) {
 				folderInfo = this._folderInfoService.GetFolderInfoByPath(arg.DeviceName);
+				folderInfo.FolderType = FolderTypeEnum.Disk;
 				// The new disk's contents load before it is added, so it appears fully formed.
 				this._folderInfoService.RefreshFolderRecursiveWithRest(folderInfo, false, false);
 				lock (this._root.SubFolders.SyncRoot) {

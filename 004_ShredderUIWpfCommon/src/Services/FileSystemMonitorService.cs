@@ -504,7 +504,8 @@ namespace ShredderUIWpf.Common.Services
         /// </summary>
         public void AddBlockedDisk(string disk)
         {
-            lock (_blockedDisks)
+            // Under the watcher lock, which SubscribePath holds while it reads the list.
+            lock (_cachedWatchers)
             {
                 _blockedDisks.Add(disk);
             }
@@ -512,7 +513,7 @@ namespace ShredderUIWpf.Common.Services
 
         public void RemoveBlockedDisk(string disk)
         {
-            lock (_blockedDisks)
+            lock (_cachedWatchers)
             {
                 _blockedDisks.Remove(disk);
             }
