@@ -168,8 +168,6 @@ namespace SettingsConfiguration.FileSystemConfigure
 			{
 				if ((item.Value & ((int)attributes)) != 0)
 				{
-					var beaviorFileAttribute = item.FileAttributeBehavior.FirstOrDefault();
-
 					beaviorsByFileAttributes.Add(item);
 				}
 			}
