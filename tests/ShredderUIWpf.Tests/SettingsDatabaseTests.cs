@@ -199,7 +199,7 @@ namespace ShredderUIWpf.Tests
                 actions.AskBehaviorEvent += (s, e) => { asked.Add(e.FileType); e.isDo = e.FileType == ".log"; };
 
                 // The attribute rule (Ask, weight 2) outweighs the extension rule (.doc: Do, weight 1).
-                Assert.Equal(new[] { paths[1], paths[2], paths[3] }, actions.FilterPathes(paths));
+                Assert.Equal(new[] { paths[1], paths[2], paths[3] }, actions.FilterPaths(paths));
                 Assert.Equal(new[] { ".log", ".doc" }, asked);
             }
         }
@@ -333,11 +333,11 @@ namespace ShredderUIWpf.Tests
                 var attribute = actions.AddNewFileAttribute(FileAttributes.Hidden, "Hidden");
                 actions.SetBehaviorByFileType(type, Behaviors.Skip);
                 actions.SetBehaviorByFileAttribute(attribute, Behaviors.Skip);
-                Assert.Empty(actions.FilterPathes(new[] { tmp, hidden }));
+                Assert.Empty(actions.FilterPaths(new[] { tmp, hidden }));
 
                 actions.SetBehaviorByFileType(".TMP", Behaviors.Do);
                 actions.SetBehaviorByFileAttribute(FileAttributes.Hidden, Behaviors.Do);
-                Assert.Equal(new[] { tmp, hidden }, actions.FilterPathes(new[] { tmp, hidden }));
+                Assert.Equal(new[] { tmp, hidden }, actions.FilterPaths(new[] { tmp, hidden }));
                 // A type without a rule takes the default, as a path without one does.
                 Assert.Equal(Behaviors.Do, actions.GetBehaviorByFileType(".doc"));
 
@@ -346,7 +346,7 @@ namespace ShredderUIWpf.Tests
                     db.FileTypesBehavior.Single().BehaviorID = db.Behavior.Single(b => b.Name == "Shred").ID;
                     db.SubmitChanges();
                 }
-                Assert.Throws<InvalidOperationException>(() => new ActionsManager().FilterPathes(new[] { tmp }));
+                Assert.Throws<InvalidOperationException>(() => new ActionsManager().FilterPaths(new[] { tmp }));
             }
         }
     }

@@ -12,7 +12,7 @@ namespace SettingsConfiguration.FileSystemConfigure
 {
 	/// <summary>
 	/// Filters file paths by the behaviors stored per extension and per attribute. Answers the user
-	/// asks to remember are kept in _sessionBeaviors for the life of this instance.
+	/// asks to remember are kept in _sessionBehaviors for the life of this instance.
 	/// </summary>
 	public class ActionsManager : IDisposable
 	{
@@ -25,15 +25,15 @@ namespace SettingsConfiguration.FileSystemConfigure
 		private IEnumerable<FileType> _cachedFileTypes;
 		/// <summary>
 		/// Remembered answers, keyed by lowercased extension plus the exact attribute set. They
-		/// persist across FilterPathes calls and are added only when the handler sets isRemember.
+		/// persist across FilterPaths calls and are added only when the handler sets isRemember.
 		/// </summary>
-		private readonly Dictionary<Tuple<string, FileAttributes>, Behaviors> _sessionBeaviors = 
+		private readonly Dictionary<Tuple<string, FileAttributes>, Behaviors> _sessionBehaviors = 
 			new Dictionary<Tuple<string, FileAttributes>, Behaviors>();
 		/// <summary>
-		/// Per-call cache, replaced at the start of each FilterPathes so rule changes made between
+		/// Per-call cache, replaced at the start of each FilterPaths so rule changes made between
 		/// calls are picked up.
 		/// </summary>
-		private Dictionary<Tuple<string, FileAttributes>, Behaviors> _cachedBeaviors = 
+		private Dictionary<Tuple<string, FileAttributes>, Behaviors> _cachedBehaviors = 
 			new Dictionary<Tuple<string, FileAttributes>, Behaviors>();
 		
 		private Behaviors _defaultFileBehaviors;
@@ -74,16 +74,16 @@ namespace SettingsConfiguration.FileSystemConfigure
 		/// existing files are dropped, as is any behavior other than Do or Ask. For Ask without a
 		/// remembered answer, the event fires again for every file with the same key.
 		/// </summary>
-		public IEnumerable<string> FilterPathes(IEnumerable<string> pathes)
+		public IEnumerable<string> FilterPaths(IEnumerable<string> paths)
 		{
-			List<string> pathesFiltered = new List<string>();
+			List<string> pathsFiltered = new List<string>();
 
 			//		clear Cached By Pathes
 			_cachedFileAttributes = _fileAttributesRepository.GetAllFileAttributes();
 			_cachedFileTypes = _fileTypesRepository.GetAllFileTypes();
-			_cachedBeaviors = new Dictionary<Tuple<string, FileAttributes>, Behaviors>();
+			_cachedBehaviors = new Dictionary<Tuple<string, FileAttributes>, Behaviors>();
 
-			foreach (var path in pathes)
+			foreach (var path in paths)
 				if (File.Exists(path))
 				{
 					// Lowercased so ".TXT" and ".txt" share one key and one rule.
@@ -95,29 +95,29 @@ namespace SettingsConfiguration.FileSystemConfigure
 
 					Behaviors behavior;
 
-					if (_cachedBeaviors.ContainsKey(item))
+					if (_cachedBehaviors.ContainsKey(item))
 					{
-						behavior = _cachedBeaviors[item];
+						behavior = _cachedBehaviors[item];
 					}
 					else
 					{
 						behavior = GetBehaviorByPath(path);
-						_cachedBeaviors.Add(item, behavior);
+						_cachedBehaviors.Add(item, behavior);
 					}
 
 					switch (behavior)
 					{
 						case Behaviors.Do:
-							pathesFiltered.Add(path);
+							pathsFiltered.Add(path);
 							break;
 						case Behaviors.Ask:
 							// A remembered answer replaces asking. A remembered Skip drops the
 							// path.
-							if (_sessionBeaviors.ContainsKey(item))
+							if (_sessionBehaviors.ContainsKey(item))
 							{
-								if (_sessionBeaviors[item] == Behaviors.Do)
+								if (_sessionBehaviors[item] == Behaviors.Do)
 								{
-									pathesFiltered.Add(path);
+									pathsFiltered.Add(path);
 								}
 							}
 							else
@@ -128,18 +128,18 @@ namespace SettingsConfiguration.FileSystemConfigure
 								AskBehaviorEvent(this, args);
 								if (args.isDo)
 								{
-									pathesFiltered.Add(path);
+									pathsFiltered.Add(path);
 
 									if (args.isRemember)
 									{									
-										_sessionBeaviors.Add(item, Behaviors.Do);
+										_sessionBehaviors.Add(item, Behaviors.Do);
 									}
 								}
 								else
 								{
 									if (args.isRemember)
 									{
-										_sessionBeaviors.Add(item, Behaviors.Skip);
+										_sessionBehaviors.Add(item, Behaviors.Skip);
 									}
 								}
 
@@ -150,16 +150,16 @@ namespace SettingsConfiguration.FileSystemConfigure
 					}
 				}
 
-			return pathesFiltered;
+			return pathsFiltered;
 		}
 
 		private IEnumerable<FileAttribute> GetFileAttributesByPath(string path)
 		{
-			List<FileAttribute> beaviorsByFileAttributes = new List<FileAttribute>();
+			List<FileAttribute> behaviorsByFileAttributes = new List<FileAttribute>();
 
 			if (!File.Exists(path))
 			{
-				return beaviorsByFileAttributes;
+				return behaviorsByFileAttributes;
 			}
 
 			FileAttributes attributes = File.GetAttributes(path);
@@ -168,11 +168,11 @@ namespace SettingsConfiguration.FileSystemConfigure
 			{
 				if ((item.Value & ((int)attributes)) != 0)
 				{
-					beaviorsByFileAttributes.Add(item);
+					behaviorsByFileAttributes.Add(item);
 				}
 			}
 
-			return beaviorsByFileAttributes;
+			return behaviorsByFileAttributes;
 		}
 		private FileType GetFileTypeByPath(string path)
 		{
@@ -207,14 +207,14 @@ namespace SettingsConfiguration.FileSystemConfigure
 				// and a rule with value 0 never matches.
 				if ((item.Value & ((int)attributes)) != 0)
 				{
-					var beaviorFileAttribute = item.FileAttributeBehavior.FirstOrDefault();
+					var behaviorFileAttribute = item.FileAttributeBehavior.FirstOrDefault();
 
-					if (beaviorFileAttribute != null)
+					if (behaviorFileAttribute != null)
 					{
 						// Strict comparison keeps the first-seen rule when weights are equal.
-						if (maxBehaviorAttribute == null || maxBehaviorAttribute.Weights.Value < beaviorFileAttribute.Behavior.Weights.Value)
+						if (maxBehaviorAttribute == null || maxBehaviorAttribute.Weights.Value < behaviorFileAttribute.Behavior.Weights.Value)
 						{
-							maxBehaviorAttribute = beaviorFileAttribute.Behavior;
+							maxBehaviorAttribute = behaviorFileAttribute.Behavior;
 						}
 					}
 				}
@@ -225,11 +225,11 @@ namespace SettingsConfiguration.FileSystemConfigure
 			var fileType = _cachedFileTypes.FirstOrDefault(u => u.Type.ToLower() == Path.GetExtension(path).ToLower());
 			if (fileType != null)
 			{
-				var beaviorFileType = fileType.FileTypesBehavior.FirstOrDefault();
+				var behaviorFileType = fileType.FileTypesBehavior.FirstOrDefault();
 
-				if (beaviorFileType != null)
+				if (behaviorFileType != null)
 				{
-					maxBehaviorType = beaviorFileType.Behavior;
+					maxBehaviorType = behaviorFileType.Behavior;
 				}
 			}
 

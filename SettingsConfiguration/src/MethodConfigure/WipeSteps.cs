@@ -200,11 +200,11 @@ namespace SettingsConfiguration.MethodConfigure
         }
         public void AddBitToCollection(bool bit)
         {
-            SmartBool smatBool = new SmartBool();
-            smatBool.Value = bit;
+            SmartBool smartBool = new SmartBool();
+            smartBool.Value = bit;
             // Toggling one bit then rebuilds the bytes and refreshes the hex text.
-            smatBool.PropertyChanged += new PropertyChangedEventHandler(smartBool_PropertyChanged);
-            PatternAsCollection.Add(smatBool);
+            smartBool.PropertyChanged += new PropertyChangedEventHandler(smartBool_PropertyChanged);
+            PatternAsCollection.Add(smartBool);
         }
 
         void smartBool_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -246,10 +246,10 @@ namespace SettingsConfiguration.MethodConfigure
         /// </summary>
         public void ReplaceBitAtIndex(bool p, int i)
         {
-            SmartBool smatBool = new SmartBool();
-            smatBool.Value = p;
-            smatBool.PropertyChanged += new PropertyChangedEventHandler(smartBool_PropertyChanged);
-            PatternAsCollection[i] = smatBool;
+            SmartBool smartBool = new SmartBool();
+            smartBool.Value = p;
+            smartBool.PropertyChanged += new PropertyChangedEventHandler(smartBool_PropertyChanged);
+            PatternAsCollection[i] = smartBool;
         }
     }
 }

@@ -58,7 +58,7 @@ namespace SettingsConfiguration.ScheduleConfigure
 
             foreach (var schedule in _schedules)
             {
-                RegisteSchedule(schedule);
+                RegisterSchedule(schedule);
             }
         }
 
@@ -188,7 +188,7 @@ namespace SettingsConfiguration.ScheduleConfigure
             // Listed and registered only after the insert succeeds. Its timer is not started here.
             _schedules.Add(schedule);
 
-            RegisteSchedule(schedule);
+            RegisterSchedule(schedule);
 
             return schedule;
         }
@@ -243,7 +243,7 @@ namespace SettingsConfiguration.ScheduleConfigure
 
         #endregion
 
-        private void RegisteSchedule(Schedule item)
+        private void RegisterSchedule(Schedule item)
         {
             var tmr = new Timer();
             tmr.Interval = _millisecondsInSecond;
