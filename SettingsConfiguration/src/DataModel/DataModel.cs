@@ -182,12 +182,12 @@ namespace SettingsConfiguration.DataModel
 			}
 
 			// Attached only after filling, so loading the stored steps does not count as a change.
-			wipeSteps.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(result_CollectionChanged);
+			wipeSteps.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(wipeSteps_CollectionChanged);
 			
 			return wipeSteps;
 		}
 
-		void result_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+		void wipeSteps_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 		{
 			_haveChanges = true;
 		}

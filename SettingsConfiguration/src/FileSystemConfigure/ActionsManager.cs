@@ -290,7 +290,7 @@ namespace SettingsConfiguration.FileSystemConfigure
 		}
 
 
-		public Behaviors GetBehaviorIDByFileType(FileType fileType)
+		public Behaviors GetBehaviorByFileType(FileType fileType)
 		{
 			return _behaviorRepository.GetBehaviorByID(_fileTypesRepository.GetBehaviorIDByFileType(fileType))?.Behaviors ?? _defaultFileBehaviors;
 		}
@@ -310,9 +310,9 @@ namespace SettingsConfiguration.FileSystemConfigure
 			_fileTypesRepository.SetBehaviorByFileType(fileType, GetBehaviorByAction(behavior).ID);
 		}
 
-		public void SetBehaviorByFileType(string file, Behaviors behavior)
+		public void SetBehaviorByFileType(string fileType, Behaviors behavior)
 		{
-			_fileTypesRepository.SetBehaviorByFileType(file, GetBehaviorByAction(behavior).ID);
+			_fileTypesRepository.SetBehaviorByFileType(fileType, GetBehaviorByAction(behavior).ID);
 		}
 
 

@@ -67,11 +67,11 @@ namespace SettingsConfiguration.FileSystemConfigure
             _dataContext.SubmitChanges();
         }
 
-        public void SetBehaviorByFileType(string file, int behaviorID)
+        public void SetBehaviorByFileType(string fileType, int behaviorID)
         {
-            FileType fileTypeEntity = FindFileType(file);
+            FileType fileTypeEntity = FindFileType(fileType);
             if (fileTypeEntity == null)
-                throw new Exception("Entity with FileType is " + file + " is not Exist");
+                throw new Exception("Entity with FileType is " + fileType + " is not Exist");
             SetBehaviorByFileType(fileTypeEntity, behaviorID);
         }
 

@@ -244,10 +244,10 @@ namespace SettingsConfiguration.MethodConfigure
         /// Replacing an item raises CollectionChanged, which rebuilds the bytes. i must lie from 0
         /// to Count - 1.
         /// </summary>
-        public void ReplaceBitAtIndex(bool p, int i)
+        public void ReplaceBitAtIndex(bool bit, int i)
         {
             SmartBool smartBool = new SmartBool();
-            smartBool.Value = p;
+            smartBool.Value = bit;
             smartBool.PropertyChanged += new PropertyChangedEventHandler(smartBool_PropertyChanged);
             PatternAsCollection[i] = smartBool;
         }
