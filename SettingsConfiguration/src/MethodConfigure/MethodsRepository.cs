@@ -58,7 +58,7 @@ namespace SettingsConfiguration.MethodConfigure
             _dataContext = new SettingsDB(conn);
         }
         /// <summary>
-        /// Tworzy now¹ metodê wymazywania dysku. 
+        /// Tworzy nową metodę wymazywania dysku. 
         /// </summary>
         /// <param name="name">nazwa metody</param>
         /// <returns>nowa metoda wymazywania</returns>
@@ -75,7 +75,7 @@ namespace SettingsConfiguration.MethodConfigure
         }
 
         /// <summary>
-        /// Resetuje bazê danych i zmiany i w przypadku powrotu do ekranu wymazywania
+        /// Resetuje bazę danych i zmiany i w przypadku powrotu do ekranu wymazywania
         /// resetuje zmiany w poszczególnych kontrolkach
         /// </summary>
         public void RollbackChanges()
@@ -91,7 +91,7 @@ namespace SettingsConfiguration.MethodConfigure
         }
 
         /// <summary>
-        /// Zatwierdza zmiany dokonane za pomoc¹ funkcji MethodsRepository.
+        /// Zatwierdza zmiany dokonane za pomocą funkcji MethodsRepository.
         /// </summary>
         public void CommitChanges()
         {
@@ -116,7 +116,7 @@ namespace SettingsConfiguration.MethodConfigure
             _deletedMethods.Clear();
         }
         /// <summary>
-        /// Tworzy now¹ metodê nie customow¹
+        /// Tworzy nową metodę nie customową
         /// </summary>
         /// <param name="name">Nazwa metody</param>
         /// <param name="description">Opis metody</param>
@@ -143,7 +143,7 @@ namespace SettingsConfiguration.MethodConfigure
                 method.Name = name;
         }
         /// <summary>
-        /// Tworzy nowy obiekt w bazie danych okreœlaj¹cy sekwencje wymazywania danej customowej metody.
+        /// Tworzy nowy obiekt w bazie danych określający sekwencje wymazywania danej customowej metody.
         /// </summary>
         /// <param name="method">Metoda customowa</param>
         /// <param name="wipeSteps">Obiekt sekwencji wymazywania danyc h do zapisu w bazie</param>
@@ -157,7 +157,7 @@ namespace SettingsConfiguration.MethodConfigure
         /// Pobiera metode wymazywania dysku z bazy o wskazanym ID
         /// </summary>
         /// <param name="id">ID metody</param>
-        /// <returns>Metoda z bazy danych. Jeœli nie znaleziono zwraca null</returns>
+        /// <returns>Metoda z bazy danych. Jeśli nie znaleziono zwraca null</returns>
         public Methods GetMethodByID(int id)
         {
             // Pending new methods are searched along with the database rows, and methods queued
@@ -181,7 +181,7 @@ namespace SettingsConfiguration.MethodConfigure
         }
 
         /// <summary>
-        /// Usuwa wskazan¹ metode wymazywania z bazy danych
+        /// Usuwa wskazaną metode wymazywania z bazy danych
         /// </summary>
         /// <param name="method"></param>
         public void DeleteCustomMethod(Methods method)

@@ -134,7 +134,7 @@ namespace SettingsConfiguration.MethodConfigure
             }
         }
         /// <summary>
-        /// Czy wzorzec zosta³ zmieniony. true - tak false - nie
+        /// Czy wzorzec został zmieniony. true - tak false - nie
         /// </summary>
         public bool HaveChanges
         {
