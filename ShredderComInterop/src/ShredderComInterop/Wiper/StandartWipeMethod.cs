@@ -11,7 +11,7 @@ namespace ShredderComInterop.Wiper
     /// </summary>
     public class StandartWipeMethod : WipeMethod
     {
-        private const byte[] R = null;
+        private const byte[] RandomPass = null;
 
         private readonly string _name;
 
@@ -40,7 +40,7 @@ namespace ShredderComInterop.Wiper
         {
             foreach (var pass in _passes)
             {
-                if (pass == R)
+                if (pass == RandomPass)
                 {
                     shredder.AddRandomSequenceStep();
                 }
@@ -54,21 +54,21 @@ namespace ShredderComInterop.Wiper
         public static IEnumerable<StandartWipeMethod> GetMethods()
         {
             byte[] zeros = { 0x00 }, ones = { 0xFF }, character = { 0x55 }, complement = { 0xAA };
-            byte[][] dodE = { character, complement, R };
+            byte[][] dodE = { character, complement, RandomPass };
             return new[]
             {
                 new StandartWipeMethod(Resources.WipeWithZero, Resources.WipeWithZeroDescription, zeros),
-                new StandartWipeMethod(Resources.WipeWithRandom, Resources.WipeWithRandomDescription, R),
+                new StandartWipeMethod(Resources.WipeWithRandom, Resources.WipeWithRandomDescription, RandomPass),
                 new StandartWipeMethod(Resources.USDoD5220_22_M_E, Resources.USDoD5220_22_M_EDescription, dodE),
-                new StandartWipeMethod(Resources.USDoD5220_22_M_ECE, Resources.USDoD5220_22_M_ECEDescription, dodE.Concat(new[] { R }).Concat(dodE).ToArray()),
-                new StandartWipeMethod(Resources.USDoD5220_22_M_3, Resources.USDoD5220_22_M_3Description, zeros, ones, R),
-                new StandartWipeMethod(Resources.USDoD5200_28_STD_7, Resources.USDoD5200_28_STD_7Description, zeros, ones, R, new byte[] { 0x96 }, zeros, ones, R),
-                new StandartWipeMethod(Resources.USAirForce5020, Resources.USAirForce5020Description, zeros, ones, R),
-                new StandartWipeMethod(Resources.USArmyAR380_19, Resources.USArmyAR380_19Description, R, character, complement),
+                new StandartWipeMethod(Resources.USDoD5220_22_M_ECE, Resources.USDoD5220_22_M_ECEDescription, dodE.Concat(new[] { RandomPass }).Concat(dodE).ToArray()),
+                new StandartWipeMethod(Resources.USDoD5220_22_M_3, Resources.USDoD5220_22_M_3Description, zeros, ones, RandomPass),
+                new StandartWipeMethod(Resources.USDoD5200_28_STD_7, Resources.USDoD5200_28_STD_7Description, zeros, ones, RandomPass, new byte[] { 0x96 }, zeros, ones, RandomPass),
+                new StandartWipeMethod(Resources.USAirForce5020, Resources.USAirForce5020Description, zeros, ones, RandomPass),
+                new StandartWipeMethod(Resources.USArmyAR380_19, Resources.USArmyAR380_19Description, RandomPass, character, complement),
                 new StandartWipeMethod(Resources.GermanVSITR, Resources.GermanVSITRDescription, zeros, ones, zeros, ones, zeros, ones, complement),
-                new StandartWipeMethod(Resources.RussianGOST_P50739_95, Resources.RussianGOST_P50739_95Description, zeros, R),
-                new StandartWipeMethod(Resources.ITSG2006, Resources.ITSG2006Description, zeros, ones, R),
-                new StandartWipeMethod(Resources.BruceSchneier, Resources.BruceSchneierDescription, ones, zeros, R, R, R, R, R),
+                new StandartWipeMethod(Resources.RussianGOST_P50739_95, Resources.RussianGOST_P50739_95Description, zeros, RandomPass),
+                new StandartWipeMethod(Resources.ITSG2006, Resources.ITSG2006Description, zeros, ones, RandomPass),
+                new StandartWipeMethod(Resources.BruceSchneier, Resources.BruceSchneierDescription, ones, zeros, RandomPass, RandomPass, RandomPass, RandomPass, RandomPass),
                 new StandartWipeMethod(Resources.PeterGutmann, Resources.PeterGutmannDescription, Gutmann())
             };
         }
@@ -80,9 +80,9 @@ namespace ShredderComInterop.Wiper
         {
             byte[] a = { 0x92, 0x49, 0x24 }, b = { 0x49, 0x24, 0x92 }, c = { 0x24, 0x92, 0x49 };
             var single = Enumerable.Range(0, 16).Select(u => new[] { (byte)(u * 0x11) });
-            return new[] { R, R, R, R, new byte[] { 0x55 }, new byte[] { 0xAA }, a, b, c }
+            return new[] { RandomPass, RandomPass, RandomPass, RandomPass, new byte[] { 0x55 }, new byte[] { 0xAA }, a, b, c }
                 .Concat(single)
-                .Concat(new[] { a, b, c, new byte[] { 0x6D, 0xB6, 0xDB }, new byte[] { 0xB6, 0xDB, 0x6D }, new byte[] { 0xDB, 0x6D, 0xB6 }, R, R, R, R })
+                .Concat(new[] { a, b, c, new byte[] { 0x6D, 0xB6, 0xDB }, new byte[] { 0xB6, 0xDB, 0x6D }, new byte[] { 0xDB, 0x6D, 0xB6 }, RandomPass, RandomPass, RandomPass, RandomPass })
                 .ToArray();
         }
     }
