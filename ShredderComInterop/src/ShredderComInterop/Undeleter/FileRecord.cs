@@ -9,11 +9,11 @@ namespace ShredderComInterop.Undeleter
     {
         public DateTime? DateModified { get; set; }
 
+        public int MftIndex { get; set; }
+
         /// <summary>
         /// Selected marks the record for recovery.
         /// </summary>
-        public int MftIndex { get; set; }
-
         public bool Selected { get; set; }
 
         public string Name { get; set; }
