@@ -28,7 +28,7 @@ namespace ShredderUIWpf
 		/// Static so the mutex stays referenced, and held, for the whole process; it is released in
 		/// OnExit.
 		/// </summary>
-		private static Mutex sturtupMutex;
+		private static Mutex startupMutex;
 
 		public static App Instance { get; private set; }
 
@@ -37,7 +37,7 @@ namespace ShredderUIWpf
 		/// <summary>
 		/// True when any process has already created the named mutex.
 		/// </summary>
-		private bool IsMutextAlreadyOpen() {
+		private bool IsMutexAlreadyOpen() {
 			try{
 				Mutex.OpenExisting("ShredderMutex");
 				return true;
@@ -60,7 +60,7 @@ namespace ShredderUIWpf
 
 				bool hasRights = false;
 				try{
-					hasRights = (!IsMutextAlreadyOpen() && (!UserAccountControlHelper.IsProcessElevated() || !UserAccountControlHelper.IsRunAsAdmin()));
+					hasRights = (!IsMutexAlreadyOpen() && (!UserAccountControlHelper.IsProcessElevated() || !UserAccountControlHelper.IsRunAsAdmin()));
 				}catch(Exception exc){
 					// A failure while checking rights leaves hasRights false, so startup
 					// continues.
@@ -85,9 +85,9 @@ namespace ShredderUIWpf
 				// Ownership is granted only if this call creates the mutex. WaitOne(1) then
 				// succeeds because the owner may re-acquire it. It times out after 1 ms when
 				// another process holds it.
-				sturtupMutex = new Mutex(true, "ShredderMutex");
+				startupMutex = new Mutex(true, "ShredderMutex");
 				
-				if (!sturtupMutex.WaitOne(1)) {
+				if (!startupMutex.WaitOne(1)) {
 					_log.Info("Secondary instance: running.");
 
 					// args[0] is the executable, so a second argument means a command file to
@@ -225,7 +225,7 @@ namespace ShredderUIWpf
 
 			// Only the instance that installed the command service owns the mutex.
 			if (service != null) {
-				sturtupMutex.ReleaseMutex();
+				startupMutex.ReleaseMutex();
 				service.UnInstall();
 			}
 			base.OnExit(e);
