@@ -58,16 +58,16 @@ namespace ShredderUIWpf
 				XmlConfigurator.Configure();
 				_log.InfoFormat("Application initializating, {0}.", System.Reflection.Assembly.GetExecutingAssembly().GetName().Version);
 
-				bool hasRights = false;
+				bool lacksRights = false;
 				try{
-					hasRights = (!IsMutexAlreadyOpen() && (!UserAccountControlHelper.IsProcessElevated() || !UserAccountControlHelper.IsRunAsAdmin()));
+					lacksRights = (!IsMutexAlreadyOpen() && (!UserAccountControlHelper.IsProcessElevated() || !UserAccountControlHelper.IsRunAsAdmin()));
 				}catch(Exception exc){
-					// A failure while checking rights leaves hasRights false, so startup
+					// A failure while checking rights leaves lacksRights false, so startup
 					// continues.
 					_log.InfoFormat("Impossible Evaludate rights, {0}, {1}.", exc.Message, exc.StackTrace);
-					hasRights = false;
+					lacksRights = false;
 				}
-				if(hasRights){
+				if(lacksRights){
 					MessageBox.ShowModal(MessageBoxType.INFO, MessageButtons.OK, ShredderUIWpf.Properties.Resources.ApplicationTitle,
 					                             ShredderUIWpf.Properties.Resources.ErrorMessageDontHaveEnoughRight);
 					_log.Info("Instance run without enough rights.");
