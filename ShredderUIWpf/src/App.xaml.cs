@@ -118,9 +118,9 @@ namespace ShredderUIWpf
 					// its theme must be there first for their StaticResource keys. Main's later
 					// call then does nothing.
 					InitializeComponent();
-					Bootstrapper boot2 = new Bootstrapper();
-					boot2.Run();
-					Container = boot2.Container;
+					Bootstrapper bootstrapper = new Bootstrapper();
+					bootstrapper.Run();
+					Container = bootstrapper.Container;
 					// The shell opens on the home page: shown as the Home button shows it, to the
 					// shell and every module, before a command file can change the view.
 					Container.Resolve<IEventAggregator>().GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.Home);

@@ -915,9 +915,9 @@ namespace ShredderUIWpf
                 // scans accumulate.
                 _disks = new List<string>();
                 _totalVisiblefiles = 0;
-                var tokenSource2 = new CancellationTokenSource();
+                var tokenSource = new CancellationTokenSource();
 
-                var op = new UndeleteMultiScanOperation(_container.Resolve<IDiskService>().GetDisks().Select(u => new Disk { Path = u.RootDirectory.Name, Size = u.TotalSize }), tokenSource2.Token);
+                var op = new UndeleteMultiScanOperation(_container.Resolve<IDiskService>().GetDisks().Select(u => new Disk { Path = u.RootDirectory.Name, Size = u.TotalSize }), tokenSource.Token);
 
 
                 op.OnFileFound += (OperationOnFileFound);
