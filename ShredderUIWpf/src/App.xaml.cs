@@ -183,7 +183,7 @@ namespace ShredderUIWpf
 				return;
 
 			// Only an existing file path is treated as a command; anything else is ignored.
-			if (!File.Exists(args[1].ToString())) {
+			if (!File.Exists(args[1])) {
 				_log.Info(string.Format("File unavailable '{0}'", args[1]));
 				return;
 			}
@@ -201,8 +201,8 @@ namespace ShredderUIWpf
 			_log.Info("Connecting to main service");
 			try {
 				ShredderClient client = new ShredderClient();
-				_log.Info(string.Format("Launching command stored in '{0}'", args[1].ToString()));
-				client.ExecuteCommand(Path.GetFullPath(args[1].ToString()));
+				_log.Info(string.Format("Launching command stored in '{0}'", args[1]));
+				client.ExecuteCommand(Path.GetFullPath(args[1]));
 			} catch (Exception e) {
 				_log.Info(string.Format("Fail to call command, {0}, {1}", e.Message, e.StackTrace));
 			}

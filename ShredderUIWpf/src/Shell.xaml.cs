@@ -1513,7 +1513,7 @@ namespace ShredderUIWpf
                 _log.Info("OnWindowMakeMeActvieEventExecuted: Blink");
                 // The taskbar button is flashed instead of stealing focus when flagOnTop is false.
                 // ShellActivated stops the flashing.
-                this.FlashWindow((UInt32)10);
+                this.FlashWindow(10);
             }
         }
 
