@@ -660,8 +660,7 @@ namespace ShredderUIWpf
             }
             catch (Exception ex)
             {
-                var err = string.Format("{0}: " + ex, MethodInfo.GetCurrentMethod().Name);
-                _log.Error(err);
+                _log.Error(string.Format("{0}: " + ex, MethodInfo.GetCurrentMethod().Name));
             }
         }
 
