@@ -188,7 +188,7 @@ namespace ShredderUIWpf
         private TaskbarIcon _notifyIcon;
         private MenuItem _openEasyShredder;
         private readonly List<FileInfoToRecover> _resultOfBackgroundScanningDisks = new List<FileInfoToRecover>();
-        private long _totalVisiblefiles;
+        private long _totalVisibleFiles;
 
         private System.Windows.Forms.Timer _trayTimer;
         private List<Control> _visibleOnlyWhileShredding;
@@ -251,7 +251,7 @@ namespace ShredderUIWpf
             _eventAggregator.GetEvent<RequestNormalCursorEvent>().Subscribe(OnRequestNormalCursorEvent);
             _eventAggregator.GetEvent<ChangedOverallProgressFilesEvent>().Subscribe(OnChangedOverallProgressEventExecuted);
 
-            _eventAggregator.GetEvent<WindowMakeMeActvieEvent>().Subscribe(OnWindowMakeMeActvieEventExecuted);
+            _eventAggregator.GetEvent<WindowMakeMeActvieEvent>().Subscribe(OnWindowMakeMeActiveEventExecuted);
 
             _eventAggregator.GetEvent<UpdateLicenseDetailsEvent>().Subscribe(OnUpdateLicenseDetailsEventExecuted);
 
@@ -261,8 +261,8 @@ namespace ShredderUIWpf
             _eventAggregator.GetEvent<PopStatusEvent>().Subscribe(OnPopStatusEventExecuted);
             _eventAggregator.GetEvent<PushStatusEvent>().Subscribe(OnPushStatusEventExecuted);
 
-            _eventAggregator.GetEvent<PopHighPriprityStatusEvent>().Subscribe(OnPopHighPriprityStatusEventExecuted);
-            _eventAggregator.GetEvent<PushHighPriprityStatusEvent>().Subscribe(OnPushHighPriprityStatusEventExecuted);
+            _eventAggregator.GetEvent<PopHighPriprityStatusEvent>().Subscribe(OnPopHighPriorityStatusEventExecuted);
+            _eventAggregator.GetEvent<PushHighPriprityStatusEvent>().Subscribe(OnPushHighPriorityStatusEventExecuted);
 
             _eventAggregator.GetEvent<MethodsSelectionStartEvent>().Subscribe(OnMethodsSelectionStartEventExecuted);
             _eventAggregator.GetEvent<MethodsSelectionEndEvent>().Subscribe(OnMethodsSelectionEndEventExecuted);
@@ -350,12 +350,12 @@ namespace ShredderUIWpf
             _eventAggregator.GetEvent<PopHighPriprityStatusEvent>().Publish(true);
         }
 
-        private void OnPushHighPriprityStatusEventExecuted(string message)
+        private void OnPushHighPriorityStatusEventExecuted(string message)
         {
             PushToStatusStack(_highPriorityStatuses, message);
         }
 
-        private void OnPopHighPriprityStatusEventExecuted(bool obj)
+        private void OnPopHighPriorityStatusEventExecuted(bool obj)
         {
             PopFromStatusStack(_highPriorityStatuses);
             ShowCurrentStatusDispatched();
@@ -826,7 +826,7 @@ namespace ShredderUIWpf
         void Shell_OnStateChanged(object sender, EventArgs args)
         {
             // Minimizing hides the window from the taskbar, leaving only the tray icon.
-            // ShowhiddenShell reverses this.
+            // ShowHiddenShell reverses this.
             if (WindowState == WindowState.Minimized)
                 Hide();
         }
@@ -913,7 +913,7 @@ namespace ShredderUIWpf
                 // _resultOfBackgroundScanningDisks is never cleared here, so results from earlier
                 // scans accumulate.
                 _disks = new List<string>();
-                _totalVisiblefiles = 0;
+                _totalVisibleFiles = 0;
                 var tokenSource = new CancellationTokenSource();
 
                 var op = new UndeleteMultiScanOperation(_container.Resolve<IDiskService>().GetDisks().Select(u => new Disk { Path = u.RootDirectory.Name, Size = u.TotalSize }), tokenSource.Token);
@@ -935,7 +935,7 @@ namespace ShredderUIWpf
             _eventAggregator.GetEvent<ShowNotification>()
                 .Publish(new NotifyArgs
                 {
-                    Message = string.Format("We have detected {0} recoverable  files on your system", _totalVisiblefiles),
+                    Message = string.Format("We have detected {0} recoverable  files on your system", _totalVisibleFiles),
                     Title = "Warning!"
 
                 });
@@ -975,7 +975,7 @@ namespace ShredderUIWpf
                     {
                         _disks.Add(e.Data.Path.Substring(0, 1));
                     }
-                    _totalVisiblefiles++;
+                    _totalVisibleFiles++;
                 }
 
 
@@ -1094,7 +1094,7 @@ namespace ShredderUIWpf
             // The menu opens on right-click, a double-click restores the window and a single left
             // click toggles the mini progress panel, so the gestures do not collide.
             _notifyIcon.MenuActivation = PopupActivationMode.RightClick;
-            _notifyIcon.DoubleClickCommand = new DelegateCommand(ShowhiddenShell);
+            _notifyIcon.DoubleClickCommand = new DelegateCommand(ShowHiddenShell);
             _notifyIcon.LeftClickCommand = new DelegateCommand(NotifyIconMouseClick);
             // The icon is built in code, so it is created here rather than when it is loaded.
             _notifyIcon.ForceCreate(false);
@@ -1127,27 +1127,27 @@ namespace ShredderUIWpf
 
         private void OnOpenShredderClicked(object sender, RoutedEventArgs args)
         {
-            ShowhiddenShell();
+            ShowHiddenShell();
         }
 
         private void OnOpenFreeDiskSpaceShredderClicked(object sender, RoutedEventArgs args)
         {
-            ShowhiddenShell();
+            ShowHiddenShell();
             _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
         }
 
         private void OnOpenEntireDiskSpaceShredderClicked(object sender, RoutedEventArgs args)
         {
-            ShowhiddenShell();
+            ShowHiddenShell();
             _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.EntireDiskSpace);
         }
 
         private void OnPutOnTopEventExecuted(bool a)
         {
-            ShowhiddenShell();
+            ShowHiddenShell();
         }
 
-        private void ShowhiddenShell()
+        private void ShowHiddenShell()
         {
             // Show and setting Normal are needed as well as Activate, because minimizing hides the
             // window.
@@ -1482,15 +1482,15 @@ namespace ShredderUIWpf
         }
         #endregion
 
-        public void OnWindowMakeMeActvieEventExecuted(bool flagOnTop)
+        public void OnWindowMakeMeActiveEventExecuted(bool flagOnTop)
         {
-            _log.InfoFormat("OnWindowMakeMeActvieEventExecuted: {0}", flagOnTop);
+            _log.InfoFormat("OnWindowMakeMeActiveEventExecuted: {0}", flagOnTop);
             if (flagOnTop)
             {
-                _log.Info("OnWindowMakeMeActvieEventExecuted: Activate");
+                _log.Info("OnWindowMakeMeActiveEventExecuted: Activate");
                 if (WindowState == WindowState.Minimized)
                 {
-                    _log.Info("OnWindowMakeMeActvieEventExecuted: Open from tray");
+                    _log.Info("OnWindowMakeMeActiveEventExecuted: Open from tray");
                     Show();
                     WindowState = WindowState.Normal;
                 }
@@ -1509,7 +1509,7 @@ namespace ShredderUIWpf
             }
             else
             {
-                _log.Info("OnWindowMakeMeActvieEventExecuted: Blink");
+                _log.Info("OnWindowMakeMeActiveEventExecuted: Blink");
                 // The taskbar button is flashed instead of stealing focus when flagOnTop is false.
                 // ShellActivated stops the flashing.
                 this.FlashWindow(10);
