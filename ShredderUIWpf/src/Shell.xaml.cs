@@ -1377,26 +1377,26 @@ namespace ShredderUIWpf
             }
         }
 
-        private void ButtonClick1(object sender, RoutedEventArgs e)
+        private void MaximizeButtonClick(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState == WindowState.Normal ? WindowState.Maximized : WindowState.Normal;
             filesShreddingProgressRegion.UpdateLayout();
             directoryExplorerRegion.UpdateLayout();
         }
 
-        private void ButtonClick2(object sender, RoutedEventArgs e)
+        private void MinimizeButtonClick(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Minimized;
             filesShreddingProgressRegion.UpdateLayout();
             directoryExplorerRegion.UpdateLayout();
         }
 
-        private void ButtonClick3(object sender, RoutedEventArgs e)
+        private void CloseButtonClick(object sender, RoutedEventArgs e)
         {
             Close();
         }
 
-        private void ButtonClick4(object sender, RoutedEventArgs e)
+        private void RestoreButtonClick(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Normal;
             filesShreddingProgressRegion.UpdateLayout();
