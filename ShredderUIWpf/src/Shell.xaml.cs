@@ -1047,14 +1047,14 @@ namespace ShredderUIWpf
             // items.
             _visibleOnlyWhileShredding = new List<Control>();
             {
-                var mi = new MenuItem { Header = "Pause Shredding" };
-                mi.Click += OnPauseResumeShredderClick;
+                var pauseResumeItem = new MenuItem { Header = "Pause Shredding" };
+                pauseResumeItem.Click += OnPauseResumeShredderClick;
 
-                var mi1 = new MenuItem { Header = "Cancel Shredding" };
-                mi1.Click += OnCancelShredderClick;
+                var cancelItem = new MenuItem { Header = "Cancel Shredding" };
+                cancelItem.Click += OnCancelShredderClick;
 
-                _visibleOnlyWhileShredding.Add(mi);
-                _visibleOnlyWhileShredding.Add(mi1);
+                _visibleOnlyWhileShredding.Add(pauseResumeItem);
+                _visibleOnlyWhileShredding.Add(cancelItem);
                 _visibleOnlyWhileShredding.Add(new Separator());
             }
 
