@@ -31,7 +31,7 @@ namespace ShredderUIWpf.Common.Controls
         private readonly ILog _log = LogManager.GetLogger(typeof (MessageBoxDialog));
         private string _title;
         private string _helpUrl;
-        private string _title1;
+        private string _heading;
         private string _urlMessage;
         private string _note;
         private string _noteBold;
@@ -40,7 +40,7 @@ namespace ShredderUIWpf.Common.Controls
         /// Sets the bound properties first; the exact message and title text then decide which of
         /// the three grids is shown.
         /// </summary>
-        public MessageBoxDialog(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, bool isDialog, string helpUrl,string title1,string note, string urlMessage)
+        public MessageBoxDialog(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, bool isDialog, string helpUrl,string heading,string note, string urlMessage)
         {
             try
             {
@@ -49,7 +49,7 @@ namespace ShredderUIWpf.Common.Controls
                 DialogTitle = title;
                 Message = message;
                 HelpUrl = helpUrl;
-                Title1 = title1;
+                Heading = heading;
                 Note = note;
                 UrlMessage = urlMessage;
                 try
@@ -72,7 +72,7 @@ namespace ShredderUIWpf.Common.Controls
                 // falls through to the default grid.
                 if (message == "License is activated." && title == "License")
                 {
-                    GridDefult.Visibility = Visibility.Hidden;
+                    GridDefault.Visibility = Visibility.Hidden;
                     GridActive.Visibility = Visibility.Visible;
                     GridDeletedScan.Visibility = Visibility.Hidden;
                 }
@@ -89,13 +89,13 @@ namespace ShredderUIWpf.Common.Controls
                     string[] rowsCountDetail = message.Split(',');
                     txtFirstRowCount.Text = rowsCountDetail[0].ToString();
                     txtSecondRowCount.Text = rowsCountDetail[1].ToString();
-                    GridDefult.Visibility = Visibility.Hidden;
+                    GridDefault.Visibility = Visibility.Hidden;
                     GridActive.Visibility = Visibility.Hidden;
                     GridDeletedScan.Visibility = Visibility.Visible;
                 }
                 else
                 {
-                    GridDefult.Visibility = Visibility.Visible;
+                    GridDefault.Visibility = Visibility.Visible;
                     GridActive.Visibility = Visibility.Hidden;
                     GridDeletedScan.Visibility = Visibility.Hidden;
                 }
@@ -148,13 +148,13 @@ namespace ShredderUIWpf.Common.Controls
                 onPropertyChanged("DialogTitle");
             }
         }
-        public string Title1
+        public string Heading
         {
-            get { return _title1; }
+            get { return _heading; }
             set
             {
-                _title1 = value;
-                onPropertyChanged("Title1");
+                _heading = value;
+                onPropertyChanged("Heading");
             }
         }
         public string UrlMessage
@@ -223,29 +223,29 @@ namespace ShredderUIWpf.Common.Controls
 
         private void Yes_Click(object sender, RoutedEventArgs e)
         {
-            GetResult(MessageBoxResult.Yes);
+            CloseWithResult(MessageBoxResult.Yes);
         }
 
         private void No_Click(object sender, RoutedEventArgs e)
         {
-            GetResult(MessageBoxResult.No);
+            CloseWithResult(MessageBoxResult.No);
         }
 
         private void Ok_Click(object sender, RoutedEventArgs e)
         {
-            GetResult(MessageBoxResult.Ok);
+            CloseWithResult(MessageBoxResult.Ok);
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-            GetResult(MessageBoxResult.Cancel);
+            CloseWithResult(MessageBoxResult.Cancel);
         }
 
         /// <summary>
         /// In dialog mode DialogResult is always true and closes the window, so callers must read
         /// Result for the chosen button. A modeless window just closes and records no Result.
         /// </summary>
-        private void GetResult(MessageBoxResult result)
+        private void CloseWithResult(MessageBoxResult result)
         {
             if (_isDialog)
             {
@@ -287,7 +287,7 @@ namespace ShredderUIWpf.Common.Controls
             if (!_isDialog)
                 return;
 
-            GetResult(result);
+            CloseWithResult(result);
         }
 
         /// <summary>
@@ -302,29 +302,29 @@ namespace ShredderUIWpf.Common.Controls
                 switch (MessageButtons)
                 {
                     case MessageButtons.YesNo:
-                        GetResult(MessageBoxResult.Yes);
+                        CloseWithResult(MessageBoxResult.Yes);
                         break;
                     case MessageButtons.YesNoCancel:
-                        GetResult(MessageBoxResult.Yes);
+                        CloseWithResult(MessageBoxResult.Yes);
                         break;
                     case MessageButtons.OkCancel:
-                        GetResult(MessageBoxResult.Ok);
+                        CloseWithResult(MessageBoxResult.Ok);
                         break;
                     case MessageButtons.Ok:
-                        GetResult(MessageBoxResult.Ok);
+                        CloseWithResult(MessageBoxResult.Ok);
                         break;
                     case MessageButtons.CancelActivateShredNow:
                         // Enter means Activate (Yes) here, not Shred Now.
-                        GetResult(MessageBoxResult.Yes);
+                        CloseWithResult(MessageBoxResult.Yes);
                         break;
                     case MessageButtons.CancelShredNow:
-                        GetResult(MessageBoxResult.Ok);
+                        CloseWithResult(MessageBoxResult.Ok);
                         break;
                     case MessageButtons.CancelRegister:
-                        GetResult(MessageBoxResult.Yes);
+                        CloseWithResult(MessageBoxResult.Yes);
                         break;
                     case MessageButtons.CancelActivate:
-                        GetResult(MessageBoxResult.Yes);
+                        CloseWithResult(MessageBoxResult.Yes);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -335,29 +335,29 @@ namespace ShredderUIWpf.Common.Controls
                 switch (MessageButtons)
                 {
                     case MessageButtons.YesNo:
-                        GetResult(MessageBoxResult.No);
+                        CloseWithResult(MessageBoxResult.No);
                         break;
                     case MessageButtons.YesNoCancel:
-                        GetResult(MessageBoxResult.Cancel);
+                        CloseWithResult(MessageBoxResult.Cancel);
                         break;
                     case MessageButtons.OkCancel:
-                        GetResult(MessageBoxResult.Cancel);
+                        CloseWithResult(MessageBoxResult.Cancel);
                         break;
                     case MessageButtons.Ok:
                         // With only an OK button, Escape also returns Ok.
-                        GetResult(MessageBoxResult.Ok);
+                        CloseWithResult(MessageBoxResult.Ok);
                         break;
                     case MessageButtons.CancelActivateShredNow:
-                        GetResult(MessageBoxResult.Cancel);
+                        CloseWithResult(MessageBoxResult.Cancel);
                         break;
                     case MessageButtons.CancelShredNow:
-                        GetResult(MessageBoxResult.Cancel);
+                        CloseWithResult(MessageBoxResult.Cancel);
                         break;
                     case MessageButtons.CancelRegister:
-                        GetResult(MessageBoxResult.Cancel);
+                        CloseWithResult(MessageBoxResult.Cancel);
                         break;
                     case MessageButtons.CancelActivate:
-                        GetResult(MessageBoxResult.Cancel);
+                        CloseWithResult(MessageBoxResult.Cancel);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

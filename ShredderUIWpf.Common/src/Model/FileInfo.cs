@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 using System.Linq;
 using ShredderUIWpf.Common.Helpers;
-using SampleDrawing = System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Media;
 
@@ -218,7 +217,7 @@ namespace ShredderUIWpf.Common.Model
         /// By default it scales by the smaller of the two ratios so the image fits inside the
         /// target. For example, 32×16 into 22×22 uses 22/32 and gives 22×11.
         /// </summary>
-        public static SampleDrawing.Image ResizeImage(SampleDrawing.Image image, SampleDrawing.Size size, bool preserveAspectRatio = true)
+        public static System.Drawing.Image ResizeImage(System.Drawing.Image image, System.Drawing.Size size, bool preserveAspectRatio = true)
         {
             int newWidth;
             int newHeight;
@@ -237,8 +236,8 @@ namespace ShredderUIWpf.Common.Model
                 newWidth = size.Width;
                 newHeight = size.Height;
             }
-            var newImage = new SampleDrawing.Bitmap(newWidth, newHeight);
-            using (var graphicsHandle = SampleDrawing.Graphics.FromImage(newImage))
+            var newImage = new System.Drawing.Bitmap(newWidth, newHeight);
+            using (var graphicsHandle = System.Drawing.Graphics.FromImage(newImage))
             {
                 graphicsHandle.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                 graphicsHandle.DrawImage(image, 0, 0, newWidth, newHeight);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using System.Linq;
-using SampleDrawing = System.Drawing;
 using ShredderUIWpf.Common.Helpers;
 using System.ComponentModel;
 using System.Collections.Specialized;
@@ -710,12 +709,12 @@ namespace ShredderUIWpf.Common.Model
         {
             for (var item = this; item != null; item = item.Parent)
             {
-                bool isChild1checked = true;
-                bool isChild2checked = false;
+                bool allSubFoldersChecked = true;
+                bool anySubFolderChecked = false;
                 var count = 0L;
 
-                bool isChild1CheckedFiles = true;
-                bool isChild2CheckedFiles = false;
+                bool allSubFilesChecked = true;
+                bool anySubFileChecked = false;
                 var countFiles = 0L;
 
                 if (item.SubFolders != null)
@@ -727,12 +726,12 @@ namespace ShredderUIWpf.Common.Model
                         foreach (var it in item.SubFolders)
                         {
                             if (it.FoldersSelectionState != FoldersSelectionState.CheckedAll)
-                                isChild1checked = false;
+                                allSubFoldersChecked = false;
 
                             //Включен хоть один из дочерних
                             if (it.FoldersSelectionState == FoldersSelectionState.CheckedAll ||
                                 it.FoldersSelectionState == FoldersSelectionState.CheckedAny)
-                                isChild2checked = true;
+                                anySubFolderChecked = true;
                         }
                     }
                 }
@@ -747,15 +746,15 @@ namespace ShredderUIWpf.Common.Model
                         {
                             //Включен хоть один из дочерних
                             if (it.IsSelected)
-                                isChild2CheckedFiles = true;
+                                anySubFileChecked = true;
                             else
-                                isChild1CheckedFiles = false;
+                                allSubFilesChecked = false;
                         }
                     }
                 }
 
                 // Update.
-                if (isChild1CheckedFiles && isChild1checked)
+                if (allSubFilesChecked && allSubFoldersChecked)
                 {
                     // An empty folder never becomes CheckedAll here, so it keeps whatever mark it
                     // already had.
@@ -766,7 +765,7 @@ namespace ShredderUIWpf.Common.Model
                 }
                 else
                 {
-                    if (isChild2CheckedFiles || isChild2checked)
+                    if (anySubFileChecked || anySubFolderChecked)
                     {
                         item.SetFoldersSelectionStateWithoutUpdate(FoldersSelectionState.CheckedAny);
                     }

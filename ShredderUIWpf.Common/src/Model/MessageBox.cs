@@ -23,10 +23,10 @@ namespace ShredderUIWpf.Common.Model
                 messageBox.ShowDialog();
             return messageBox.Result;
         }
-        public static MessageBoxResult ShowModal(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string title1, string note, string urlMessage)
+        public static MessageBoxResult ShowModal(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string heading, string note, string urlMessage)
         {
             MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, title1, note, urlMessage);
+            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, heading, note, urlMessage);
             messageBox.ShowDialog();
             return messageBox.Result;
         }
@@ -82,7 +82,7 @@ namespace ShredderUIWpf.Common.Model
             return messageBox.Result;
         }
 
-        public static MessageBoxResult UniqueShowModal(string key, MessageBoxResult defResult, MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string title1, string note, string urlMessage)
+        public static MessageBoxResult UniqueShowModal(string key, MessageBoxResult defResult, MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string heading, string note, string urlMessage)
         {
                // A help link that contains "register" is replaced with the fixed registration
                // address.
@@ -103,7 +103,7 @@ namespace ShredderUIWpf.Common.Model
             MessageBoxDialog messageBox = null;
             try
             {
-                messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, title1, note, urlMessage);
+                messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, heading, note, urlMessage);
 
                 messageBox.Activate();
                 messageBox.Topmost = true;
@@ -133,10 +133,10 @@ namespace ShredderUIWpf.Common.Model
             messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, null, null, helpUrl);
             messageBox.Show();
         }
-        public static void Show(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string title1, string note, string urlMessage)
+        public static void Show(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string heading, string note, string urlMessage)
         {
             MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, title1, note, urlMessage);
+            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, heading, note, urlMessage);
             messageBox.Show();
         }
 

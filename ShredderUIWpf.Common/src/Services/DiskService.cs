@@ -18,7 +18,7 @@ namespace ShredderUIWpf.Common.Services
 	/// </summary>
 	public class DiskService : IDiskService
 	{
-		private bool _iWatchingRun;
+		private bool _isWatchingRun;
 		private Thread _watcher;
 		private ManagementEventWatcher mwe_creation;
 		private ManagementEventWatcher mwe_deletion;
@@ -31,7 +31,7 @@ namespace ShredderUIWpf.Common.Services
 		private static extern uint QueryDosDevice(string lpDeviceName, StringBuilder lpTargetPath, int ucchMax);
 		
 		private readonly Dictionary<string, DiskService.DriveDetails> _disks = new Dictionary<string, DiskService.DriveDetails>();
-		private IEnumerable<string> _lastSuccesDiskScanResult = new List<string>();
+		private IEnumerable<string> _lastSuccessDiskScanResult = new List<string>();
 		
 		/// <summary>
 		/// The watcher thread starts before the error mode is set, so its first scans run under the
@@ -90,7 +90,7 @@ namespace ShredderUIWpf.Common.Services
 		{
 			// A second call while the loop is running does nothing, so only one watcher thread
 			// exists at a time.
-			if (this._iWatchingRun) {
+			if (this._isWatchingRun) {
 				return;
 			}
 			// Seeds the known set as alive and updated so disks present at start raise no added
@@ -105,7 +105,7 @@ namespace ShredderUIWpf.Common.Services
 				}
 			}
 			this._watcher = new Thread(new ThreadStart(this.Watcher));
-			this._iWatchingRun = true;
+			this._isWatchingRun = true;
 			this._watcher.Start();
 		}
 		
@@ -113,7 +113,7 @@ namespace ShredderUIWpf.Common.Services
 		{
 			// Only clears the flag; the loop ends after its current pass and sleep, and the thread
 			// is not joined. A thread that a later StartWatcher has replaced ends there too.
-			this._iWatchingRun = false;
+			this._isWatchingRun = false;
 		}
 		
 		private IEnumerable<string> RetrieveDisks()
@@ -123,10 +123,10 @@ namespace ShredderUIWpf.Common.Services
 				// The lazy query is run here, so a WMI failure reaches the catch and the last
 				// good result is a list, not the query.
 				disksInternal = DiskService.GetDisksInternal().ToList();
-				this._lastSuccesDiskScanResult = disksInternal;
+				this._lastSuccessDiskScanResult = disksInternal;
 			} catch (Exception ex) {
 				DiskService._log.Error(ex);
-				disksInternal = this._lastSuccesDiskScanResult;
+				disksInternal = this._lastSuccessDiskScanResult;
 			}
 			return disksInternal;
 		}
@@ -173,7 +173,7 @@ namespace ShredderUIWpf.Common.Services
 		/// </summary>
 		protected void Watcher()
 		{
-			while (this._iWatchingRun && this._watcher == Thread.CurrentThread) {
+			while (this._isWatchingRun && this._watcher == Thread.CurrentThread) {
 				foreach (string key in this._disks.Keys) {
 					this._disks[key].IsUpdated = false;
 				}

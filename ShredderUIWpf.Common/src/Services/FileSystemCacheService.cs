@@ -18,13 +18,13 @@ namespace ShredderUIWpf.Common.Services
 	/// </summary>
 	public class FileSystemCacheService : IFileSystemCacheService
 	{
-		public FileSystemCacheService(IFolderInfoService IFolderInfoService, IEventAggregator IEventAggregator, ICacheSelectionService cacheSelectionService)
+		public FileSystemCacheService(IFolderInfoService folderInfoService, IEventAggregator eventAggregator, ICacheSelectionService cacheSelectionService)
 		{
 			Stopwatch stopwatch = Stopwatch.StartNew();
-			this._eventAggregator = IEventAggregator;
-			this._folderInfoService = IFolderInfoService;
+			this._eventAggregator = eventAggregator;
+			this._folderInfoService = folderInfoService;
 			this._cacheSelectionService = cacheSelectionService;
-			this._eventAggregator.GetEvent<PluggableDeviceStateChangedEvent>().Subscribe(new Action<PluggableDeviceStateChangedEventArg>(this.OnPluggableDeviceStateChangedEventExceuted));
+			this._eventAggregator.GetEvent<PluggableDeviceStateChangedEvent>().Subscribe(new Action<PluggableDeviceStateChangedEventArg>(this.OnPluggableDeviceStateChangedEventExecuted));
 			stopwatch.Stop();
 			DebugHelper.LogStopwatchMessage(FileSystemCacheService._log, stopwatch, "FileSystemCacheService constructor");
 		}
@@ -206,7 +206,7 @@ namespace ShredderUIWpf.Common.Services
 			this._cacheSelectionService.ProcessFolderInfoAllFilesSelected(item, deselect);
 		}
 		
-		private void OnPluggableDeviceStateChangedEventExceuted(PluggableDeviceStateChangedEventArg arg)
+		private void OnPluggableDeviceStateChangedEventExecuted(PluggableDeviceStateChangedEventArg arg)
 		{
 			FolderInfo folderInfo = null;
 			// A tree not built yet lists the disks present when it is built.

@@ -247,15 +247,15 @@ namespace ShredderUIWpf.Common.Services
         /// </summary>
         private void _watcherFile_Renamed(object sender, RenamedEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
-            string rootOldName = GetRootDirectory(e.OldFullPath);
+            string parentName = GetParentDirectory(e.FullPath);
+            string oldParentName = GetParentDirectory(e.OldFullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
                 // Keys may be stored with or without a trailing separator; a drive root such as
-                // "C:\" becomes "C:" after GetRootDirectory, and the "\\" variant matches it.
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == rootOldName || u.Key == (rootName + "\\") || u.Key == (rootOldName + "\\")))
+                // "C:\" becomes "C:" after GetParentDirectory, and the "\\" variant matches it.
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == oldParentName || u.Key == (parentName + "\\") || u.Key == (oldParentName + "\\")))
                 {
                     process = true;
                 }
@@ -288,12 +288,12 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFile_Deleted(object sender, FileSystemEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
+            string parentName = GetParentDirectory(e.FullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == (rootName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == (parentName + "\\")))
                 {
                     process = true;
                 }
@@ -314,12 +314,12 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFile_Created(object sender, FileSystemEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
+            string parentName = GetParentDirectory(e.FullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == (rootName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == (parentName + "\\")))
                 {
                     process = true;
                 }
@@ -338,12 +338,12 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFile_Changed(object sender, FileSystemEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
+            string parentName = GetParentDirectory(e.FullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == (rootName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == (parentName + "\\")))
                 {
                     process = true;
                 }
@@ -362,14 +362,14 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFolder_Renamed(object sender, RenamedEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
-            string rootOldName = GetRootDirectory(e.OldFullPath);
+            string parentName = GetParentDirectory(e.FullPath);
+            string oldParentName = GetParentDirectory(e.OldFullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
 
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == rootOldName || u.Key == (rootName + "\\") || u.Key == (rootOldName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == oldParentName || u.Key == (parentName + "\\") || u.Key == (oldParentName + "\\")))
                 {
                     process = true;
                 }
@@ -387,12 +387,12 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFolder_Deleted(object sender, FileSystemEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
+            string parentName = GetParentDirectory(e.FullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == (rootName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == (parentName + "\\")))
                 {
                     process = true;
                 }
@@ -410,12 +410,12 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFolder_Created(object sender, FileSystemEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
+            string parentName = GetParentDirectory(e.FullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == (rootName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == (parentName + "\\")))
                 {
                     process = true;
                 }
@@ -433,12 +433,12 @@ namespace ShredderUIWpf.Common.Services
 
         private void _watcherFolder_Changed(object sender, FileSystemEventArgs e)
         {
-            string rootName = GetRootDirectory(e.FullPath);
+            string parentName = GetParentDirectory(e.FullPath);
             bool process = false;
             try
             {
                 _cachedPathesLock.EnterUpgradeableReadLock();
-                if (_cachedPathes.Any(u => u.Key == rootName || u.Key == (rootName + "\\")))
+                if (_cachedPathes.Any(u => u.Key == parentName || u.Key == (parentName + "\\")))
                 {
                     process = true;
                 }
@@ -459,7 +459,7 @@ namespace ShredderUIWpf.Common.Services
         /// "C:\b.txt" gives "C:". Subscriptions therefore match only direct children, not deeper
         /// descendants.
         /// </summary>
-        private string GetRootDirectory(string path)
+        private string GetParentDirectory(string path)
         {
             var list = new List<string>(path.Split(Path.DirectorySeparatorChar));
             list.RemoveAt(list.Count - 1);

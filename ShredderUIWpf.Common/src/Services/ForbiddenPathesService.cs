@@ -26,10 +26,10 @@ namespace ShredderUIWpf.Common.Services
             ForbiddenFullPathes = new List<string>();
             // When the AppData variable is not set, only the fixed folder list and attribute
             // checks apply.
-            var appDadaDir = Environment.GetEnvironmentVariable("AppData");
-            if (appDadaDir != null)
+            var appDataDir = Environment.GetEnvironmentVariable("AppData");
+            if (appDataDir != null)
             {
-                ForbiddenFullPathes.Add(appDadaDir.ToLower());
+                ForbiddenFullPathes.Add(appDataDir.ToLower());
             }
         }
 
