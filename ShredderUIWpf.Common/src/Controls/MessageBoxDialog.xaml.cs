@@ -87,8 +87,8 @@ namespace ShredderUIWpf.Common.Controls
                     // 3" and splits into " 12 " and " 3". A count that contains a comma would
                     // shift the pieces.
                     string[] rowsCountDetail = message.Split(',');
-                    txtFirstRowCount.Text = rowsCountDetail[0].ToString();
-                    txtSecondRowCount.Text = rowsCountDetail[1].ToString();
+                    txtFirstRowCount.Text = rowsCountDetail[0];
+                    txtSecondRowCount.Text = rowsCountDetail[1];
                     GridDefault.Visibility = Visibility.Hidden;
                     GridActive.Visibility = Visibility.Hidden;
                     GridDeletedScan.Visibility = Visibility.Visible;

@@ -150,7 +150,7 @@ namespace ShredderUIWpf.Common.Model
                 // children.
                 if (FolderType == FolderTypeEnum.Disk)
                 {
-                    return Convert.ToInt64(FileSystemHelper.GetDriveUsedSize(Path));
+                    return FileSystemHelper.GetDriveUsedSize(Path);
                 }
                 else
                 {
@@ -643,9 +643,7 @@ namespace ShredderUIWpf.Common.Model
         /// </summary>
         private void ChangeSubEntitiesState()
         {
-            var set = this.FoldersSelectionState;
-
-            switch (set)
+            switch (this.FoldersSelectionState)
             {
                 case FoldersSelectionState.Unchecked:
                     {

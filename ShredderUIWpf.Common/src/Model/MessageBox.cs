@@ -18,15 +18,13 @@ namespace ShredderUIWpf.Common.Model
         /// </summary>
         public static MessageBoxResult ShowModal(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl = null)
         {
-            MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, null, null, helpUrl);
+            MessageBoxDialog messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, null, null, helpUrl);
                 messageBox.ShowDialog();
             return messageBox.Result;
         }
         public static MessageBoxResult ShowModal(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string heading, string note, string urlMessage)
         {
-            MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, heading, note, urlMessage);
+            MessageBoxDialog messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, true, helpUrl, heading, note, urlMessage);
             messageBox.ShowDialog();
             return messageBox.Result;
         }
@@ -129,14 +127,12 @@ namespace ShredderUIWpf.Common.Model
         /// </summary>
         public static void Show(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl = null)
         {
-            MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, null, null, helpUrl);
+            MessageBoxDialog messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, null, null, helpUrl);
             messageBox.Show();
         }
         public static void Show(MessageBoxType messageBoxType, MessageButtons messageButtons, string title, string message, string helpUrl, string heading, string note, string urlMessage)
         {
-            MessageBoxDialog messageBox = null;
-            messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, heading, note, urlMessage);
+            MessageBoxDialog messageBox = new MessageBoxDialog(messageBoxType, messageButtons, title, message, false, helpUrl, heading, note, urlMessage);
             messageBox.Show();
         }
 

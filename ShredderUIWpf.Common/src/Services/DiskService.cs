@@ -146,11 +146,10 @@ namespace ShredderUIWpf.Common.Services
 		
 		private string GetPhysicalPath(string path)
 		{
-			string lpDeviceName = path;
 			StringBuilder stringBuilder = new StringBuilder(250);
 			// The device name must be a bare drive letter with a colon, e.g. "C:", so the
 			// backslash is stripped from the root.
-			DiskService.QueryDosDevice(Path.GetPathRoot(lpDeviceName).Replace("\\", ""), stringBuilder, 250);
+			DiskService.QueryDosDevice(Path.GetPathRoot(path).Replace("\\", ""), stringBuilder, 250);
 			return stringBuilder.ToString();
 		}
 		
