@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace ShredderUIWpf.Common.Events
 {
     /// <summary>
-    /// Folders that need refreshing. The type name differs from its file name.
+    /// Folders that need refreshing.
     /// </summary>
     public class FoldersRefreshNeededEvent : CompositePresentationEvent<IEnumerable<FolderInfo>>
     {

@@ -46,7 +46,7 @@ namespace ShredderUIWpf.Common.Model
             set
             {
                 // Takes this file's old contribution (0 or 1) off the parent's count before the
-                // flag changes, then line 54 adds the new one. Without the first step a repeated
+                // flag changes, then the last call adds the new one. Without the first step a repeated
                 // select would count the file twice.
                 UpdateParentSubFilesCount(-Count);
                 _isSelected = value;

@@ -1,7 +1,7 @@
 namespace ShredderUIWpf.Common.Services
 {
     /// <summary>
-    /// Status of the Workspace.
+    /// Status of a selection task.
     /// </summary>
     public enum Status
     {
