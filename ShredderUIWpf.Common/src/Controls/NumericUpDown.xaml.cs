@@ -133,9 +133,9 @@ namespace ShredderUIWpf.Common.Controls
             var number = 0;
 
             var result = Int32.TryParse(str, out number);
-            var number2 = 0;
-            Int32.TryParse(oldstr, out number2);
-            return result && number >= MinValue && number <= MaxValue && number2 != number;
+            var oldNumber = 0;
+            Int32.TryParse(oldstr, out oldNumber);
+            return result && number >= MinValue && number <= MaxValue && oldNumber != number;
         }
 
         /// <summary>

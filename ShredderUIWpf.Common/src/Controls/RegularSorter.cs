@@ -252,22 +252,22 @@ namespace ShredderUIWpf.Common.Controls
                 // characters one by one gives the same order as comparing their values.
                 while (i <= i1)
                 {
-                    int num = s1[i].CompareTo(s2[j]);
-                    if (num != 0)
-                        return num;
+                    int order = s1[i].CompareTo(s2[j]);
+                    if (order != 0)
+                        return order;
                     i += 1;
                     j += 1;
                 }
             }
-            int num1 = end1 - start1;
-            int num2 = end2 - start2;
+            int runLength1 = end1 - start1;
+            int runLength2 = end2 - start2;
             // When the values are equal, the run with more leading zeros sorts first, so "007"
             // comes before "7". Identical runs return 0 and the caller's loop goes on.
-            if (num1 == num2)
+            if (runLength1 == runLength2)
             {
                 return 0;
             }
-            else if (num1 > num2)
+            else if (runLength1 > runLength2)
             {
                 return -1;
             }
@@ -281,10 +281,10 @@ namespace ShredderUIWpf.Common.Controls
         {
             nzStart = start;
             end = start;
-            bool flag = true;
+            bool inLeadingZeros = true;
             while (char.IsDigit(s, end))
             {
-                if (flag)
+                if (inLeadingZeros)
                 {
                     // Leading zeros move nzStart forward. For example, "0042" ends with nzStart
                     // two past start and end four past it.
@@ -300,7 +300,7 @@ namespace ShredderUIWpf.Common.Controls
                     }
                     else
                     {
-                        flag = false;
+                        inLeadingZeros = false;
                     }
                 }
                 end += 1;

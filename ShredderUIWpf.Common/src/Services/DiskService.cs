@@ -48,8 +48,8 @@ namespace ShredderUIWpf.Common.Services
 		public List<DriveInfo> GetDisks()
 		{
 			List<DriveInfo> result = new List<DriveInfo>();
-			foreach (string text in this.RetrieveDisks()) {
-				DriveInfo driveInfo = new DriveInfo(text);
+			foreach (string disk in this.RetrieveDisks()) {
+				DriveInfo driveInfo = new DriveInfo(disk);
 				try {
 					// The last test keeps only drives whose root maps back to itself; a letter
 					// that QueryDosDevice reports as a "\??\" path (a substituted folder) is
@@ -65,18 +65,18 @@ namespace ShredderUIWpf.Common.Services
 		
 		public string ConvertPhysicalPathToLogical(string physicalPath)
 		{
-			foreach (string text in this.RetrieveDisks()) {
-				DriveInfo driveInfo = new DriveInfo(text);
+			foreach (string disk in this.RetrieveDisks()) {
+				DriveInfo driveInfo = new DriveInfo(disk);
 				try {
 					if (driveInfo.IsReady && (driveInfo.DriveType == DriveType.Fixed || driveInfo.DriveType == DriveType.Removable)) {
-						string physicalPath2 = this.GetPhysicalPath(driveInfo.RootDirectory.ToString());
+						string diskPhysicalPath = this.GetPhysicalPath(driveInfo.RootDirectory.ToString());
 						// The device name must end where a path segment ends, so volume one does
 						// not take volume ten's paths.
-						if ((physicalPath + "\\").StartsWith(physicalPath2 + "\\")) {
+						if ((physicalPath + "\\").StartsWith(diskPhysicalPath + "\\")) {
 							// Replace swaps every occurrence of the device prefix, and StartsWith
 							// is culture-sensitive and case-sensitive; the result keeps the drive
 							// letter without its trailing backslash, e.g. "C:".
-							return physicalPath.Replace(physicalPath2, driveInfo.Name.Replace("\\", ""));
+							return physicalPath.Replace(diskPhysicalPath, driveInfo.Name.Replace("\\", ""));
 						}
 					}
 				} catch {
@@ -155,15 +155,14 @@ namespace ShredderUIWpf.Common.Services
 		
 		private static string GetRealPath(string path)
 		{
-			string path2 = path;
 			StringBuilder stringBuilder = new StringBuilder(250);
-			DiskService.QueryDosDevice(Path.GetPathRoot(path2).Replace("\\", ""), stringBuilder, 250);
+			DiskService.QueryDosDevice(Path.GetPathRoot(path).Replace("\\", ""), stringBuilder, 250);
 			if (stringBuilder.ToString().Contains("\\??\\")) {
 				// Drops the four-character "\??\" prefix and joins the target folder with the rest
 				// of the path after the root.
-				path2 = Path.Combine(stringBuilder.ToString().Remove(0, 4), path2.Replace(Path.GetPathRoot(path2), ""));
+				path = Path.Combine(stringBuilder.ToString().Remove(0, 4), path.Replace(Path.GetPathRoot(path), ""));
 			}
-			return path2;
+			return path;
 		}
 		
 		/// <summary>
@@ -177,37 +176,37 @@ namespace ShredderUIWpf.Common.Services
 					this._disks[key].IsUpdated = false;
 				}
 				List<DriveInfo> disks = this.GetDisks();
-				foreach (string key2 in this._disks.Keys) {
-					// Captures key2 in a lambda that FirstOrDefault runs at once, so the loop
+				foreach (string key in this._disks.Keys) {
+					// Captures key in a lambda that FirstOrDefault runs at once, so the loop
 					// variable is read before it changes.
-					DriveInfo driveInfo = disks.FirstOrDefault((DriveInfo d) => d.Name == key2);
-					this._disks[key2].IsUpdated = true;
-					if (driveInfo == null && this._disks[key2].IsAlive) {
-						this._disks[key2].IsAlive = false;
-						this._disks[key2].IsUpdated = false;
+					DriveInfo driveInfo = disks.FirstOrDefault((DriveInfo d) => d.Name == key);
+					this._disks[key].IsUpdated = true;
+					if (driveInfo == null && this._disks[key].IsAlive) {
+						this._disks[key].IsAlive = false;
+						this._disks[key].IsUpdated = false;
 					}
 				}
-				foreach (DriveInfo driveInfo2 in disks) {
-					if (!this._disks.ContainsKey(driveInfo2.Name)) {
+				foreach (DriveInfo driveInfo in disks) {
+					if (!this._disks.ContainsKey(driveInfo.Name)) {
 						// Disks met for the first time are added with IsUpdated false, so they
 						// raise an added event in this same pass.
-						this._disks.Add(driveInfo2.Name, new DiskService.DriveDetails {
+						this._disks.Add(driveInfo.Name, new DiskService.DriveDetails {
 							IsAlive = true,
 							IsUpdated = false
 						});
-					} else if (!this._disks[driveInfo2.Name].IsAlive) {
-						this._disks[driveInfo2.Name].IsAlive = true;
-						this._disks[driveInfo2.Name].IsUpdated = false;
+					} else if (!this._disks[driveInfo.Name].IsAlive) {
+						this._disks[driveInfo.Name].IsAlive = true;
+						this._disks[driveInfo.Name].IsUpdated = false;
 					}
 				}
-				foreach (string key3 in this._disks.Keys) {
-					if (!this._disks[key3].IsUpdated) {
-						if (this._disks[key3].IsAlive) {
+				foreach (string key in this._disks.Keys) {
+					if (!this._disks[key].IsUpdated) {
+						if (this._disks[key].IsAlive) {
 							// Strips the trailing backslash from the key, so listeners receive
 							// names like "E:".
-							this.OnDeviceAdded(key3.Remove(key3.Length - 1));
+							this.OnDeviceAdded(key.Remove(key.Length - 1));
 						} else {
-							this.OnDeviceRemoved(key3.Remove(key3.Length - 1));
+							this.OnDeviceRemoved(key.Remove(key.Length - 1));
 						}
 					}
 				}

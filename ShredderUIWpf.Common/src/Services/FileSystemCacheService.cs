@@ -94,44 +94,44 @@ namespace ShredderUIWpf.Common.Services
 		{
 			// The registry value may hold unexpanded variables such as %USERPROFILE%, which are
 			// used as read.
-			string text = FileSystemCacheService.ReadUserShellFolders(userShellKey);
-			if (text == null) {
+			string folderPath = FileSystemCacheService.ReadUserShellFolders(userShellKey);
+			if (folderPath == null) {
 				return null;
 			}
 			// The chain runs from the drive root down to the folder, e.g. "C:\", "C:\Users",
 			// "C:\Users\Me".
-			List<FolderInfo> list = (from u in FileSystemCacheService.GetDirectoryChain(text)
+			List<FolderInfo> chain = (from u in FileSystemCacheService.GetDirectoryChain(folderPath)
 			select this._folderInfoService.GetFolderInfoByPath(u)).ToList<FolderInfo>();
-			if (list.Any<FolderInfo>()) {
-				this._folderInfoService.RefreshFolderRecursiveWithRest(list.Last<FolderInfo>(), false, false);
+			if (chain.Any<FolderInfo>()) {
+				this._folderInfoService.RefreshFolderRecursiveWithRest(chain.Last<FolderInfo>(), false, false);
 			}
 			FolderInfo folderInfo = this._root;
-			int num = 0;
-			// Walks the existing tree as deep as the chain already matches; num ends at the index
-			// of the deepest match.
-			for (int i = 0; i < list.Count<FolderInfo>(); i++) {
+			int deepestMatch = 0;
+			// Walks the existing tree as deep as the chain already matches; deepestMatch ends at the
+			// index of the deepest match.
+			for (int i = 0; i < chain.Count<FolderInfo>(); i++) {
 				if (folderInfo.SubFolders == null) {
-					num = i - 1;
+					deepestMatch = i - 1;
 					break;
 				}
-				FolderInfo folderInfo2 = folderInfo.SubFolders.FirstOrDefault((FolderInfo u) => u.Path == list[i].Path);
-				if (folderInfo2 != null) {
-					folderInfo = folderInfo2;
-					num = i;
+				FolderInfo subFolder = folderInfo.SubFolders.FirstOrDefault((FolderInfo u) => u.Path == chain[i].Path);
+				if (subFolder != null) {
+					folderInfo = subFolder;
+					deepestMatch = i;
 				}
 			}
-			FolderInfo folderInfo3 = folderInfo;
+			FolderInfo parent = folderInfo;
 			// Grafts the unmatched rest of the chain under the deepest matched node, so the shell
 			// folder shares nodes already in the disk tree.
-			foreach (FolderInfo item in list.Skip(num + 1)) {
-				if (folderInfo3.SubFolders == null) {
-					folderInfo3.SubFolders = new ObservableList<FolderInfo>();
+			foreach (FolderInfo item in chain.Skip(deepestMatch + 1)) {
+				if (parent.SubFolders == null) {
+					parent.SubFolders = new ObservableList<FolderInfo>();
 				}
-				folderInfo3.AddSubFolder(item);
-				folderInfo3 = item;
+				parent.AddSubFolder(item);
+				parent = item;
 			}
 			// An empty chain makes Last throw; the callers catch this and leave the node null.
-			return list.Last<FolderInfo>();
+			return chain.Last<FolderInfo>();
 		}
 		
 		private static List<string> GetDirectoryChain(string value)

@@ -499,7 +499,7 @@ namespace ShredderUIWpf.Common.Services
 	            return root;
 	        }
 
-	        var diso = new DirectoryInfo(fi.Path);
+	        var directory = new DirectoryInfo(fi.Path);
 	        return UnwindFolderToParentByPath(root, fi.Path);
 	    }
 
@@ -511,22 +511,22 @@ namespace ShredderUIWpf.Common.Services
             }
 
             // When a file path is given, the walk starts from the file's directory.
-            DirectoryInfo diso = File.Exists(pathToFolder) ? new System.IO.FileInfo(pathToFolder).Directory : new DirectoryInfo(pathToFolder);
+            DirectoryInfo directory = File.Exists(pathToFolder) ? new System.IO.FileInfo(pathToFolder).Directory : new DirectoryInfo(pathToFolder);
 
             // Ancestors are pushed from the deepest folder up to the root, so popping them walks
             // down from the root. The root itself is never pushed; the comparison ignores case.
             Stack<string> partsOfPath = new Stack<string>();
             try
             {
-                while (diso != null)
+                while (directory != null)
                 {
-                    if (String.Compare(diso.FullName, root.Path, true) == 0)
+                    if (String.Compare(directory.FullName, root.Path, true) == 0)
                     {
                         break;
                     }
 
-                    partsOfPath.Push(diso.FullName);
-                    diso = diso.Parent;
+                    partsOfPath.Push(directory.FullName);
+                    directory = directory.Parent;
                 }
             }
             catch (Exception e)
