@@ -75,11 +75,11 @@ namespace ShredderUIWpf.Common.Model
             {
                 // Captures the old size so that only the difference is passed up. For example,
                 // going from 300 to 1000 adds 700 to every ancestor instead of re-summing.
-                var d = this.Size;
+                var oldSize = this.Size;
                 _size = value;
                 this.RaisePropertyChanged(() => this.Size);
 
-                UpdateParentSubFilesSize(this.Size - d);
+                UpdateParentSubFilesSize(this.Size - oldSize);
             }
         }
 

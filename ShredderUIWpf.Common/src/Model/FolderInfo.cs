@@ -173,11 +173,11 @@ namespace ShredderUIWpf.Common.Model
             {
                 // Only the change is passed to the parent. All count deltas go into the parent's
                 // folder count, whether they came from files or subfolders.
-                var d = SubFilesCount;
+                var oldCount = SubFilesCount;
                 _subFilesCount = value;
                 this.RaisePropertyChanged(() => this.Count);
 
-                UpdateParentSubFoldersCount(SubFilesCount - d);
+                UpdateParentSubFoldersCount(SubFilesCount - oldCount);
             }
         }
 
@@ -190,11 +190,11 @@ namespace ShredderUIWpf.Common.Model
 
             set
             {
-                var d = SubFoldersCount;
+                var oldCount = SubFoldersCount;
                 _subFoldersCount = value;
                 this.RaisePropertyChanged(() => this.Count);
 
-                UpdateParentSubFoldersCount(SubFoldersCount - d);
+                UpdateParentSubFoldersCount(SubFoldersCount - oldCount);
             }
         }
 
@@ -207,11 +207,11 @@ namespace ShredderUIWpf.Common.Model
 
             set
             {
-                var d = SubFilesSize;
+                var oldSize = SubFilesSize;
                 _subFilesSize = value;
                 this.RaisePropertyChanged(() => this.Size);
 
-                UpdateParentSubFoldersSize(SubFilesSize - d);
+                UpdateParentSubFoldersSize(SubFilesSize - oldSize);
             }
         }
 
@@ -224,11 +224,11 @@ namespace ShredderUIWpf.Common.Model
 
             set
             {
-                var d = SubFoldersSize;
+                var oldSize = SubFoldersSize;
                 _subFoldersSize = value;
                 this.RaisePropertyChanged(() => this.Size);
 
-                UpdateParentSubFoldersSize(SubFoldersSize - d);
+                UpdateParentSubFoldersSize(SubFoldersSize - oldSize);
             }
         }
 
@@ -604,12 +604,12 @@ namespace ShredderUIWpf.Common.Model
             {
                 if (_folderLoadingImage == null)
                 {
-                    var d = new BitmapImage();
-                    d.BeginInit();
-                    d.UriSource = new Uri("pack://application:,,,/ShredderUIWpf.Common;component/Images/folder_loading.png");
-                    d.EndInit();
-                    d.Freeze();
-                    _folderLoadingImage = d;
+                    var image = new BitmapImage();
+                    image.BeginInit();
+                    image.UriSource = new Uri("pack://application:,,,/ShredderUIWpf.Common;component/Images/folder_loading.png");
+                    image.EndInit();
+                    image.Freeze();
+                    _folderLoadingImage = image;
                 }
 
                 return _folderLoadingImage;
@@ -618,12 +618,12 @@ namespace ShredderUIWpf.Common.Model
             {
                 if (_folderImage == null)
                 {
-                    var d = new BitmapImage();
-                    d.BeginInit();
-                    d.UriSource = new Uri("pack://application:,,,/ShredderUIWpf.Common;component/Images/folder.png");
-                    d.EndInit();
-                    d.Freeze();
-                    _folderImage = d;
+                    var image = new BitmapImage();
+                    image.BeginInit();
+                    image.UriSource = new Uri("pack://application:,,,/ShredderUIWpf.Common;component/Images/folder.png");
+                    image.EndInit();
+                    image.Freeze();
+                    _folderImage = image;
                 }
 
                 return _folderImage;
