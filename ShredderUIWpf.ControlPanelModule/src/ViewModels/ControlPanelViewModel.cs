@@ -140,11 +140,11 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             {
                 _isGridExplorerVisibilityModeEnabled = value;
                 // Dropping the cached command makes the getter build a new one, so bindings
-                // re-query it along with IsSycnButtonEnabled.
+                // re-query it along with IsSyncButtonEnabled.
                 _syncCommand = null;
                 RaisePropertyChanged(() => IsGridExplorerVisibilityModeEnabled);
                 RaisePropertyChanged(() => SyncCommand);
-                RaisePropertyChanged(()=>IsSycnButtonEnabled);
+                RaisePropertyChanged(()=>IsSyncButtonEnabled);
             }
         }
 
@@ -192,11 +192,11 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 from c in u.DataModelMethod.WipeSteps
                 select c).ToArray();
 
-            var standart = StandartWipeMethod.GetMethods();
+            var standard = StandartWipeMethod.GetMethods();
             // Standard and custom methods are merged with a set union and sorted by Name. The
             // surrogate is appended after sorting so that "Configure..." always stays last.
             _methods =
-                new ObservableCollection<WipeMethod>(standart.Union<WipeMethod>(custom).OrderBy(u => u.Name).ToList());
+                new ObservableCollection<WipeMethod>(standard.Union<WipeMethod>(custom).OrderBy(u => u.Name).ToList());
 
             _methods.Add(_surrogateConfigMethod);
         }
@@ -524,7 +524,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 RaisePropertyChanged(() => GridExplorerVisibilityModeIndex);
                 _syncCommand = null;
                 RaisePropertyChanged(() => SyncCommand);
-                RaisePropertyChanged(() => IsSycnButtonEnabled);
+                RaisePropertyChanged(() => IsSyncButtonEnabled);
             }
         }
 
@@ -735,7 +735,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             set { _isSplitbuttonDropDownMenuOpen = value; RaisePropertyChanged(() => IsSplitbuttonDropDownMenuOpen); }
         }
 
-        public bool IsSycnButtonEnabled
+        public bool IsSyncButtonEnabled
         {
             get
             {
@@ -848,7 +848,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             RefreshMethod();
         }
 
-        private bool _isSycnButtonEnabled;
+        private bool _isSyncButtonEnabled;
 
         private bool _isMethodsEnabled;
         public bool IsMethodsEnabled

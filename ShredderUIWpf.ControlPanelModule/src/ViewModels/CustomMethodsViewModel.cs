@@ -30,7 +30,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         private Methods _currentMethod;
         private Methods _prevMethod;
         private ObservableCollection<WipeStep> _prevWipeSteps;
-        private WipeStep _currentwipeStep;
+        private WipeStep _currentWipeStep;
         private IEventAggregator _eventAggregator;
         private ICustomMethodsService _customMethodsService;
         private DelegateCommand<WipeStep> _wipeStepCloseCommand;
@@ -55,7 +55,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         private int _generateRandomStepCount;
         private int _bitCount;
         private bool _isRenaming;
-        private bool _isCommited;
+        private bool _isCommitted;
         private bool _isApplyable;
         private ObservableCollection<Methods> _methods;
         #endregion
@@ -133,8 +133,8 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
 
         public WipeStep CurrentWipeStep
         {
-            get { return _currentwipeStep; }
-            set { _currentwipeStep = value; RaisePropertyChanged(() => CurrentWipeStep); }
+            get { return _currentWipeStep; }
+            set { _currentWipeStep = value; RaisePropertyChanged(() => CurrentWipeStep); }
         }
 
         public int GenerateRandomStepCount
@@ -379,7 +379,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         {
             get
             {
-                if (_patternBitChangedCommand == null) _patternBitChangedCommand = new DelegateCommand<SmartBool>(OnPatternBiChangedCommandExecuted);
+                if (_patternBitChangedCommand == null) _patternBitChangedCommand = new DelegateCommand<SmartBool>(OnPatternBitChangedCommandExecuted);
                 return (_patternBitChangedCommand);
             }
         }
@@ -387,7 +387,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         /// <summary>
         /// The argument is the bit cell that was clicked, and it is flipped in place.
         /// </summary>
-        private void OnPatternBiChangedCommandExecuted(SmartBool value)
+        private void OnPatternBitChangedCommandExecuted(SmartBool value)
         {
             value.Value = !value.Value;
             IsApplyable = true;
@@ -542,7 +542,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             if (ValidateOverall())
             {
                 _customMethodsService.SubmitChanges();
-                _isCommited = true;
+                _isCommitted = true;
                 IsApplyable = false;
                 View.Close();
             }
