@@ -629,12 +629,12 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
             }
 
             IList<MenuItem> menuItems = new List<MenuItem>();
-            long g = 0;
+            long totalSize = 0;
             foreach (var disk in disks)
             {
                 // The total is a sum of disk sizes. For example, disks of 100 GB and 400 GB give
                 // "All Disks (500 GB)", rendered by SizeToUserFriendlyString.
-                g += disk.Size;
+                totalSize += disk.Size;
                 MenuItem item = new MenuItem()
                 {
                     Header = string.Format("Disk {0} ({1})", disk.FriendlyCaption, disk.Size.SizeToUserFriendlyString()),
@@ -646,7 +646,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
 
             menuItems.Insert(0,new MenuItem()
             {
-                Header = string.Format("All Disks ({0})", g.SizeToUserFriendlyString()),
+                Header = string.Format("All Disks ({0})", totalSize.SizeToUserFriendlyString()),
                 Command = new DelegateCommand<DiskInfo>(OnMenuCommandExecuted, OnMenuCommandCanExecuted),
                 CommandParameter = null
             });

@@ -68,9 +68,9 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
         /// Only stores the services and sets defaults. The method list is loaded when the window is
         /// activated, not here.
         /// </summary>
-        public CustomMethodsViewModel(IEventAggregator IEventAggregator,ICustomMethodsService customMethodsService)
+        public CustomMethodsViewModel(IEventAggregator eventAggregator,ICustomMethodsService customMethodsService)
         {
-            _eventAggregator = IEventAggregator;
+            _eventAggregator = eventAggregator;
             _customMethodsService = customMethodsService;
             // Starts at one so that generating random steps without touching the count still
             // produces a sequence.

@@ -56,7 +56,7 @@ namespace ShredderUIWpf.ControlPanelModule.Views
 			ShowDialog();
 		}
 
-		private void Button_Click_1(object sender, RoutedEventArgs e)
+		private void RenameButton_Click(object sender, RoutedEventArgs e)
 		{
 			// SetCurrentValue keeps the box's binding to IsRenaming, so it hides again after the rename.
 			NameTextEdit.SetCurrentValue(VisibilityProperty, Visibility.Visible);
