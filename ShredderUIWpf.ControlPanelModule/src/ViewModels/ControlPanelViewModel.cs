@@ -563,7 +563,7 @@ namespace ShredderUIWpf.ControlPanelModule.ViewModels
                 // This is a reference comparison against the surrogate "Configure..." entry.
                 // ReloadMethods builds a new surrogate each time, so only the instance in the
                 // current Methods list matches.
-                if (((object) _surrogateConfigMethod) == ((object) Method))
+                if (_surrogateConfigMethod == Method)
                 {
                     // Picking the surrogate opens the editor instead of publishing a method, so
                     // the surrogate never reaches CurrentMethodChangedEvent. The list is then
