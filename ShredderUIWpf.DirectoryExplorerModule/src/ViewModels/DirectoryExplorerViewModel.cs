@@ -34,7 +34,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         IFileSystemCacheService _fileSystemCacheService;
         IAutomaticRefresherService _automaticRefresherFolderModuleService;
         IEventAggregator _eventAggregator;
-        DelegateCommand<IEnumerable<DiskPiece>> _moveToShreddCommand;
+        DelegateCommand<IEnumerable<DiskPiece>> _moveToShredCommand;
         DelegateCommand<IEnumerable<DiskPiece>> _refreshCommand;
         DelegateCommand<DiskPiece> _openCommand;
         ListCollectionView _subFolders;
@@ -78,7 +78,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
 
         /// <summary>
         /// Neither flag is cleared here. After Began then Ended both are true, and that
-        /// makes MoveToShredd ask for a new session.
+        /// makes MoveToShred ask for a new session.
         /// </summary>
         void OnShreddingEventExecuted(ShreddingEventArg arg)
         {
@@ -160,19 +160,19 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             SubFolders = new ListCollectionView(new List<DiskPiece>());
         }
 
-        public void OnFolderSearchDoneEventExecuted(bool stoppeditself)
+        public void OnFolderSearchDoneEventExecuted(bool stoppedItself)
         {
-            _log.Info(string.Format("search done with {0}/{1} - {2}",SubFolders.Count, SubFolders.Count!=0, stoppeditself));
+            _log.Info(string.Format("search done with {0}/{1} - {2}",SubFolders.Count, SubFolders.Count!=0, stoppedItself));
             // The empty-result notice shows only when the search ended on its own with nothing
             // found. A stopped search with zero items gets the message only.
-            NoSearchResultToDisplay = stoppeditself && SubFolders.Count == 0;
+            NoSearchResultToDisplay = stoppedItself && SubFolders.Count == 0;
 
-            if (stoppeditself)
+            if (stoppedItself)
             {
                 Common.Model.MessageBox.Show(MessageBoxType.Information, MessageButtons.OK, "Complete Search", string.Format("Search done with {0} file or folder found.", SubFolders.Count));
             }
 
-            if (!stoppeditself)
+            if (!stoppedItself)
             {
                 Common.Model.MessageBox.Show(MessageBoxType.Information, MessageButtons.OK, "Stop Searching", string.Format("You stopped searching. You found {0} file or folder before you stopped.", SubFolders.Count));
             }
@@ -395,16 +395,16 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
             System.Windows.Application.Current.Dispatcher.BeginInvoke(action);
         }
 
-        public DelegateCommand<IEnumerable<DiskPiece>> MoveToShreddCommand
+        public DelegateCommand<IEnumerable<DiskPiece>> MoveToShredCommand
         {
             get
             {
                 // Created on first access and cached, so every binding gets the same command.
-                if (_moveToShreddCommand == null)
+                if (_moveToShredCommand == null)
                 {
-                    _moveToShreddCommand = new DelegateCommand<IEnumerable<DiskPiece>>(OnMoveToShreddCommandExecuted);
+                    _moveToShredCommand = new DelegateCommand<IEnumerable<DiskPiece>>(OnMoveToShredCommandExecuted);
                 }
-                return _moveToShreddCommand;
+                return _moveToShredCommand;
             }
         }
 
@@ -537,7 +537,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         /// run, the user must confirm a new session first. While shredding is still running, the
         /// selection is dropped without a message.
         /// </summary>
-        void OnMoveToShreddCommandExecuted(IEnumerable<DiskPiece> pieces)
+        void OnMoveToShredCommandExecuted(IEnumerable<DiskPiece> pieces)
         {
             if (!_isShreddingInProgress)
             {

@@ -32,7 +32,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Views
                 this.DataContext as DirectoryExplorerViewModel;
 
             // A copy: the pieces are published later, after the selection may have changed.
-            dem.MoveToShreddCommand.Execute(this.ExplorerListView.SelectedItems.Cast<DiskPiece>().ToList());
+            dem.MoveToShredCommand.Execute(this.ExplorerListView.SelectedItems.Cast<DiskPiece>().ToList());
         }
 
         private void Refresh_Click(object sender, RoutedEventArgs e)
@@ -134,7 +134,7 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Views
                         dd.Add(ob as DiskPiece);
                     }
 
-                    _log.Debug(string.Format("OnMoveToShreddCommandExecuted {0}", dd.Count));
+                    _log.Debug(string.Format("OnMoveToShredCommandExecuted {0}", dd.Count));
 
                     // Drop targets must look for the "DiskPiece" format and expect a List of
                     // DiskPiece.
