@@ -11,9 +11,9 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Converters
         {
             // Expects the DirectoryExplorerView itself, with this view model as its DataContext;
             // anything else throws. A width of zero or less picks hiddenStyle.
-            var res = value as DirectoryExplorerView;
-            var vm = res.DataContext as ViewModels.DirectoryExplorerViewModel;
-            return res.TryFindResource(vm.WidthOfDynamicColumn <= 0 ? "hiddenStyle" : "visibleStyle");
+            var view = value as DirectoryExplorerView;
+            var vm = view.DataContext as ViewModels.DirectoryExplorerViewModel;
+            return view.TryFindResource(vm.WidthOfDynamicColumn <= 0 ? "hiddenStyle" : "visibleStyle");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

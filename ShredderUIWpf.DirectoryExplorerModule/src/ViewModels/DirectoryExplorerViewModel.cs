@@ -55,14 +55,14 @@ namespace ShredderUIWpf.DirectoryExplorerModule.ViewModels
         /// </summary>
         public bool IsShreddingInProgress { get { return _isShreddingInProgress; } }
 
-        public DirectoryExplorerViewModel(IEventAggregator IEventAggregator,IFolderInfoService folderInfoService, IFileSystemCacheService fileSystemCacheService, IAutomaticRefresherService automaticRefresherFolderModuleService)
+        public DirectoryExplorerViewModel(IEventAggregator eventAggregator,IFolderInfoService folderInfoService, IFileSystemCacheService fileSystemCacheService, IAutomaticRefresherService automaticRefresherFolderModuleService)
         {
             _explorerViewState = ExplorerViewState.Explorer;
             // 74 is the explorer-mode column width. Search mode sets 0, which StyleConverter turns
             // into the hidden style.
             WidthOfDynamicColumn = 74;
 
-            _eventAggregator = IEventAggregator;
+            _eventAggregator = eventAggregator;
             _folderInfoService = folderInfoService;
             _fileSystemCacheService = fileSystemCacheService;
             _automaticRefresherFolderModuleService = automaticRefresherFolderModuleService;

@@ -114,8 +114,8 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Views
                     Math.Abs(diff.Y) > SystemParameters.MinimumVerticalDragDistance)
                 {
                     // Get the dragged ListViewItem
-                    ListView ll = sender as ListView;
-                    List<DiskPiece> dd = new List<DiskPiece>();
+                    ListView listView = sender as ListView;
+                    List<DiskPiece> draggedPieces = new List<DiskPiece>();
 
                     ListViewItem listViewItem =
                         FindAncestor<ListViewItem>((DependencyObject)e.OriginalSource);
@@ -124,21 +124,21 @@ namespace ShredderUIWpf.DirectoryExplorerModule.Views
                     // from headers or empty space are ignored.
                     if(listViewItem == null || !( listViewItem.Content is DiskPiece)) return;
 
-                    if(ll.SelectedItem == null) return;
+                    if(listView.SelectedItem == null) return;
 
-                    if (ll.SelectedItems == null || ll.SelectedItems.Count <= 0) 
+                    if (listView.SelectedItems == null || listView.SelectedItems.Count <= 0) 
                         return; 
 
-                    foreach (object ob in ll.SelectedItems)
+                    foreach (object ob in listView.SelectedItems)
                     {
-                        dd.Add(ob as DiskPiece);
+                        draggedPieces.Add(ob as DiskPiece);
                     }
 
-                    _log.Debug(string.Format("OnMoveToShredCommandExecuted {0}", dd.Count));
+                    _log.Debug(string.Format("OnMoveToShredCommandExecuted {0}", draggedPieces.Count));
 
                     // Drop targets must look for the "DiskPiece" format and expect a List of
                     // DiskPiece.
-                    DataObject dragData = new DataObject("DiskPiece", dd);
+                    DataObject dragData = new DataObject("DiskPiece", draggedPieces);
                     DragDrop.DoDragDrop(listViewItem, dragData, DragDropEffects.Move);
 
                 }
