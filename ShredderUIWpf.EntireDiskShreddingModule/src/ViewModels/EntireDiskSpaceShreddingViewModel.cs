@@ -68,16 +68,16 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
       private double _overallprogress = 0;
 
       public EntireDiskSpaceShreddingViewModel(
-         IFolderInfoService IFolderInfoService, 
-         IEventAggregator IEventAggregator, 
-         ISettingsService ISettingsService,
+         IFolderInfoService folderInfoService, 
+         IEventAggregator eventAggregator, 
+         ISettingsService settingsService,
          IBlockerSystemMonitorService blockerSystemMonitorService, 
          IUnityContainer container,
          IAutomaticRefresherService automaticRefresherService)
       {
-         _folderInfoService = IFolderInfoService;
-         _eventAggregator = IEventAggregator;
-         _settingService = ISettingsService;
+         _folderInfoService = folderInfoService;
+         _eventAggregator = eventAggregator;
+         _settingService = settingsService;
          _blockerSystemMonitorService = blockerSystemMonitorService;
          _container = container;
          _automaticRefresherService = automaticRefresherService;
