@@ -240,11 +240,11 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             _eventAggregator.GetEvent<DiskEntireSpaceCollectionInitializedEvent>().Publish(EntireDiskSpaceInfos);
             foreach (DiskInfo info in EntireDiskSpaceInfos)
             {
-                info.PropertyChanged += DPropertyChanged;
+                info.PropertyChanged += DiskInfoPropertyChanged;
             }            
         }
 
-        private void DPropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void DiskInfoPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Runs once per changed disk, so select-all over n disks publishes n times.
             if (e.PropertyName == "IsSelected")
