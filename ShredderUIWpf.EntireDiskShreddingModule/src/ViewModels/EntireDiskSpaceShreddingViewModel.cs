@@ -568,9 +568,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
          }
 
          // disk shredding begins
-         EntireDiskWipeOperation operation = new EntireDiskWipeOperation(_method, wipeSettings, disksInQueue.ToArray());
-
-         wipe(operation);
+         wipe(new EntireDiskWipeOperation(_method, wipeSettings, disksInQueue.ToArray()));
       }
 
       private void wipe(
