@@ -65,7 +65,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
       private ObservableCollection<ExtendedEntireDiskSpaceInfo> _queueDiskSpaceInfos;
 
-      private double _overallprogress = 0;
+      private double _overallProgress = 0;
 
       public EntireDiskSpaceShreddingViewModel(
          IFolderInfoService folderInfoService, 
@@ -610,7 +610,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
 
          // The overall progress is reset, so a stale value from a previous run cannot reach the
          // final summary.
-         _overallprogress = 0;
+         _overallProgress = 0;
 
          _runningWipe = operation;
 
@@ -672,7 +672,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
             this._eventAggregator.GetEvent<ChangedOverallProgressEntireDisksEvent>().Publish(
             new ChangedOverallProgressEventArgs(
                "",
-               _overallprogress >= 100 ? 100 : _overallprogress,
+               _overallProgress >= 100 ? 100 : _overallProgress,
                null,
                _disksSelected,
                _method.Name,
@@ -769,7 +769,7 @@ namespace ShredderUIWpf.EntireDiskShreddingModule.ViewModels
                   }
 
 
-                  _overallprogress = progress.OverallProgress.CurrentProgress;
+                  _overallProgress = progress.OverallProgress.CurrentProgress;
                   this._eventAggregator.GetEvent<ChangedOverallProgressEntireDisksEvent>().Publish(
                      new ChangedOverallProgressEventArgs(
                         info.Path,
