@@ -36,12 +36,12 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
                 viewSource.SortDescriptions.Clear();
                 // CustomerSorter also implements the non-generic IComparer, which CustomSort
                 // requires.
-                viewSource.CustomSort = (IComparer)GetComparerer(sortBy, direction);
+                viewSource.CustomSort = (IComparer)GetComparer(sortBy, direction);
                 viewSource.Refresh();
             }
         }
 
-        private static IComparer<ExtendedDiskPiece> GetComparerer(string sortBy, ListSortDirection direction)
+        private static IComparer<ExtendedDiskPiece> GetComparer(string sortBy, ListSortDirection direction)
         {
             var type = typeof(CustomerSorter<>);
             // sortBy must name a public piece property whose type implements IComparable of
@@ -66,7 +66,7 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
             if (folder == null)
                 return;
 
-            var itemComparer = GetComparerer(sortBy, direction);
+            var itemComparer = GetComparer(sortBy, direction);
             // Sorts this child list in place, then recurses into subfolders so every level is
             // ordered.
             folder.Content.ObservableCollection.Sort(itemComparer);
