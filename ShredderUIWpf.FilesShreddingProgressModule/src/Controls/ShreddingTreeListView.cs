@@ -34,7 +34,7 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
                 }
 
                 viewSource.SortDescriptions.Clear();
-                // CustomerSorter also implements the non-generic IComparer, which CustomSort
+                // CustomSorter also implements the non-generic IComparer, which CustomSort
                 // requires.
                 viewSource.CustomSort = (IComparer)GetComparer(sortBy, direction);
                 viewSource.Refresh();
@@ -43,7 +43,7 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
 
         private static IComparer<ExtendedDiskPiece> GetComparer(string sortBy, ListSortDirection direction)
         {
-            var type = typeof(CustomerSorter<>);
+            var type = typeof(CustomSorter<>);
             // sortBy must name a public piece property whose type implements IComparable of
             // itself; otherwise building the sorter throws.
             var typeArgs = new[] { GetPieceProperty(sortBy).PropertyType };
@@ -79,13 +79,13 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
         }
 
 
-        public class CustomerSorter<TE> : IComparer<ExtendedDiskPiece>, IComparer
+        public class CustomSorter<TE> : IComparer<ExtendedDiskPiece>, IComparer
             where TE : IComparable<TE>
         {
             string _sortBy;
             ListSortDirection _direction;
             RegularSorter<DiskPiece, TE> _sorter;
-            public CustomerSorter(string sortBy, ListSortDirection direction)
+            public CustomSorter(string sortBy, ListSortDirection direction)
             {
                 _sortBy = sortBy;
                 _direction = direction;
