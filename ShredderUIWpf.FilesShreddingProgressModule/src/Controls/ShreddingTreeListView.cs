@@ -49,8 +49,7 @@ namespace ShredderUIWpf.FilesShreddingProgressModule.Controls
             var typeArgs = new[] { GetPieceProperty(sortBy).PropertyType };
             var constructorArg = new Type[] { typeof(string), typeof(ListSortDirection) };
             var param = new object[] { sortBy, direction };
-            var sorter = (IComparer<ExtendedDiskPiece>)type.MakeGenericType(typeArgs).GetConstructor(constructorArg).Invoke(param);
-            return sorter;
+            return (IComparer<ExtendedDiskPiece>)type.MakeGenericType(typeArgs).GetConstructor(constructorArg).Invoke(param);
         }
 
         /// <summary>
