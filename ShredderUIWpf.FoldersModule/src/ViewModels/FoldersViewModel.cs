@@ -37,10 +37,10 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         private IEnumerable<SelectionCommand> _selectionCommands;
         private SelectionCommand _selectionCommand;
         private ICommand _checkBoxClickCommand;
-        private ICommand _filecheckBoxClickCommand;
+        private ICommand _fileCheckBoxClickCommand;
         private ICommand _exploreFolderButtonClickCommand;
         private IAutomaticRefresherService _automaticRefresherService;
-        private FolderInfo _openedFoldeInfo;
+        private FolderInfo _openedFolderInfo;
         private bool _isShreddingInProgress;
         private bool _isBusy;
         private int _busyCount;
@@ -49,7 +49,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         private FolderInfo _selectedTreeItem;
 
         public FoldersViewModel(
-            ISelectionCommandRepository ISelectionCommandRepository,
+            ISelectionCommandRepository selectionCommandRepository,
             IEventAggregator eventAggregator,
             IFolderInfoService folderInfoService,
             IFileSystemCacheService fileSystemCacheService,
@@ -57,7 +57,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
             IDiskService diskService)
         {
             _fileSystemCacheService = fileSystemCacheService;
-            _selectionCommandRepository = ISelectionCommandRepository;
+            _selectionCommandRepository = selectionCommandRepository;
             _folderInfoService = folderInfoService;
             _automaticRefresherService = automaticRefresherFolderModuleService;
             _eventAggregator = eventAggregator;
@@ -276,7 +276,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         {
             get
             {
-                return _filecheckBoxClickCommand ?? (_filecheckBoxClickCommand = new DelegateCommand<FileInfo>(OnFileCheckBoxClickCommandExecuted));
+                return _fileCheckBoxClickCommand ?? (_fileCheckBoxClickCommand = new DelegateCommand<FileInfo>(OnFileCheckBoxClickCommandExecuted));
             }
         }
         public ICommand ExploreFolderButtonClickCommand
@@ -300,16 +300,16 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         {
             // Only one folder is marked opened at a time. If no available folder is found, the
             // previous one stays cleared and nothing is opened.
-            if (_openedFoldeInfo != null)
+            if (_openedFolderInfo != null)
             {
-                _openedFoldeInfo.IsOpened = false;
+                _openedFolderInfo.IsOpened = false;
             }
-            _openedFoldeInfo = _automaticRefresherService.PositionOnAvailableFolder(_fileSystemCacheService.MyComputer, folderInfo);
-            if (_openedFoldeInfo != null)
+            _openedFolderInfo = _automaticRefresherService.PositionOnAvailableFolder(_fileSystemCacheService.MyComputer, folderInfo);
+            if (_openedFolderInfo != null)
             {
-                _openedFoldeInfo.IsOpened = true;
-                _openedFoldeInfo.UpdateExpand();
-                _openedFoldeInfo.IsTreeItemSelected = true;
+                _openedFolderInfo.IsOpened = true;
+                _openedFolderInfo.UpdateExpand();
+                _openedFolderInfo.IsTreeItemSelected = true;
             }
         }
 
@@ -318,9 +318,9 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
         /// </summary>
         public void OnSynchronizeFoldersRequestEventExecuted(bool arg)
         {
-            if (_openedFoldeInfo != null)
+            if (_openedFolderInfo != null)
             {
-                OnFolderExploreEventExecuted(_openedFoldeInfo);
+                OnFolderExploreEventExecuted(_openedFolderInfo);
             }
         }
 
@@ -360,7 +360,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                     {
                         if (q.Path != null)
                         {
-                            if (_openedFoldeInfo == q || (_openedFoldeInfo != null && _openedFoldeInfo.Path != null && _openedFoldeInfo.Path.StartsWith(q.Path.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar)))
+                            if (_openedFolderInfo == q || (_openedFolderInfo != null && _openedFolderInfo.Path != null && _openedFolderInfo.Path.StartsWith(q.Path.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar)))
                             {
                                 shouldChange = true;
                             }
@@ -374,10 +374,10 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                 }
                 if (shouldChange)
                 {
-                    OnFolderExploreEventExecuted(_openedFoldeInfo);
-                    // By this point the previous call has reassigned _openedFoldeInfo to the
+                    OnFolderExploreEventExecuted(_openedFolderInfo);
+                    // By this point the previous call has reassigned _openedFolderInfo to the
                     // folder it found, so the event carries the new position.
-                    OnExploreFolderButtonClickCommandExecuted(_openedFoldeInfo);
+                    OnExploreFolderButtonClickCommandExecuted(_openedFolderInfo);
                 }
             }
         }
