@@ -201,7 +201,7 @@ namespace ShredderUIWpf.FoldersModule.ViewModels
                         // Detaching before attaching keeps at most one subscription when the same
                         // folder is selected again.
                         pivot.SubFiles.ObservableCollection.CollectionChanged -= SubFolders_CollectionChanged;
-                        (lv.ItemsSource) = pivot.SubFiles.ObservableCollection;
+                        lv.ItemsSource = pivot.SubFiles.ObservableCollection;
                         pivot.SubFiles.ObservableCollection.CollectionChanged += SubFolders_CollectionChanged;
                     }
                     else
