@@ -69,19 +69,19 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
 
         #region Constructors
 
-        public FreeDiskSpaceExplorerViewModel(IEventAggregator IEventAggregator, ISettingsService ISettingsService,
-            ISelectionCommandRepository ISelectionCommandRepository, IFolderInfoService IFolderInfoService,
-            IFileSystemMonitorService IFileSystemMonitorService)
+        public FreeDiskSpaceExplorerViewModel(IEventAggregator eventAggregator, ISettingsService settingsService,
+            ISelectionCommandRepository selectionCommandRepository, IFolderInfoService folderInfoService,
+            IFileSystemMonitorService fileSystemMonitorService)
         {
             QueueFreeDiskSpaceFilesInfos = new Dictionary<String, IEnumerable<FileInfoToRecover>>();
 
-            this._folderInfoService = IFolderInfoService;
+            this._folderInfoService = folderInfoService;
 
-            _eventAggregator = IEventAggregator;
-            _settingService = ISettingsService;
-            _selectionCommandRepository = ISelectionCommandRepository;
+            _eventAggregator = eventAggregator;
+            _settingService = settingsService;
+            _selectionCommandRepository = selectionCommandRepository;
 
-            _fileSystemMonitorService = IFileSystemMonitorService;
+            _fileSystemMonitorService = fileSystemMonitorService;
             SelectionCommands = _selectionCommandRepository.GetSelectionCommands();
             // The first repository command is the initial one; it is set before the
             // RaisePropertyChanged override could act, because SelectionCommands is already

@@ -40,11 +40,11 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         #endregion Fields
 
         #region Constructors
-        public FreeDiskSpaceShreddingViewModel(IFolderInfoService IFolderInfoService, IEventAggregator IEventAggregator, ISettingsService ISettingsService, IUnityContainer container)
+        public FreeDiskSpaceShreddingViewModel(IFolderInfoService folderInfoService, IEventAggregator eventAggregator, ISettingsService settingsService, IUnityContainer container)
         {
-            _folderInfoService = IFolderInfoService;
-            _eventAggregator = IEventAggregator;
-            _settingService = ISettingsService;
+            _folderInfoService = folderInfoService;
+            _eventAggregator = eventAggregator;
+            _settingService = settingsService;
             _container = container;
 
             QueueFreeDiskSpaceInfos = new ObservableCollection<ExtendedFreeDiskSpaceInfo>();
