@@ -37,7 +37,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         // for logging
         private ILog _log = LogManager.GetLogger(typeof(FreeDiskSpaceExplorerViewModel));
 
-        public ObservableList<FileInfoToRecover> olist = new ObservableList<FileInfoToRecover>();
+        public ObservableList<FileInfoToRecover> fileInfos = new ObservableList<FileInfoToRecover>();
 
         private bool _isShreddingInProgress;
 
@@ -244,7 +244,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             _isNewSessionReady = false;
             _isShreddingInProgress = false;
 
-            olist.Clear();
+            fileInfos.Clear();
 
             QueueFreeDiskSpaceFilesInfos.Clear();
 

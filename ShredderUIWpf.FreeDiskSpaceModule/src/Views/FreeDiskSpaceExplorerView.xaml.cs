@@ -21,7 +21,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.Views
             DataContext = viewModel;
             _viewModel = viewModel;
             viewModel.view = this;
-            lvFileInfos.ItemsSource = viewModel.olist.ObservableCollection;
+            lvFileInfos.ItemsSource = viewModel.fileInfos.ObservableCollection;
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.Views
         /// </summary>
         public void DriveInfosTreeView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            _viewModel.olist.Clear();
+            _viewModel.fileInfos.Clear();
             var disk = DriveInfosTreeView.SelectedItem as DiskInfo;
             if (disk == null)
             {
@@ -40,7 +40,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.Views
             {
                 foreach (var file in files.Value)
                 {
-                    _viewModel.olist.Add(file);
+                    _viewModel.fileInfos.Add(file);
                 }
             }
         }
