@@ -518,8 +518,8 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
 
         private void SetSelectionStateOfFreeDiskSpace(string disk, bool? state, bool fireEvent = true)
         {
-            var diskSpaceChoosenEvent = _eventAggregator.GetEvent<DiskFreeSpaceSelectionAddedEvent>();
-            var diskSpaceUnchoosenEvent = _eventAggregator.GetEvent<DiskFreeSpaceSelectionDeletedEvent>();
+            var diskSpaceChosenEvent = _eventAggregator.GetEvent<DiskFreeSpaceSelectionAddedEvent>();
+            var diskSpaceUnchosenEvent = _eventAggregator.GetEvent<DiskFreeSpaceSelectionDeletedEvent>();
 
             // An empty disk string matches every disk, so "" means all disks; any other value must
             // equal a DiskInfo.Path exactly. A null state inverts each disk instead of setting it.
@@ -536,11 +536,11 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                 {
                     if (childInfo.IsSelected)
                     {
-                        diskSpaceChoosenEvent.Publish(childInfo);
+                        diskSpaceChosenEvent.Publish(childInfo);
                     }
                     else
                     {
-                        diskSpaceUnchoosenEvent.Publish(childInfo);
+                        diskSpaceUnchosenEvent.Publish(childInfo);
                     }
                 }
             }

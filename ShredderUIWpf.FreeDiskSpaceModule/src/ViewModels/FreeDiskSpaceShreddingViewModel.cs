@@ -392,12 +392,12 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             disksInQueue = new List<string>();
             for (int i = 0; i < collectionView.Count; i++)
             {
-                ExtendedFreeDiskSpaceInfo extendedPluggableDeviceInfo = collectionView.GetItemAt(i) as ExtendedFreeDiskSpaceInfo;
+                ExtendedFreeDiskSpaceInfo extendedFreeDiskSpaceInfo = collectionView.GetItemAt(i) as ExtendedFreeDiskSpaceInfo;
                 // As in the start check, a disk unplugged or reconnected since it was ticked is
                 // no longer ToShredding and is left out.
-                if (extendedPluggableDeviceInfo.IsSelected && extendedPluggableDeviceInfo.State == Models.State.ToShredding)
+                if (extendedFreeDiskSpaceInfo.IsSelected && extendedFreeDiskSpaceInfo.State == Models.State.ToShredding)
                 {
-                    disksInQueue.Add(extendedPluggableDeviceInfo.Path);
+                    disksInQueue.Add(extendedFreeDiskSpaceInfo.Path);
                 }
             }
             // The count is taken before the registration check. If the check fails, the method
@@ -441,7 +441,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
 
             // Handlers are attached before RunWorkerAsync so no early progress or completion event
             // is missed.
-            _overallprogress = 0;
+            _overallProgress = 0;
             _runningWipe = operation;
             _runningWipe.OnCompleted += _runningWipe_OnCompleted;
             _runningWipe.OnProgress += wipeProgress;
@@ -472,7 +472,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
             {
                 _eventAggregator.GetEvent<ChangedOverallProgressFreeDisksEvent>().Publish(new ChangedOverallProgressEventArgs(
                     "",
-                    _overallprogress >= 100 ? 100 : _overallprogress,
+                    _overallProgress >= 100 ? 100 : _overallProgress,
                     null,
                     _disksSelected,
                     _method.Name,
@@ -553,7 +553,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
                     }
                     // This value is kept so the completion handler can publish the final overall
                     // progress.
-                    _overallprogress = progress.OverallProgress.CurrentProgress;
+                    _overallProgress = progress.OverallProgress.CurrentProgress;
                     _eventAggregator.GetEvent<ChangedOverallProgressFreeDisksEvent>().Publish(
                         new ChangedOverallProgressEventArgs(
                         diskFreeSpaceExtendedInfo.Path,
@@ -628,7 +628,7 @@ namespace ShredderUIWpf.FreeDiskSpaceModule.ViewModels
         private string _currentOperationInfo;
         private bool _isShreddingBegun;
         private ObservableCollection<ExtendedFreeDiskSpaceInfo> _queueFreeDiskSpaceInfos;
-        private double _overallprogress;
+        private double _overallProgress;
         #endregion Fields
     }
 }
