@@ -8,11 +8,11 @@ namespace ShredderUIWpf.NotificationIcon.Views
 {
     public partial class NotificationView : UserControl
     {
-	    public NotificationView(NotificationViewModel notificationView)
+	    public NotificationView(NotificationViewModel notificationViewModel)
         {
             InitializeComponent();
 
-            this.DataContext = notificationView;
+            this.DataContext = notificationViewModel;
 			this.Loaded += new RoutedEventHandler(NotificationView_Loaded);
         }
 
@@ -26,7 +26,7 @@ namespace ShredderUIWpf.NotificationIcon.Views
 			  (this.Resources["popup"] as Popup).DataContext = this.DataContext;
 		}
 
-        private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void Grid_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
         }
 
@@ -39,7 +39,7 @@ namespace ShredderUIWpf.NotificationIcon.Views
             (this.DataContext as NotificationViewModel).ShowResultsCommand.Execute(true);
         }
 
-        private void ShreddDeletedFiles_Click(object sender, RoutedEventArgs e)
+        private void ShredDeletedFiles_Click(object sender, RoutedEventArgs e)
         {
             (this.DataContext as NotificationViewModel).SmartCloseCommand.Execute(true);
         }
