@@ -25,7 +25,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 	    /// Starts true, so the popup cannot be shown before the first progress event of a session
 	    /// arrives.
 	    /// </summary>
-	    private bool _newsession = true;
+	    private bool _newSession = true;
 
 	    public MicroNotificationViewModel(IEventAggregator eventAggregator)
         {
@@ -47,7 +47,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         {
             Progress = 0;
             IsOpen = false;
-            _newsession = true;
+            _newSession = true;
         }
 		
 		/// <summary>
@@ -87,13 +87,13 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         /// </summary>
         public void OnChangedOverallProgressScanningEventExecuted(double progress)
         {
-            _newsession = false;
+            _newSession = false;
             Progress = progress;         
         }
 
         public void OnChangedOverallProgressFreeDisksEventExecuted(ChangedOverallProgressEventArgs progress)
         {
-            _newsession = false;
+            _newSession = false;
 
             // A missing progress value keeps the last shown value but still ends the new-session
             // state.
@@ -105,7 +105,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 
         public void OnChangedOverallProgressEventExecuted(ChangedOverallProgressEventArgs progress)
         {
-            _newsession = false;
+            _newSession = false;
 
             if (progress.Progress.HasValue)
             {
@@ -117,7 +117,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         {
             // Show requests before any progress in this session are dropped, and the offsets are
             // not updated either.
-            if (_newsession)
+            if (_newSession)
             {
                 return;
             }

@@ -37,7 +37,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 	    /// <summary>
 	    /// Starts true, so show requests are ignored until the first progress event.
 	    /// </summary>
-	    private bool _newsession = true;
+	    private bool _newSession = true;
 
         public MiniNotificationIconViewModel(IEventAggregator eventAggregator)
         {
@@ -57,7 +57,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         {
             IsOpen = false;
             Progress = 0;
-            _newsession = true;
+            _newSession = true;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
         /// </summary>
         public void OnChangedOverallProgressEventExecuted(ChangedOverallProgressEventArgs progress)
         {
-            _newsession = false;
+            _newSession = false;
 
             if (progress.Progress.HasValue)
             {
@@ -81,13 +81,13 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
        /// </summary>
        public void OnChangedOverallProgressScanningEventExecuted(double progress)
         {
-            _newsession = false;
+            _newSession = false;
             Progress = progress;
         }
 
        public void OnChangedOverallProgressFreeDisksEventExecuted(ChangedOverallProgressEventArgs progress)
        {
-           _newsession = false;
+           _newSession = false;
 
            if (progress.Progress.HasValue)
            {
@@ -99,7 +99,7 @@ namespace ShredderUIWpf.NotificationIcon.ViewModels
 
         public void OnShowMiniNotificationPanelExecuted(ShowNotifyArgs arg)
         {
-            if (_newsession)
+            if (_newSession)
             {
                 return;
             }
