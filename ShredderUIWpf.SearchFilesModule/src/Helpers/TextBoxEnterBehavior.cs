@@ -79,7 +79,7 @@ namespace ShredderUIWpf.SearchFilesModule.Helpers
             return (TextBoxEnterBehavior)obj.GetValue(TextBoxEnterCommandBehaviorProperty);
         }
 
-        public static void SetTextBoxEnterCommandBehaviour(DependencyObject obj, TextBoxEnterBehavior value)
+        public static void SetTextBoxEnterCommandBehavior(DependencyObject obj, TextBoxEnterBehavior value)
         {
             obj.SetValue(TextBoxEnterCommandBehaviorProperty, value);
         }

@@ -314,7 +314,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             }
             else
             {
-                CalcualteSize(item, ref _totalSize, ref _totalFolders, ref _totalFiles, ignoredlist, cancel);
+                CalculateSize(item, ref _totalSize, ref _totalFolders, ref _totalFiles, ignoredlist, cancel);
             }
             _log.Debug(string.Format("Calculated size in '{0}', time: {1}, size: {2}, files: {3}, folder: {4}, ignored: {5}", (item == null || string.IsNullOrEmpty(item.Path) ? "Root" : item.Path), DateTime.Now - time, _totalSize, _totalFiles, _totalFolders, ignoredlist.Count));
 
@@ -494,7 +494,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         /// in ignoredlist and its remaining files and subfolders go uncounted. Bytes already added
         /// from it stay in the total.
         /// </summary>
-        private void CalcualteSize(FolderInfo item, ref long totalSize, ref long totalFolders, ref long totalFiles, Stack<string> ignoredlist, CancellationToken cancel)
+        private void CalculateSize(FolderInfo item, ref long totalSize, ref long totalFolders, ref long totalFiles, Stack<string> ignoredlist, CancellationToken cancel)
         {
             string path_t =string.Empty;
             Stack<string> caldfs = new Stack<string>();
