@@ -104,17 +104,17 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             }
         }
 
-        private FolderInfo _currentFolderInfos = null;
+        private FolderInfo _currentFolderInfo = null;
 
         public FolderInfo CurrentFolderInfo
         {
             get
             {
-                return _currentFolderInfos;
+                return _currentFolderInfo;
             }
             set
             {
-                _currentFolderInfos = value;
+                _currentFolderInfo = value;
                 this.RaisePropertyChanged(() => CurrentFolderInfo);
             }
         }
@@ -325,7 +325,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
 
             foreach (var titem in targets)
             {
-                SearchMethod2(titem, text, cancel);
+                SearchFolder(titem, text, cancel);
             }
 
             // Without a WPF application there is no dispatcher, so nothing is flushed or
@@ -373,7 +373,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
         /// case-insensitive substring. A folder that cannot be opened or listed is skipped without
         /// any record.
         /// </summary>
-        private void SearchMethod2(FolderInfo item, string text, CancellationToken cancel)
+        private void SearchFolder(FolderInfo item, string text, CancellationToken cancel)
         {
             long progress = 0;
 
