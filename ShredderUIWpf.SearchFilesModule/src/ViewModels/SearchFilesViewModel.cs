@@ -222,7 +222,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
             // Publishing null stands for the top level. This view model also handles the event, so
             // it clears again and falls back to the cached root.
             _eventAggregator.GetEvent<FolderExploreEvent>().Publish(CurrentFolderInfo == null 
-                || CurrentFolderInfo.FolderType == FolderTypeEnum.Root ? null : (FolderInfo)CurrentFolderInfo);
+                || CurrentFolderInfo.FolderType == FolderTypeEnum.Root ? null : CurrentFolderInfo);
         }
 
         public void OnSearchClickCommandExecuted()
@@ -468,8 +468,7 @@ namespace ShredderUIWpf.SearchFilesModule.ViewModels
 
                         if (fi.Name.IndexOf(text, StringComparison.InvariantCultureIgnoreCase) >= 0)
                         {
-                            FileInfo item2 = new FileInfo(true) { Path = fi.FullName, Caption = fi.Name, Size = fi.Length, Date = fi.LastWriteTime, Parent = new FolderInfo(true) { Path = fi.Directory.FullName, Caption = fi.Directory.Name } };
-                            _searchresult.Push(item2);
+                            _searchresult.Push(new FileInfo(true) { Path = fi.FullName, Caption = fi.Name, Size = fi.Length, Date = fi.LastWriteTime, Parent = new FolderInfo(true) { Path = fi.Directory.FullName, Caption = fi.Directory.Name } });
                             _foundFiles++;
                         }
                     }
