@@ -126,7 +126,7 @@ namespace ShredderUIWpf.StatisticsModule.ViewModels
         /// <summary>
         /// Clears every figure back to its empty value. ResetState must run before
         /// RefreshInitialState, because the refresh only acts on idle states. Example: State is
-        /// Shredding and the last view is RecoverFilesScreen. ResetState gives ReadyToShredding,
+        /// Shredding and the last view is Undeleter. ResetState gives ReadyToShredding,
         /// then the refresh gives ReadyToScanning.
         /// </summary>
         private void OnStartNewSessionEventExecuted(bool res)
