@@ -34,7 +34,7 @@ namespace ShredderUIWpf.UndeleterModule.Controls
                 // SortDescriptions must be cleared, because a ListCollectionView ignores
                 // CustomSort while any SortDescriptions are set.
                 collectionView.SortDescriptions.Clear();
-                collectionView.CustomSort = (IComparer)GetComparerer(sortBy, direction);
+                collectionView.CustomSort = (IComparer)GetComparer(sortBy, direction);
                 collectionView.Refresh();
             }
         }
@@ -44,7 +44,7 @@ namespace ShredderUIWpf.UndeleterModule.Controls
             if (chapter == null)
                 return;
 
-            var comparer = GetComparerer(sortBy, direction);
+            var comparer = GetComparer(sortBy, direction);
             chapter.Content.ObservableCollection.Sort(comparer);
         }
 
@@ -52,7 +52,7 @@ namespace ShredderUIWpf.UndeleterModule.Controls
         /// Builds a comparer for the named FileInfoToRecover property; the second type argument is
         /// that property's type, so it must implement IComparable of itself.
         /// </summary>
-        private static IComparer<FileInfoToRecover> GetComparerer(string sortBy, ListSortDirection direction)
+        private static IComparer<FileInfoToRecover> GetComparer(string sortBy, ListSortDirection direction)
         {
             Type sorterType = typeof(CustomerSorter<,>);
             // GetProperty returns null for an unknown name, and reading PropertyType then throws,

@@ -94,7 +94,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 return;
             }
 
-            bool isScannigDiskChanged = false;
+            bool isScanningDiskChanged = false;
             var diskInfos = _folderInfoService.GetDiskInfos();
             foreach (var di in diskInfos)
             {
@@ -105,7 +105,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 // prefix, and only the first changed disk matters, hence the break.
                 if (disk != null && Math.Abs(100 - ((double)disk.FullSize / (double)di.FullSize) * 100) > 1)
                 {
-                    isScannigDiskChanged = true;
+                    isScanningDiskChanged = true;
                     break;
                 }
             }
@@ -115,7 +115,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 // Reload when a disk appeared or vanished, or when a size drifted. The reload is
                 // posted to the UI dispatcher because the file monitor raises events off the UI
                 // thread, and DiskInfos is bound to the view.
-                if ((diskInfos.Count() != DiskInfos.Count()) || isScannigDiskChanged)
+                if ((diskInfos.Count() != DiskInfos.Count()) || isScanningDiskChanged)
                 {
                     Application.Current.Dispatcher.BeginInvoke((System.Action)(() => { UpdateDisksListDetails(); }));
                 }
@@ -225,7 +225,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             // the run has finished.
             if (!_isShreddingInProgress)
             {
-                ToggleSlection(disk);
+                ToggleSelection(disk);
 
                 return;
             }
@@ -243,12 +243,12 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 if (messageBoxResult == ShredderUIWpf.Common.Model.MessageBoxResult.OK)
                 {
                     _eventAggregator.GetEvent<StartNewSessionEvent>().Publish(true);
-                    ToggleSlection(disk);
+                    ToggleSelection(disk);
                 }
             }
         }
 
-        private void ToggleSlection(DiskInfo disk)
+        private void ToggleSelection(DiskInfo disk)
         {
             disk.IsSelected = !disk.IsSelected;
             SetSelectionStateOfFreeDiskSpace(disk.Path, disk.IsSelected);

@@ -38,7 +38,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             InitChapters();
 
             _eventAggregator.GetEvent<DiskToScannigAddedEvent>().Subscribe(OnDiskToScannigAddedEventCompleted);
-            _eventAggregator.GetEvent<DiskToScannigDeletedEvent>().Subscribe(OnDiskToScannigDeletedEventEventCompleted);
+            _eventAggregator.GetEvent<DiskToScannigDeletedEvent>().Subscribe(OnDiskToScannigDeletedEventCompleted);
             _eventAggregator.GetEvent<ScanningRequestEvent>().Subscribe(OnScanningRequestEventCompleted);
             _eventAggregator.GetEvent<StartNewSessionEvent>().Subscribe(OnStartNewSessionEventExecuted);
             _eventAggregator.GetEvent<DiskFreeAfterScanningPrepareEvent>().Subscribe(OnDiskFreeAfterScanningPrepareEventExecuted);
@@ -368,7 +368,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         private readonly List<string> _filesToProcessing = new List<string>();
         private readonly ILog _log = LogManager.GetLogger(typeof(UndeleterRecoveringProgressViewModel));
         private volatile bool isStopped;
-        private Task _stopScaningTask;
+        private Task _stopScanningTask;
 
         private bool _isManualScanning;
         private double _overallprogress;
@@ -414,7 +414,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             }
         }
 
-        public void OnDiskToScannigDeletedEventEventCompleted(DiskInfo item)
+        public void OnDiskToScannigDeletedEventCompleted(DiskInfo item)
         {
             if (Application.Current == null || IsShreddingBegun) return;
             try
@@ -438,7 +438,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             // Collects the first character of each recoverable file's path, for example "C" from
             // "C:\x.doc", giving one entry per drive letter.
-            var allPathes = _allChapter.Content
+            var allPaths = _allChapter.Content
                 .Where(u => u.RecoverStatus != RecoverStatus.Unrecoverable)
                 .Select(u => u.Path.Substring(0, 1))
                 .Distinct()
@@ -447,7 +447,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
 
             Dictionary<string, IEnumerable<FileInfoToRecover>> filesToAdd = null;
 
-            foreach (var path in allPathes)
+            foreach (var path in allPaths)
             {
                 var pathValue = path.Substring(0, 1);
                 var list = _allChapter.Content.ObservableCollection
@@ -471,7 +471,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             // so it goes out only once the files are collected.
             _eventAggregator.GetEvent<StartNewSessionEvent>().Publish(true);
             _eventAggregator.GetEvent<ChangedCurrentMainWindowViewEvent>().Publish(MainWindowViews.FreeDiskSpace);
-            _eventAggregator.GetEvent<DisksAddedEvent>().Publish(allPathes);
+            _eventAggregator.GetEvent<DisksAddedEvent>().Publish(allPaths);
             _eventAggregator.GetEvent<DiskFilesAddedEvent>().Publish(filesToAdd);
         }
 
