@@ -54,7 +54,7 @@ namespace ShredderUIWpf.UndeleterModule.Controls
         /// </summary>
         private static IComparer<FileInfoToRecover> GetComparer(string sortBy, ListSortDirection direction)
         {
-            Type sorterType = typeof(CustomerSorter<,>);
+            Type sorterType = typeof(CustomSorter<,>);
             // GetProperty returns null for an unknown name, and reading PropertyType then throws,
             // so sortBy must be an exact public property name.
             Type[] typeArgs = { typeof(FileInfoToRecover), typeof(FileInfoToRecover).GetProperty(sortBy).PropertyType };
@@ -73,7 +73,7 @@ namespace ShredderUIWpf.UndeleterModule.Controls
         /// Delegates the comparisons of T items to a RegularSorter; chapterPriority is not read by
         /// any comparison here.
         /// </summary>
-        public class CustomerSorter<T, TE> : IComparer<T>, IComparer where TE : IComparable<TE>
+        public class CustomSorter<T, TE> : IComparer<T>, IComparer where TE : IComparable<TE>
         {
             private string _sortBy;
 
@@ -84,7 +84,7 @@ namespace ShredderUIWpf.UndeleterModule.Controls
             private RegularSorter<T, TE> _sorter;
             private ListSortDirection _direction;
 
-            public CustomerSorter(string sortBy, ListSortDirection direction)
+            public CustomSorter(string sortBy, ListSortDirection direction)
             {
                 _sortBy = sortBy;
                 _direction = direction;

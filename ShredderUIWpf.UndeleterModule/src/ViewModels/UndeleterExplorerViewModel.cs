@@ -28,17 +28,17 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         private readonly ILog _log = LogManager.GetLogger(typeof(UndeleterExplorerViewModel));
         private DateTime _latestUpdate = DateTime.Now;
 
-        public UndeleterExplorerViewModel(IEventAggregator IEventAggregator,
-                                          ISettingsService ISettingsService,
-                                          ISelectionCommandRepository ISelectionCommandRepository,
-                                          IFolderInfoService IFolderInfoService,
-                                          IFileSystemMonitorService IFileSystemMonitorService)
+        public UndeleterExplorerViewModel(IEventAggregator eventAggregator,
+                                          ISettingsService settingsService,
+                                          ISelectionCommandRepository selectionCommandRepository,
+                                          IFolderInfoService folderInfoService,
+                                          IFileSystemMonitorService fileSystemMonitorService)
         {
-            _folderInfoService = IFolderInfoService;
-            _eventAggregator = IEventAggregator;
-            _settingService = ISettingsService;
-            _selectionCommandRepository = ISelectionCommandRepository;
-            _fileSystemMonitorService = IFileSystemMonitorService;
+            _folderInfoService = folderInfoService;
+            _eventAggregator = eventAggregator;
+            _settingService = settingsService;
+            _selectionCommandRepository = selectionCommandRepository;
+            _fileSystemMonitorService = fileSystemMonitorService;
 
             SelectionCommands = _selectionCommandRepository.GetSelectionCommands();
             // Assumes the repository returns at least one command, because First throws on an
@@ -126,11 +126,11 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             get
             {
-                return _freeDiskSpaceInfos;
+                return _diskInfos;
             }
             set
             {
-                _freeDiskSpaceInfos = value;
+                _diskInfos = value;
                 RaisePropertyChanged(() => DiskInfos);
             }
         }
@@ -265,10 +265,10 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
                 // Each freshly loaded disk is hooked so that any selection change republishes
                 // whether at least one disk is selected. Handlers on the previous list's items are
                 // not removed.
-                diskInfo.PropertyChanged += DPropertyChanged;
+                diskInfo.PropertyChanged += DiskInfoPropertyChanged;
             }
         }
-        void DPropertyChanged(object sender, PropertyChangedEventArgs e)
+        void DiskInfoPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "IsSelected")
             {
@@ -382,7 +382,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         }
 
         private bool _isShreddingInProgress = false;
-        private IEnumerable<DiskInfo> _freeDiskSpaceInfos;
+        private IEnumerable<DiskInfo> _diskInfos;
         private bool _isEnabled;
         private IEnumerable<SelectionCommand> _selectionCommands;
         private SelectionCommand _selectionCommand;

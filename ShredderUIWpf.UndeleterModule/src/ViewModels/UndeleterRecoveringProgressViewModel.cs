@@ -29,9 +29,9 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         public readonly IEventAggregator _eventAggregator;
         private IExtensionAnalizerService _extensionAnalizerService;
 
-        public UndeleterRecoveringProgressViewModel(IEventAggregator IEventAggregator, IExtensionAnalizerService extensionAnalizerService)
+        public UndeleterRecoveringProgressViewModel(IEventAggregator eventAggregator, IExtensionAnalizerService extensionAnalizerService)
         {
-            _eventAggregator = IEventAggregator;
+            _eventAggregator = eventAggregator;
             _extensionAnalizerService = extensionAnalizerService;
             isStopped = false;
 
@@ -138,7 +138,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         {
             // The ._sh suffix is stripped before the extension is taken, so "report.doc._sh" is
             // classified by ".doc", not "._sh". The match is case-sensitive, unlike the ToLower
-            // checks in _runningWipe_OnFileFound.
+            // checks in _runningScan_OnFileFound.
             if (name.EndsWith("._sh"))
             {
                 return name.Remove(name.LastIndexOf("._sh"));
@@ -222,7 +222,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             }
         }
 
-        private void BeginScanning(IEnumerable<DiskInfo> _disks)
+        private void BeginScanning(IEnumerable<DiskInfo> disks)
         {
             // Chapters are emptied before the new operation starts, so results from an earlier
             // scan are never mixed with this one.
@@ -230,7 +230,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             // A fresh token source per scan. StopScanning cancels this instance, so it must be set
             // before any Stop request can arrive.
             _source = new CancellationTokenSource();
-            var diskArray = _disks
+            var diskArray = disks
                 .Select(u => new Disk()
             {
                 Path = u.Path,
@@ -238,36 +238,36 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             })
             .ToArray();
 
-            // The operation receives every disk in _disks. The IsSelected check above only decides
+            // The operation receives every disk passed in. The IsSelected check above only decides
             // whether a scan may start; it does not filter which disks are scanned.
             var runningWipe = new UndeleteMultiScanOperation(diskArray, _source.Token);
 
             _isManualScanning = true;
             _overallprogress = 0;
-            _runningWipe = runningWipe;
-            _runningWipe.OnProgress += new ContainingEventHandler<double>(_runningWipe_OnProgress);
-            _runningWipe.OnFileFound += new ContainingEventHandler<FileRecord>(_runningWipe_OnFileFound);
-            _runningWipe.OnComplete += new EventHandler(_runningWipe_OnCompleted);
-            _runningWipe.OnCancel += new EventHandler(_runningWipe_OnCancel);
+            _runningScan = runningWipe;
+            _runningScan.OnProgress += new ContainingEventHandler<double>(_runningScan_OnProgress);
+            _runningScan.OnFileFound += new ContainingEventHandler<FileRecord>(_runningScan_OnFileFound);
+            _runningScan.OnComplete += new EventHandler(_runningScan_OnCompleted);
+            _runningScan.OnCancel += new EventHandler(_runningScan_OnCancel);
             // Began goes out before the scan starts: a scan with nothing to report can end at once.
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
                 State = ShreddingState.Began,
                 Source = ShreddingSource.RecoverScan
             });
-            _runningWipe.Start();
+            _runningScan.Start();
             isStopped = false;
             IsShreddingBegun = true;
         }
 
-        void _runningWipe_OnProgress(object sender, ContainingEventArgs<double> e)
+        void _runningScan_OnProgress(object sender, ContainingEventArgs<double> e)
         {
             // Progress arrives as a fraction from 0 to 1 and is published as a percentage; for
             // example, 0.42 becomes 42.
             _eventAggregator.GetEvent<ChangedOverallProgressScanningEvent>().Publish(e.Data * 100);
         }
 
-        void _runningWipe_OnFileFound(object sender, ContainingEventArgs<FileRecord> e)
+        void _runningScan_OnFileFound(object sender, ContainingEventArgs<FileRecord> e)
         {
             // Skips a ._sh record whose size is exactly 704 bytes and whose base name holds only
             // digits; such records are not listed in any chapter.
@@ -284,7 +284,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             AddFileToChapters(new FileInfoToRecover(e.Data));
         }
 
-        void _runningWipe_OnCompleted(object sender, EventArgs e)
+        void _runningScan_OnCompleted(object sender, EventArgs e)
         {
             _log.Info("Scanning completed");
             _isManualScanning = false;
@@ -320,7 +320,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             }));
         }
 
-        void _runningWipe_OnCancel(object sender, EventArgs e)
+        void _runningScan_OnCancel(object sender, EventArgs e)
         {
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
@@ -373,7 +373,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         private bool _isManualScanning;
         private double _overallprogress;
 
-        private UndeleteMultiScanOperation _runningWipe;
+        private UndeleteMultiScanOperation _runningScan;
         private CancellationTokenSource _source;
         private readonly IUnityContainer _container;
 
@@ -483,7 +483,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             _filesToProcessing.Clear();
             // Clears _disks without taking _disksLock.
             _disks.Clear();
-            _runningWipe = null;
+            _runningScan = null;
             ResetChapters();
             _log.Info("New shredding session started");
         }
