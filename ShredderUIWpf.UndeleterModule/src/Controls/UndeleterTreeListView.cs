@@ -61,12 +61,10 @@ namespace ShredderUIWpf.UndeleterModule.Controls
             Type[] parameterTypes = { typeof(string), typeof(ListSortDirection) };
             object[] argConstr = { sortBy, direction };
 
-            var comparer = (IComparer<FileInfoToRecover>)sorterType
+            return (IComparer<FileInfoToRecover>)sorterType
                 .MakeGenericType(typeArgs)
                 .GetConstructor(parameterTypes)
                 .Invoke(argConstr);
-
-            return comparer;
         }
 
         /// <summary>

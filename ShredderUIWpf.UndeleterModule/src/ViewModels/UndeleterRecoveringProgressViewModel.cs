@@ -240,11 +240,10 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
 
             // The operation receives every disk passed in. The IsSelected check above only decides
             // whether a scan may start; it does not filter which disks are scanned.
-            var runningWipe = new UndeleteMultiScanOperation(diskArray, _source.Token);
+            _runningScan = new UndeleteMultiScanOperation(diskArray, _source.Token);
 
             _isManualScanning = true;
             _overallprogress = 0;
-            _runningScan = runningWipe;
             _runningScan.OnProgress += new ContainingEventHandler<double>(_runningScan_OnProgress);
             _runningScan.OnFileFound += new ContainingEventHandler<FileRecord>(_runningScan_OnFileFound);
             _runningScan.OnComplete += new EventHandler(_runningScan_OnCompleted);
