@@ -243,7 +243,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             _runningScan = new UndeleteMultiScanOperation(diskArray, _source.Token);
 
             _isManualScanning = true;
-            _overallprogress = 0;
+            _overallProgress = 0;
             _runningScan.OnProgress += new ContainingEventHandler<double>(_runningScan_OnProgress);
             _runningScan.OnFileFound += new ContainingEventHandler<FileRecord>(_runningScan_OnFileFound);
             _runningScan.OnComplete += new EventHandler(_runningScan_OnCompleted);
@@ -288,8 +288,8 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             _log.Info("Scanning completed");
             _isManualScanning = false;
             // A completed scan has covered every disk.
-            _overallprogress = 100;
-            _eventAggregator.GetEvent<ChangedOverallProgressScanningEvent>().Publish(_overallprogress);
+            _overallProgress = 100;
+            _eventAggregator.GetEvent<ChangedOverallProgressScanningEvent>().Publish(_overallProgress);
             _eventAggregator.GetEvent<ShreddingEvent>().Publish(new ShreddingEventArg()
             {
                 State = ShreddingState.Ended,
@@ -336,7 +336,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
             if (_source != null)
                 _source.Cancel();
 
-            _overallprogress = 100;
+            _overallProgress = 100;
             _isManualScanning = false;
             isStopped = false;
         }
@@ -370,7 +370,7 @@ namespace ShredderUIWpf.UndeleterModule.ViewModels
         private Task _stopScanningTask;
 
         private bool _isManualScanning;
-        private double _overallprogress;
+        private double _overallProgress;
 
         private UndeleteMultiScanOperation _runningScan;
         private CancellationTokenSource _source;
