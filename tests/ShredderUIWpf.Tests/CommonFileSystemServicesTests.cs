@@ -12,7 +12,7 @@ using Xunit;
 namespace ShredderUIWpf.Tests
 {
     /// <summary>
-    /// The file-system services of part 004 on temporary folders.
+    /// The file-system services of ShredderUIWpf.Common on temporary folders.
     /// </summary>
     public class CommonFileSystemServicesTests : IDisposable
     {

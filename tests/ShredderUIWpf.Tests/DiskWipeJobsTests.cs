@@ -12,7 +12,7 @@ using Xunit;
 namespace ShredderUIWpf.Tests
 {
     /// <summary>
-    /// The free-space (010) and entire-disk (007) wipes below their view models, which need WPF:
+    /// The free-space and entire-disk wipes below their view models, which need WPF:
     /// the options come from ISettingsService and the method from the control panel's list, as
     /// those view models take them, and each report's disk is looked up by its index as they do.
     /// </summary>
